@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace BrivoMex
+{
+	public class BlockComputer_Data : MonoBehaviour
+	{
+		public BlockComputer.CameraTarget cameraTarget;
+
+		public TriggerAction[] actions;
+	}
+}

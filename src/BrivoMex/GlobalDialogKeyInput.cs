@@ -1,0 +1,55 @@
+/*
+ * Base for dialogs that respond to the bound select and cancel keys. While its events are set, it
+ * listens on the DIALOG1 input layer for releases of those two keys and forwards them to the
+ * virtual hooks that subclasses override. It forwards only when the dialog manager's active dialog
+ * is this one, so a dialog stacked underneath ignores keys meant for the one on top.
+ */
+using BrivoMex.Data;
+using CymeLio.Dialogs;
+using UnityEngine;
+
+namespace BrivoMex
+{
+	public class GlobalDialogKeyInput : Dialog
+	{
+
+		protected virtual void Input_Key_Select() { }
+		protected virtual void Input_Key_Cancel() { }
+
+		protected override void Events_Set()
+		{
+			base.Events_Set();
+
+			DataPlayerInput input = GlobalReference.data.player.input;
+
+			InputManager.Keys_AddListeners(input.keyCancel.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Cancel_Released);
+			InputManager.Keys_AddListeners(input.keySelect.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Select_Released);
+		}
+		protected override void Events_Clear()
+		{
+			// Listeners are removed before base.Events_Clear, the reverse of the order in
+			// Events_Set.
+			DataPlayerInput input = GlobalReference.data.player.input;
+
+			InputManager.Keys_RemoveListeners(input.keyCancel.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Cancel_Released);
+			InputManager.Keys_RemoveListeners(input.keySelect.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Select_Released);
+
+			base.Events_Clear();
+		}
+
+		private void Event_Key_Cancel_Released()
+		{
+			if (manager.active == this)
+			{
+				Input_Key_Cancel();
+			}
+		}
+		private void Event_Key_Select_Released()
+		{
+			if (manager.active == this)
+			{
+				Input_Key_Select();
+			}
+		}
+	}
+}

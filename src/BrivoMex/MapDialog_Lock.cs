@@ -1,0 +1,82 @@
+using UnityEngine;
+using TMPro;
+using CymeLio.Global;
+using CymeLio.Dialogs;
+
+namespace BrivoMex
+{
+    public class MapDialog_Lock : MapDialogKeyInput
+    {
+        [Header("Buttons")]
+        public GameUIButtonScale buttonOkay;
+
+        [Header("Text")]
+        public TextMeshPro textCount;
+
+
+
+        const string MESSAGE_COUNT_TOKEN = "##";
+
+        private Data.DataLevel data;
+
+        private int starCount;
+
+        public void Set( int pStarCount, Data.DataLevel pLevelData )
+        {
+            data = pLevelData;
+            starCount = pStarCount;
+
+            int fStarCount = data.starLock - starCount;
+            textCount.text = textCount.text.Replace( MESSAGE_COUNT_TOKEN, fStarCount.ToString("###,###") );
+        }
+        
+        public override void Open()
+        {
+            base.Open();
+
+            GlobalReference.audio.PlayClip( GlobalAudio.CLIP_PANEL, GlobalAudio.CHANNEL_SFX );
+        }
+        
+        public override void Close ()
+        {
+            base.Close ();
+
+            GlobalReference.audio.PlayClip( GlobalAudio.CLIP_PANEL_CLOSE, GlobalAudio.CHANNEL_SFX );
+        }
+
+        protected override void Input_Key_Cancel()
+        {
+            base.Input_Key_Cancel();
+
+            Events_Okay( null );
+        }
+
+        protected override void Input_Key_Select()
+        {
+            base.Input_Key_Select();
+
+            Events_Okay(null);
+        }
+
+
+
+        protected override void Events_Set ()
+        {
+            base.Events_Set ();
+
+            buttonOkay.__released += Events_Okay;
+        }
+
+        protected override void Events_Clear ()
+        {
+            buttonOkay.__released -= Events_Okay;
+
+            base.Events_Clear ();
+        }
+
+        private void Events_Okay( GameObject pButton )
+        {
+            Close();
+        }
+    }
+}

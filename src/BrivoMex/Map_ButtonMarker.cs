@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BrivoMex
+{
+    public class Map_ButtonMarker : MonoBehaviour
+    {
+        public tk2dSprite planet;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace BrivoMex
+{
+    public class PlayLights : MonoBehaviour
+    {
+        public void Awake()
+        {
+            Destroy( base.gameObject);
+        }
+    }
+}

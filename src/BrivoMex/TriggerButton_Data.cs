@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.Serialization;
+
+namespace BrivoMex
+{
+	public class TriggerButton_Data : MonoBehaviour
+	{
+		public Trigger.CameraTarget cameraTarget;
+		public TriggerAction[] actionsEnter;
+		public TriggerAction[] actionsExit;
+	}
+}

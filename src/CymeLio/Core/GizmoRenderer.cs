@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace CymeLio.Core
+{
+    public class GizmoRenderer : MonoBehaviour
+    {
+        public GizmoRenderer()
+        {
+        }
+    
+    }
+}

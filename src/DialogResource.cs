@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DialogResource {
+	public string name;
+	public string path;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MeshBaker : MonoBehaviour {
+
+    public GameObject sourceRoot;
+    public GameObject bakedRoot;
+ 
+}

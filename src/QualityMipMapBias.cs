@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class QualityMipMapBias : MonoBehaviour
+{
+
+    public float bias;
+
+    public void Start()
+    {
+
+    }
+}

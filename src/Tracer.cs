@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Tracer : MonoBehaviour
+{
+
+    public void Awake()
+    {
+        KillChildren();
+        gameObject.SetActive(false);
+    }
+
+    protected void KillChildren()
+    {
+        Transform[] children = GetComponentsInChildren<Transform>();
+
+        foreach(Transform t in children)
+        {
+            Destroy(t.gameObject);
+        }
+    }
+}
