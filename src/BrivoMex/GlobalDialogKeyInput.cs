@@ -22,8 +22,8 @@ namespace BrivoMex
 
 			DataPlayerInput input = GlobalReference.data.player.input;
 
-			InputManager.Keys_AddListeners(input.keyCancel.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Cancel_Released);
-			InputManager.Keys_AddListeners(input.keySelect.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Select_Released);
+			InputManager.Keys_AddListeners(input.keyCancel.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
+			InputManager.Keys_AddListeners(input.keySelect.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
 		}
 		protected override void Events_Clear()
 		{
@@ -31,8 +31,8 @@ namespace BrivoMex
 			// Events_Set.
 			DataPlayerInput input = GlobalReference.data.player.input;
 
-			InputManager.Keys_RemoveListeners(input.keyCancel.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Cancel_Released);
-			InputManager.Keys_RemoveListeners(input.keySelect.key, InputKey.InputLayer.DIALOG1, null, Event_Key_Select_Released);
+			InputManager.Keys_RemoveListeners(input.keyCancel.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
+			InputManager.Keys_RemoveListeners(input.keySelect.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
 
 			base.Events_Clear();
 		}

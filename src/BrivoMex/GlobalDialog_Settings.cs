@@ -7,7 +7,6 @@
  * and the cancel key save data before closing.
  */
 using CymeLio;
-using CymeLio.Audio;
 using CymeLio.Dialogs;
 using CymeLio.Localization;
 using UnityEngine;

@@ -8,7 +8,6 @@
  */
 using BrivoMex.Data;
 using CymeLio;
-using CymeLio.Audio;
 using CymeLio.Dialogs;
 using System.Collections.Generic;
 using UnityEngine;

@@ -4,7 +4,6 @@
  * query. Once the panel has fully opened, it records that the player has seen it and saves. The
  * cancel key or close button just closes it.
  */
-using CymeLio.Audio;
 using CymeLio.Dialogs;
 using CymeLio.Localization;
 using UnityEngine;

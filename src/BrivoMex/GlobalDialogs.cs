@@ -1,6 +1,5 @@
 using UnityEngine;
 using CymeLio.Dialogs;
-using CymeLio.Global;
 
 namespace BrivoMex
 {

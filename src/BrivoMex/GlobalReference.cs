@@ -1,6 +1,5 @@
 namespace BrivoMex
 {
-    using Scenes;
     using Data;
     using Platforms;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using BrivoMex.Data;
-using CymeLio.Global;
+using CymeLio;
 
 namespace BrivoMex
 {
@@ -29,7 +29,7 @@ namespace BrivoMex
         private float time;
         private float timeTotal;
         private float delta;
-        private WaitItem waitHandle;
+        private Global.WaitItem waitHandle;
 
         private Transform _transform;
         private Vector3 _position;

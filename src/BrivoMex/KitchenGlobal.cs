@@ -1,4 +1,3 @@
-using CymeLio.Global;
 using BrivoMex.Data;
 
 namespace BrivoMex

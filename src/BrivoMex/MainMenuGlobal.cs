@@ -1,4 +1,3 @@
-using CymeLio.Global;
 
 namespace BrivoMex
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using CymeLio.Global;
+using CymeLio;
 using CymeLio.Localization;
 
 namespace BrivoMex

@@ -38,7 +38,7 @@ namespace BrivoMex
 		public TMPro.TextMeshPro starLockText;
 
 		[Header("Form")]
-		public MapFormButton formButton;
+		public InputColliderTouchFormBinderDraggerButton formButton;
 
 		[HideInInspector]
 		public State state = State.Locked;
@@ -60,7 +60,7 @@ namespace BrivoMex
 		private void Awake()
 		{
 			tweenerStars = GetComponent<TweenerMultiScaleStagger>();
-			formButton = GetComponent<MapFormButton>();
+			formButton = GetComponent<InputColliderTouchFormBinderDraggerButton>();
 
 			Events_Set();
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using CymeLio.Global;
 using CymeLio.Dialogs;
 
 namespace BrivoMex

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CymeLio.Global;
 using CymeLio.Dialogs;
 
 namespace BrivoMex

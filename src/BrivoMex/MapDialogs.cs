@@ -1,6 +1,5 @@
 using System;
 using CymeLio.Dialogs;
-using CymeLio.Extensions;
 
 namespace BrivoMex
 {

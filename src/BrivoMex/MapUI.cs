@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using CymeLio.Scenes;
 using CymeLio.Dialogs;
-using CymeLio.SoundSystem;
 using CymeLio.Localization;
 using BrivoMex.Data;
 

@@ -39,8 +39,8 @@ namespace BrivoMex
 			base.Events_Set();
 
 			buttonSkip.__released += Event_Button_Skip;
-			InputManager.Keys_AddListeners(GlobalReference.data.player.input.keySelect.key, InputKey.InputLayer.TOP, null, Event_Key_Skip);
-			InputManager.Keys_AddListeners(GlobalReference.data.player.input.keyCancel.key, InputKey.InputLayer.TOP, null, Event_Key_Skip);
+			InputManager.Keys_AddListeners(GlobalReference.data.player.input.keySelect.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Skip);
+			InputManager.Keys_AddListeners(GlobalReference.data.player.input.keyCancel.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Skip);
 		}
 
 		protected override void Events_Clear()
@@ -48,8 +48,8 @@ namespace BrivoMex
 			base.Events_Clear();
 
 			buttonSkip.__released -= Event_Button_Skip;
-			InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keySelect.key, InputKey.InputLayer.TOP, null, Event_Key_Skip);
-			InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keyCancel.key, InputKey.InputLayer.TOP, null, Event_Key_Skip);
+			InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keySelect.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Skip);
+			InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keyCancel.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Skip);
 		}
 
 		private void Event_Button_Skip(GameObject pButton)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CymeLio.Global;
 using CymeLio.Localization;
 using CymeLio.Scenes;
 using TMPro;

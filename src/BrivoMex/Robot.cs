@@ -1,4 +1,3 @@
-using CymeLio.Utils;
 using UnityEngine;
 
 namespace BrivoMex

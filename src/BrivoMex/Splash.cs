@@ -1,5 +1,5 @@
 using UnityEngine;
-using CymeLio.Global;
+using CymeLio;
 using CymeLio.Scenes;
 
 namespace BrivoMex
@@ -19,14 +19,14 @@ namespace BrivoMex
 		public override void OnDestroy()
 		{
 			base.OnDestroy();
-			CymeLio.Global.Global.instance.Wait_Remove(waitHandle);
+			CymeLio.Global.instance.Wait_Remove(waitHandle);
 			SplashGlobal.Clear();
 		}
 		
 		protected override void Load_Complete()
 		{
 			base.Load_Complete();
-			waitHandle = CymeLio.Global.Global.instance.Wait(waitTime, ()=>
+			waitHandle = CymeLio.Global.instance.Wait(waitTime, ()=>
 			{
 				GlobalReference.game.Load("MainMenu");
 			});

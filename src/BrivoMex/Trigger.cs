@@ -6,7 +6,7 @@
  * activeOnUp trigger. Enter and exit can each point the camera at a target for a set time. Awake
  * subscribes to the flip and undo events, and OnDestroy unsubscribes from them.
  */
-using CymeLio.Global;
+using CymeLio;
 using UnityEngine;
 
 namespace BrivoMex
@@ -58,7 +58,7 @@ namespace BrivoMex
 		
 		// Hidden
 		protected HistoryTarget_Trigger history;
-		private WaitItem waitHandle;
+		private Global.WaitItem waitHandle;
 		protected int cameraTargetCount;		// How many times we've been a camera target (if there is darget count)
 		private GridObject _objectA;
 		private GridObject _objectB;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 using BrivoMex;
-using CymeLio.Global;
-using CymeLio.Emitter;
 
 namespace BrivoMex
 {

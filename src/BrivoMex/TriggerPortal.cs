@@ -1,5 +1,4 @@
 using UnityEngine;
-using CymeLio.Audio;
 
 namespace BrivoMex
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using CymeLio.Global;
+using CymeLio;
 
 namespace BrivoMex
 {
@@ -10,7 +10,7 @@ namespace BrivoMex
 		public float showDelay;
 
 		private int count = 0;
-		private WaitItem waitHandle;
+		private Global.WaitItem waitHandle;
 
 		protected override void OnDestroy()
 		{

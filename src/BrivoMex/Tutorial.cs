@@ -1,4 +1,4 @@
-using CymeLio.Global;
+using CymeLio;
 using UnityEngine;
 using CymeLio.Dialogs;
 
@@ -16,7 +16,7 @@ namespace BrivoMex
 		[HideInInspector]
 		public TutorialDialogSource source;
 
-		private WaitItem waitHandle;
+		private Global.WaitItem waitHandle;
 
 		//---------------------------------------------------------------------
 		// Unity

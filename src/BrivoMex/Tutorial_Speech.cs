@@ -140,13 +140,13 @@ namespace BrivoMex
         {
             base.Events_Set();
 
-            InputManager.Keys_AddListeners(GlobalReference.data.player.input.keySelect.key, InputKey.InputLayer.Top, null, Event_Key_Continue);
+            InputManager.Keys_AddListeners(GlobalReference.data.player.input.keySelect.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Continue);
         }
         protected override void Events_Clear()
         {
             base.Events_Clear();
 
-            InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keySelect.key, InputKey.InputLayer.Top, null, Event_Key_Continue);
+            InputManager.Keys_RemoveListeners(GlobalReference.data.player.input.keySelect.key, PlayGlobal.INPUT_KEY_DIALOG, null, Event_Key_Continue);
         }
 
         private void Event_Key_Continue()

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CymeLio.Global;
 using CymeLio.Localization;
 
 namespace BrivoMex

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CymeLio.Global;
 using CymeLio.Localization;
 
 namespace BrivoMex
@@ -69,7 +68,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI VIEW", Event_View);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.Global.instance.Wait(0.5f, ()=>
+			CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI SWIPE", Event_Swipe);
 				Set(1);
@@ -90,7 +89,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI SWIPE", Event_Swipe);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.Global.instance.Wait(0.5f, ()=>
+			CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI ZOOM", Event_Zoom);
 				Set(2);
@@ -104,7 +103,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI ZOOM", Event_Zoom);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.Global.instance.Wait(0.5f, ()=>
+			CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI PLAY", Event_Play);
 				Set(0);

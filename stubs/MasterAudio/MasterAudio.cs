@@ -1,0 +1,1 @@
+namespace DarkTonic.MasterAudio { public class MasterAudio { } }

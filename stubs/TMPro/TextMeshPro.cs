@@ -1,0 +1,1 @@
+namespace TMPro { public class TextMeshPro : UnityEngine.MonoBehaviour { } }
