@@ -18,6 +18,7 @@ namespace BrivoMex {
         public enum Mode {
             Idle = -1,
             Follow = 0,
+            Normal = Follow,
             Rotate = 1,
             Intro = 2,
             Target = 3,
