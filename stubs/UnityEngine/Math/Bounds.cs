@@ -1,0 +1,75 @@
+// Stand-in for UnityEngine's Bounds (engine not available here).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Bounds : IEquatable<Bounds>
+	{
+		Vector3 m_Center, m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 center { get => m_Center; set => m_Center = value; }
+		public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+		public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+		public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+		public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+		public void SetMinMax(Vector3 min, Vector3 max)
+		{
+			m_Extents = (max - min) * 0.5f;
+			m_Center = min + m_Extents;
+		}
+
+		public void Encapsulate(Vector3 p) { SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p)); }
+		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+		public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
+		public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+
+		public bool Contains(Vector3 p)
+		{
+			Vector3 a = min, b = max;
+			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+		}
+
+		public bool Intersects(Bounds o)
+		{
+			Vector3 a = min, b = max, oa = o.min, ob = o.max;
+			return a.x <= ob.x && b.x >= oa.x && a.y <= ob.y && b.y >= oa.y && a.z <= ob.z && b.z >= oa.z;
+		}
+
+		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+
+		// Slab test; the distance is negative when the ray starts inside.
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			Vector3 o = ray.origin, d = ray.direction, a = min, b = max;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity;
+			distance = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-12f)
+				{
+					if (o[i] < a[i] || o[i] > b[i]) return false;
+					continue;
+				}
+				float t1 = (a[i] - o[i]) / d[i], t2 = (b[i] - o[i]) / d[i];
+				if (t1 > t2) (t1, t2) = (t2, t1);
+				near = Math.Max(near, t1);
+				far = Math.Min(far, t2);
+				if (near > far || far < 0f) return false;
+			}
+			distance = near;
+			return true;
+		}
+
+		public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
+		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
+		public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
+		public override bool Equals(object o) => o is Bounds b && Equals(b);
+		public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
+		public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
+	}
+}
