@@ -17,9 +17,7 @@ public class Orientation
 
 	public Orientation()
 	{
-		Matrix4x4 oMatrix = new Matrix4x4();
-		oMatrix.SetTRS(Vector3.zero, Quaternion.identity, Vector3.one);
-		SetMatrix(oMatrix);
+		SetMatrix(Matrix4x4.identity);
 	}
 
 	public Orientation(Matrix4x4 pMatrix)
@@ -38,9 +36,7 @@ public class Orientation
 	// The frame turned by quarter turns about its forward axis.
 	public static Orientation FromDir(Orientation pFrom, int pQuarterTurns)
 	{
-		Matrix4x4 oMatrix = new Matrix4x4();
-		oMatrix.SetTRS(Vector3.zero, Quaternion.AngleAxis(pQuarterTurns * 90f, pFrom.forward) * Quaternion.LookRotation(pFrom.forward, pFrom.down * -1f), Vector3.one);
-		return new Orientation(oMatrix);
+		return new Orientation(Matrix4x4.Rotate(Quaternion.AngleAxis(pQuarterTurns * 90f, pFrom.forward)) * pFrom.matrix);
 	}
 
 	// Snaps a direction to its nearest world axis.

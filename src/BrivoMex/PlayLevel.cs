@@ -188,11 +188,9 @@ namespace BrivoMex
 			if (data.jellySpace)
 			{
 				Jelly[] oJellies = FindObjectsOfType<Jelly>();
-				Matrix4x4 oMatrix = new Matrix4x4();
 				for (int i = 0; i < oJellies.Length; i++)
 				{
-					oMatrix.SetTRS(Vector3.zero, oJellies[i].transform.rotation, Vector3.one);
-					oJellies[i].orientation.SetMatrix(oMatrix);
+					oJellies[i].orientation.SetMatrix(Matrix4x4.Rotate(oJellies[i].transform.rotation));
 				}
 			}
 		}
