@@ -16,7 +16,6 @@ namespace UnityEngine
 	public class MultilineAttribute : System.Attribute { public MultilineAttribute() { } public MultilineAttribute(string s) { } }
 	public class AddComponentMenuAttribute : System.Attribute { public AddComponentMenuAttribute() { } public AddComponentMenuAttribute(string s) { } }
 	public class ScriptableObject { }
-	public class AsyncOperation { }
 }
 namespace UnityEngine.SceneManagement { public class SceneManager { } }
 namespace UnityEngine.Events { public class UnityEvent { } }

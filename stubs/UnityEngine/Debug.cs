@@ -1,0 +1,14 @@
+// Stand-in for UnityEngine's Debug (engine not available here): the log goes to the console.
+using System;
+
+namespace UnityEngine
+{
+	public static class Debug
+	{
+		public static void Log(object message) => Console.WriteLine(message);
+		public static void LogWarning(object message) => Console.WriteLine(message);
+		public static void LogError(object message) => Console.Error.WriteLine(message);
+		public static void LogError(object message, Object context) => Console.Error.WriteLine(message);
+		public static void LogException(Exception exception) => Console.Error.WriteLine(exception);
+	}
+}
