@@ -25,7 +25,7 @@ namespace UnityEngine
 				{
 					var o = new List<FieldInfo>();
 					foreach (var f in b.GetFields(ALL))
-						if ((f.IsPublic || f.IsDefined(typeof(SerializeFieldAttribute), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) o.Add(f);
+						if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly) o.Add(f);
 					r.InsertRange(0, o);
 				}
 				return _fields[t] = r;
