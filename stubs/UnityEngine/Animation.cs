@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's legacy Animation, AnimationState, AnimationClip, AnimationEvent and WrapMode (engine not available here).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,13 +20,12 @@ namespace UnityEngine
 		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}
 
-	[Serializable]
 	public class AnimationState
 	{
-		[field: SerializeField] public AnimationClip clip { get; internal set; }
-		[field: SerializeField] public string name { get; set; }
-		[field: SerializeField] public float speed { get; set; } = 1f;
-		[field: SerializeField] public WrapMode wrapMode { get; set; }
+		public AnimationClip clip { get; internal set; }
+		public string name { get; set; }
+		public float speed { get; set; } = 1f;
+		public WrapMode wrapMode { get; set; }
 		public float time { get; set; }
 		public float weight { get; set; }
 		public bool enabled { get; set; }
@@ -38,8 +36,8 @@ namespace UnityEngine
 	// Nothing is animated: the playing state's time runs each frame and the clip's events are sent to the object.
 	public class Animation : Behaviour
 	{
-		[field: SerializeField] public AnimationClip clip { get; set; }
-		[SerializeField] List<AnimationState> _states = new List<AnimationState>();
+		public AnimationClip clip { get; set; }
+		List<AnimationState> _states = new List<AnimationState>();
 
 		public AnimationState this[string name] => _states.Find(o => o.name == name);
 

@@ -19,14 +19,14 @@ namespace UnityEngine
 	// unless it loops.
 	public class AudioSource : Behaviour
 	{
-		[field: SerializeField] public AudioClip clip { get; set; }
-		[field: SerializeField] public float volume { get; set; } = 1f;
-		[field: SerializeField] public float pitch { get; set; } = 1f;
-		[field: SerializeField] public bool loop { get; set; }
-		[field: SerializeField] public bool mute { get; set; }
-		[field: SerializeField] public float panStereo { get; set; }
-		[field: SerializeField] public float spatialBlend { get; set; }
-		[field: SerializeField] public bool playOnAwake { get; set; } = true;
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public float pitch { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool mute { get; set; }
+		public float panStereo { get; set; }
+		public float spatialBlend { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public float time { get; set; }
 		public bool isPlaying { get; private set; }
 		bool _paused;

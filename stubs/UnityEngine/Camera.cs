@@ -8,14 +8,14 @@ namespace UnityEngine
 	// Views along its transform's +z over the whole screen, screen origin bottom-left; the transform's scale is ignored.
 	public class Camera : Behaviour
 	{
-		[field: SerializeField] public bool orthographic { get; set; }
-		[field: SerializeField] public float orthographicSize { get; set; } = 5f;
-		[field: SerializeField] public float fieldOfView { get; set; } = 60f;
-		[field: SerializeField] public float nearClipPlane { get; set; } = 0.3f;
-		[field: SerializeField] public float depth { get; set; }
-		[field: SerializeField] public int cullingMask { get; set; } = -1;
-		[field: SerializeField] public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		[field: SerializeField] public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+		public bool orthographic { get; set; }
+		public float orthographicSize { get; set; } = 5f;
+		public float fieldOfView { get; set; } = 60f;
+		public float nearClipPlane { get; set; } = 0.3f;
+		public float depth { get; set; }
+		public int cullingMask { get; set; } = -1;
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 
 		public float aspect => (float)Screen.width / Screen.height;
 

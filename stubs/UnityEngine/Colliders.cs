@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public abstract class Collider : Component
 	{
-		[field: SerializeField] public bool enabled { get; set; } = true;
+		public bool enabled { get; set; } = true;
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
@@ -21,8 +21,8 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		[field: SerializeField] public Vector3 center { get; set; }
-		[field: SerializeField] public Vector3 size { get; set; } = Vector3.one;
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
 
 		// Slab test in the transform's local space; the ray parameter is the same there, the mapping being affine.
 		internal override bool Cast(Ray ray, out float distance, out Vector3 normal)
@@ -54,8 +54,8 @@ namespace UnityEngine
 
 	public class SphereCollider : Collider
 	{
-		[field: SerializeField] public Vector3 center { get; set; }
-		[field: SerializeField] public float radius { get; set; } = 0.5f;
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
 
 		internal override bool Cast(Ray ray, out float distance, out Vector3 normal)
 		{
@@ -71,7 +71,7 @@ namespace UnityEngine
 	// 2D shapes live in the world xy plane: the transform's x/y position, z angle and x/y scale.
 	public abstract class Collider2D : Behaviour
 	{
-		[field: SerializeField] public Vector2 offset { get; set; }
+		public Vector2 offset { get; set; }
 
 		// A zero direction makes Enter a containment test.
 		public bool OverlapPoint(Vector2 point) => enabled && gameObject.activeInHierarchy && Enter(point, Vector2.zero) == 0f;
@@ -92,7 +92,7 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D
 	{
-		[field: SerializeField] public Vector2 size { get; set; } = Vector2.one;
+		public Vector2 size { get; set; } = Vector2.one;
 
 		internal override float Enter(Vector2 origin, Vector2 direction)
 		{
@@ -116,7 +116,7 @@ namespace UnityEngine
 
 	public class CircleCollider2D : Collider2D
 	{
-		[field: SerializeField] public float radius { get; set; } = 0.5f;
+		public float radius { get; set; } = 0.5f;
 
 		internal override float Enter(Vector2 origin, Vector2 direction)
 		{

@@ -10,6 +10,7 @@ namespace UnityEngine
 		Vector2[] _uv = new Vector2[0];
 		Color[] _colors = new Color[0];
 		int[] _triangles = new int[0];
+		internal MeshFilter _owner;
 
 		public Vector3[] vertices { get => (Vector3[])_vertices.Clone(); set => _vertices = (Vector3[])value.Clone(); }
 		public Vector3[] normals { get => (Vector3[])_normals.Clone(); set => _normals = (Vector3[])value.Clone(); }
@@ -50,25 +51,26 @@ namespace UnityEngine
 			_normals = n;
 		}
 
-		internal Mesh Copy() => new Mesh { name = name + " Instance", _vertices = _vertices, _normals = _normals, _uv = _uv, _colors = _colors, _triangles = _triangles, bounds = bounds };
+		internal Mesh Copy(MeshFilter pOwner) => new Mesh { name = name + " Instance", _owner = pOwner, _vertices = _vertices, _normals = _normals, _uv = _uv, _colors = _colors, _triangles = _triangles, bounds = bounds };
 	}
 
 	// `mesh` gives the filter its own copy of the shared mesh on first use, as the engine.
 	public class MeshFilter : Component
 	{
-		[SerializeField] Mesh _shared;
-		bool _own;
-
-		public Mesh sharedMesh { get => _shared; set { _shared = value; _own = false; } }
+		public Mesh sharedMesh { get; set; }
 
 		public Mesh mesh
 		{
 			get
 			{
-				if (!_own) { _shared = _shared != null ? _shared.Copy() : new Mesh(); _own = true; }
-				return _shared;
+				if (sharedMesh == null || sharedMesh._owner != this) sharedMesh = sharedMesh != null ? sharedMesh.Copy(this) : new Mesh { _owner = this };
+				return sharedMesh;
 			}
-			set { _shared = value; _own = true; }
+			set
+			{
+				sharedMesh = value;
+				if (value != null) value._owner = this;
+			}
 		}
 	}
 }

@@ -6,16 +6,15 @@ namespace UnityEngine
 	// Nothing is emitted or simulated: it keeps its play state and the particles set on it.
 	public class ParticleSystem : Component
 	{
-		[Serializable]
 		public struct Particle
 		{
 			public Vector3 position, velocity;
 			public float remainingLifetime, startLifetime;
 		}
 
-		[field: SerializeField] public int maxParticles { get; set; } = 1000;
-		[field: SerializeField] public Color startColor { get; set; } = Color.white;
-		[field: SerializeField] public bool enableEmission { get; set; } = true;
+		public int maxParticles { get; set; } = 1000;
+		public Color startColor { get; set; } = Color.white;
+		public bool enableEmission { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		Particle[] _particles = new Particle[0];
 

@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine's Physics, RaycastHit, LayerMask, Rigidbody, Collision and ContactPoint (engine not available here).
-using System;
-
 namespace UnityEngine
 {
 	public class Physics
@@ -32,10 +30,9 @@ namespace UnityEngine
 		public Transform transform => collider != null ? collider.transform : null;
 	}
 
-	[Serializable]
 	public struct LayerMask
 	{
-		[SerializeField] int m_Mask;
+		int m_Mask;
 		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask mask) => mask.m_Mask;
 		public static implicit operator LayerMask(int value) => new LayerMask { m_Mask = value };
@@ -44,7 +41,7 @@ namespace UnityEngine
 	// Nothing is simulated: a force only changes the velocity as one physics step would.
 	public class Rigidbody : Component
 	{
-		[field: SerializeField] public float mass { get; set; } = 1f;
+		public float mass { get; set; } = 1f;
 		public Vector3 velocity { get; set; }
 		public void AddForce(Vector3 force) => velocity += force * (Time.fixedDeltaTime / mass);
 	}

@@ -3,23 +3,24 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// Nothing is drawn. `material` makes the renderer its own copy of the shared material on first use, as the engine.
+	// Nothing is drawn. `material` gives the renderer its own copy of the shared material on first use, as the engine.
 	public class Renderer : Component
 	{
-		[field: SerializeField] public bool enabled { get; set; } = true;
-		[SerializeField] Material _shared;
-		bool _own;
-
-		public Material sharedMaterial { get => _shared; set { _shared = value; _own = false; } }
+		public bool enabled { get; set; } = true;
+		public Material sharedMaterial { get; set; }
 
 		public Material material
 		{
 			get
 			{
-				if (!_own && _shared != null) { _shared = new Material(_shared) { name = _shared.name + " (Instance)" }; _own = true; }
-				return _shared;
+				if (sharedMaterial != null && sharedMaterial._owner != this) sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)", _owner = this };
+				return sharedMaterial;
 			}
-			set { _shared = value; _own = true; }
+			set
+			{
+				sharedMaterial = value;
+				if (value != null) value._owner = this;
+			}
 		}
 	}
 
@@ -29,8 +30,8 @@ namespace UnityEngine
 
 	public class SpriteRenderer : Renderer
 	{
-		[field: SerializeField] public Sprite sprite { get; set; }
-		[field: SerializeField] public Color color { get; set; } = Color.white;
+		public Sprite sprite { get; set; }
+		public Color color { get; set; } = Color.white;
 	}
 
 	public class Shader : Object { }
@@ -39,6 +40,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> _properties;
+		internal Renderer _owner;
 
 		public Material(Shader shader)
 		{
