@@ -34,7 +34,8 @@ namespace UnityEngine
 	}
 
 	// Nothing is animated: the playing state's time runs each frame and the clip's events are sent to the object.
-	public class Animation : Behaviour
+	// A MonoBehaviour here (a Behaviour in the engine) so that the stand-in's frame loop runs its messages.
+	public class Animation : MonoBehaviour
 	{
 		public AnimationClip clip { get; set; }
 		List<AnimationState> _states = new List<AnimationState>();

@@ -17,7 +17,8 @@ namespace UnityEngine
 
 	// Nothing is heard: while playing, time runs by deltaTime x pitch each frame and playing ends at the clip's length
 	// unless it loops.
-	public class AudioSource : Behaviour
+	// A MonoBehaviour here (a Behaviour in the engine) so that the stand-in's frame loop runs its messages.
+	public class AudioSource : MonoBehaviour
 	{
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
