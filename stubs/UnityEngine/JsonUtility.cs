@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
@@ -44,28 +43,15 @@ namespace UnityEngine
 			ReadObject(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
 		}
 
-		// Numbers, bools, strings, enums, one-level arrays and lists, and serializable classes and structs;
-		// no references to engine objects, no dictionaries, no nested collections.
-		static bool Serialized(Type t, bool element = false)
-		{
-			if (t.IsPrimitive || t == typeof(string) || t.IsEnum) return t != typeof(IntPtr) && t != typeof(UIntPtr);
-			Type e = Element(t);
-			if (e != null) return !element && Serialized(e, true);
-			return Composite(t);
-		}
+		// The engine's field rules, less references to engine objects.
+		static bool Serialized(Type t) => StandInSerialization.IsSerializable(t) && !typeof(Object).IsAssignableFrom(Element(t) ?? t);
 
-		static bool Composite(Type t) =>
-			!typeof(Object).IsAssignableFrom(t) && !typeof(IEnumerable).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition
-			&& (t.Namespace == null || !t.Namespace.StartsWith("System"))
-			&& (StandInSerialization.IsSerializable(t) || t.IsValueType && t.Namespace == "UnityEngine");
+		static bool Composite(Type t) => !t.IsPrimitive && !t.IsEnum && t != typeof(string) && Element(t) == null;
 
 		static Type Element(Type t) =>
-			t.IsArray ? (t.GetArrayRank() == 1 ? t.GetElementType() : typeof(IntPtr))
-			: t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
-		static object New(Type t) =>
-			t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
+		static object New(Type t) => StandInSerialization.New(t);
 
 		static IEnumerable<FieldInfo> Fields(Type t, int depth)
 		{
@@ -126,7 +112,7 @@ namespace UnityEngine
 					foreach (JsonElement item in v.EnumerateArray()) items.Add(Read(item, e, null, depth, out object o) ? o : e == typeof(string) ? "" : New(e));
 					if (t.IsArray) { var a = Array.CreateInstance(e, items.Count); items.CopyTo(a, 0); r = a; } else r = items;
 					return true;
-				case JsonValueKind.Object when e == null && Composite(t):
+				case JsonValueKind.Object when Composite(t):
 					r = current ?? New(t);
 					ReadObject(v, r, t, depth + 1);
 					return true;

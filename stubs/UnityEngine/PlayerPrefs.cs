@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's PlayerPrefs (engine not available here): kept in memory, Save() writes PlayerPrefs.json in persistentDataPath.
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -42,7 +43,7 @@ namespace UnityEngine
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
 			using var stream = File.Create(FilePath);
-			using var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true });
+			using var w = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping });
 			w.WriteStartObject();
 			foreach (string section in new[] { "int", "float", "string" })
 			{
