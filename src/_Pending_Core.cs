@@ -1,10 +1,5 @@
 // TEMPORARY: empty declarations of missing types, replaced one by one by real files.
 using UnityEngine;
-public static class EventManager { public enum EventScope { Global, Scene } public delegate void EventDelegate(object pData); }
-public class EventObject { }
-[System.Serializable] public class EventObjectData { }
-[System.Serializable] public class Range { }
-[System.Serializable] public class RangeVector3 { }
 public static class UnityHelper { }
 public static class MathHelper { }
 public static class MeshHelper { }
@@ -14,7 +9,6 @@ public static class SecurityHelper { }
 public static class InputHelper { }
 namespace CymeLio
 {
-	public class Global : MonoBehaviour { public class WaitItem { } public enum Scope { Global, Scene } }
 	public class UIDAttribute : PropertyAttribute { }
 }
 namespace CymeLio.Dialogs { public enum VisualState { Closed, Opening, Open, Closing } }
