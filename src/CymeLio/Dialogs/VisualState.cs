@@ -1,0 +1,10 @@
+namespace CymeLio.Dialogs
+{
+	public enum VisualState
+	{
+		Closed,
+		Opening,
+		Open,
+		Closing
+	}
+}

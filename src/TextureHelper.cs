@@ -1,0 +1,7 @@
+public static class TextureHelper
+{
+	public enum OutputFormat
+	{
+		PNG
+	}
+}
