@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 [System.Serializable]
@@ -31,7 +32,7 @@ public class AudacityLabelManager
             string[] row = line.Split(new char[] { '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
             if (row.Length == 3)
             {
-                if (float.TryParse(row[0], out timeFrom) && float.TryParse(row[1], out timeTo))
+                if (float.TryParse(row[0], NumberStyles.Float, CultureInfo.InvariantCulture, out timeFrom) && float.TryParse(row[1], NumberStyles.Float, CultureInfo.InvariantCulture, out timeTo))
                 {
                     labels.Add(new AudacityLabel(timeFrom, timeTo, row[2]));
                    

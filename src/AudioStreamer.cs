@@ -18,13 +18,16 @@ public class AudioStreamer : MonoBehaviour {
 	}
 	
 	virtual protected void Update() {
-		if(state == State.WaitingForClip) {
+		if(state == State.WaitingForClip && www.isDone) {
 			clip = www.GetAudioClip(false, true, type);
+			player.Play(clip, false, 1, 1, 0, 0, null, 0f);
+			state = State.Playing;
 		}
 	}
 	
 	public void Play(string pPath, AudioType pType, AudioPlayer pPlayer) {
 		type = pType;
+		player = pPlayer;
 		state = State.WaitingForClip;
 	
 		www = new WWW(pPath);

@@ -32,7 +32,6 @@ namespace BrivoMex
             GlobalReference.audio = this;
             channelMusic = GetChannel( CHANNEL_MUSIC );
             channelSFX = GetChannel( CHANNEL_SFX );
-            musicPlayer = channelMusic.Bind( gameObject );
             musicPlayerClip = GetClip( CHANNEL_MUSIC );
         }
 
@@ -72,7 +71,7 @@ namespace BrivoMex
             musicPlayer.Fade( pTime, new Range( 0, musicPlayerClip.volume.Random() ) );
         }
 
-        public void Music_FadeOut( System.Action pCallback )
+        public void Music_FadeOut( System.Action pCallback = null )
         {
             if( musicPlayer != null && musicPlayer.playing )
             {

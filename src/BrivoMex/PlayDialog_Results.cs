@@ -280,13 +280,13 @@ namespace BrivoMex
 		
 		private void Event_Tween_Results_ItemStarted(int pIndex)
 		{
-			AudioSource source = PlayGlobal.audio.PlayClip(audioSquish.Get(), PlayGlobal.audio.sfx);
+			AudioPlayer source = PlayGlobal.audio.PlayClip(audioSquish.Get(), PlayGlobal.audio.sfx);
 			source.pitch = 1f + ((float)pIndex * 0.333f);
 		}
 
 		private void Event_Tween_Stars_ItemStarted(int pIndex)
 		{
-			AudioSource source = GlobalReference.audio.PlayClip("COLLECT", "SFX");
+			AudioPlayer source = GlobalReference.audio.PlayClip("COLLECT", "SFX");
 			source.pitch = 1f + ((float)pIndex * 0.333f);
 			
 			starBursts[pIndex].Play();
