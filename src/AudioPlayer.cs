@@ -97,8 +97,8 @@ public class AudioPlayer : MonoBehaviour
 			_eventIndex++;
 		}
 		RefreshVolume();
-		_audio.time = _resume;
 		_audio.Play();
+		_audio.time = _resume;
 		playing = true;
 		_paused = false;
 	}
