@@ -21,7 +21,7 @@ namespace BrivoMex
 		public TextMeshPro textTitle;
 		public TextMeshPro textMessage;
 
-		public void Set(string pTitle, string pMessage, System.Action pYes, System.Action pNo)
+		public void Set(string pTitle, string pMessage, System.Action pYes, System.Action pNo = null)
 		{
 			textTitle.text = pTitle;
 			textMessage.text = pMessage;

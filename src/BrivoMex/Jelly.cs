@@ -540,7 +540,7 @@ public class Jelly : Base3D {
 		moveCheckInteractable                       = checkCollideToBool ? moveCheckIntersections[0].GetComponent<Interactable>() : null;
 
 		// check if there is an interactable object that is in the way that we can push
-		if(pPush && checkCollideToGround != null && moveCheckInteractable != null && moveCheckInteractable.moveable && !moveCheckInteractable.falling && moveCheckInteractable.affector.state == TriggerAffector.State.None) {
+		if(pPush && checkCollideToGround != null && moveCheckInteractable != null && moveCheckInteractable.moveable && !moveCheckInteractable.falling && moveCheckInteractable.affector.state == TriggerAffector.State.Released) {
 
 			// look under the thing in the direction of the push
 			if(PlayGlobal.level.grid.At(moveCheckInteractable.position.x + PlayGlobal.level.orientation.down.x, moveCheckInteractable.position.y + PlayGlobal.level.orientation.down.y, moveCheckInteractable.position.z + PlayGlobal.level.orientation.down.z, moveCheckInteractable.grid) != null) {
