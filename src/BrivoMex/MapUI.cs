@@ -354,11 +354,11 @@ namespace BrivoMex
 
 		private void Event_Key_Select_Released()
 		{
-			if (this.state == State.Ready && this.current != null)
+			if (this.state == State.Ready && this.current != null && MapGlobal.dialogs.active == null)
 			{
 				var oLevelData = GlobalReference.data.player.Progression_Next(null);
 				if(oLevelData != null)
-					GlobalReference.game.LoadLevel(oLevelData.index);
+					Event_Button_Level(GetMapButton(oLevelData).gameObject);
 			}
 		}
 

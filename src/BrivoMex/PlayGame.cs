@@ -227,6 +227,7 @@ namespace BrivoMex
             if (inputMouseWheel != 0f)
             {
                 PlayGlobal.camera.View_Zoom(inputMouseWheel);
+                __viewZoom.Call();
             }
 
             if (InputHelper.Tap_Pressed(0) && !InputManager.colliderWasHit)

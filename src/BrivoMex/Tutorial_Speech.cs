@@ -53,7 +53,7 @@ namespace BrivoMex
             base.Opened();
 
             conversationIndex = 0;
-            CymeLio.Global.instance.Wait(0.1f, () => Conversation_Set(conversationIndex), true);
+            waitHandle = CymeLio.Global.instance.Wait(0.1f, () => Conversation_Set(conversationIndex), true);
         }
         public override void Close()
         {
@@ -77,7 +77,7 @@ namespace BrivoMex
             }
             else
             {
-                CymeLio.Global.instance.Wait(conversation[conversationIndex].delayStart, () => Conversation_Show(), true);
+                waitHandle = CymeLio.Global.instance.Wait(conversation[conversationIndex].delayStart, () => Conversation_Show(), true);
             }
         }
         private void Conversation_Show()
@@ -106,7 +106,7 @@ namespace BrivoMex
                 int num = Mathf.CeilToInt((text.Length / SPEECH_CHARS_PER_WORD) * conversationPitch.Lerp(0.5f));
                 PlayGlobal.audio.Speech(num, SPEECH_VOLUME, conversationPitch, 0f);
             }
-            CymeLio.Global.instance.Wait(0.3f, () => conversationWaitForTap = true, true);
+            waitHandle = CymeLio.Global.instance.Wait(0.3f, () => conversationWaitForTap = true, true);
         }
         private void Conversation_Continue()
         {
