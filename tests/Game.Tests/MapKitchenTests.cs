@@ -1,0 +1,188 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using BrivoMex;
+using BrivoMex.Data;
+using CymeLio;
+using CymeLio.Dialogs;
+using CymeLio.Localization;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The map, the café and the tutorials, driven as the game drives them: buttons through the callbacks a press
+// raises, keys through frames, the events the game raises.
+public class MapKitchenTests : StandInTest
+{
+	const KeyCode SELECT = KeyCode.Space;
+	readonly List<string> loaded = new List<string>();
+	Transform templates;
+
+	// ---- builder: objects are made inactive, wired as the scene would, then activated so Awake sees them
+
+	static GameObject Go(string pName, Transform pParent = null)
+	{
+		var r = new GameObject(pName);
+		if (pParent != null) r.transform.SetParent(pParent, false);
+		return r;
+	}
+
+	// Adds a component; each public component or object field the set-up leaves empty gets a child of its own.
+	static T Add<T>(GameObject pObject, Action<T> pSet = null) where T : Component
+	{
+		var r = pObject.AddComponent<T>();
+		pSet?.Invoke(r);
+		foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			var t = f.FieldType;
+			if (f.IsDefined(typeof(HideInInspector)) || f.IsDefined(typeof(NonSerializedAttribute)) || f.GetValue(r) is Object o && o) continue;
+			if (t == typeof(GameObject)) f.SetValue(r, Go(f.Name, r.transform));
+			else if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && t != typeof(Transform)) f.SetValue(r, Go(f.Name, r.transform).AddComponent(t));
+		}
+		return r;
+	}
+
+	static GameObject[] Kids(Transform pParent, int pCount) => Enumerable.Range(0, pCount).Select(i => Go("kid" + i, pParent)).ToArray();
+
+	// A dialog prefab (kept under the inactive template root) with no open or close animation.
+	T Dialog<T>(string pUid, Action<T> pSet = null) where T : Dialog => Add<T>(Go(pUid, templates), o => { o.uid = pUid; pSet?.Invoke(o); });
+
+	static T Dialogs<T>(GameObject pObject, params Dialog[] pSources) where T : DialogManager => Add<T>(pObject, o =>
+	{
+		o.eventNameOpen = o.eventNameClose = "";
+		foreach (var i in pSources) o.source.Add(new DialogManager.DialogItem { prefab = i });
+	});
+
+	// The persistent objects: Global, Game with its data (levels "L<i>" in scenes "Level_<i>" with these star
+	// locks; three dishes), audio, global dialogs, localizer and analytics. Loading any other scene is recorded.
+	void Persist(params int[] pStarLocks)
+	{
+		Global.Init();
+		templates = Go("Templates").transform;
+		templates.gameObject.SetActive(false);
+		Object.DontDestroyOnLoad(templates);
+		var o = Go("Game");
+		o.SetActive(false);
+		Object.DontDestroyOnLoad(o);
+		for (var i = 0; i < pStarLocks.Length; i++)
+		{
+			var n = "Level_" + i;
+			StandIn.Scene(n, () => loaded.Add(n));
+		}
+		StandIn.Scene("Kitchen", () => loaded.Add("Kitchen"));
+		var language = new LocalizerLanguage();
+		language.strings.Add(new LocalizerLanguage.LanguageKeyPair("KITCHEN EARNED", "EARNED"));
+		StandIn.Asset("Localization/English", language);
+		Add<Game>(o);
+		Add<DataManager>(o, d =>
+		{
+			d.levels = new DataLevels { levels = pStarLocks.Select((s, i) => new DataLevel("Level_" + i) { name = "L" + i, index = i, starLock = s }).ToList() };
+			d.kitchen = new DataKitchen { food = new List<DataFood>
+			{
+				new DataFood { type = DataFood.Type.ProtonPie, reward = new DataReward { type = DataReward.Type.Lives, value = 2 } },
+				new DataFood { type = DataFood.Type.CometCupcake, reward = new DataReward { type = DataReward.Type.Undos, value = 3 } },
+				new DataFood { type = DataFood.Type.WormholeWaffles, reward = new DataReward { type = DataReward.Type.Lives, value = 1 } },
+			} };
+		});
+		Add<Localizer>(o);
+		Add<AnalyticsManager>(o);
+		Add<GlobalAudio>(o, a =>
+		{
+			foreach (var c in new[] { "SFX", "MUSIC" })
+				a.channels.Add(new AudioChannel { name = c, players = Kids(o.transform, 3).Select(k => k.AddComponent<AudioPlayer>()).ToArray() });
+			foreach (var c in new[] { "MUSIC", "CLICK", "PANEL", "PANEL CLOSE", "LEVEL", "COLLECT", "COLLECT SPECIAL", "GET 0", "GET 1" })
+				a.clips.Add(new AudioPlayerClip { name = c, clip = AudioClip.Create(c, 44100, 1, 44100, false) });
+		});
+		Dialogs<GlobalDialogs>(o, Dialog<GlobalDialog_Loading>("LOADING"), Dialog<Dialog>("SETTINGS"), Dialog<Dialog>("SHARE"),
+			Dialog<GlobalDialog_Confirm>("CONFIRM"), Dialog<GlobalDialog_Message>("MESSAGE"));
+		o.SetActive(true);
+	}
+
+	static DataPlayer Player => GlobalReference.data.player;
+
+	static void Played(params int[] pStars)
+	{
+		for (var i = 0; i < pStars.Length; i++) Player.Progression_Set("L" + i, 75 + i, pStars[i], 0, 10 + i, 0);
+	}
+
+	// ---- the Map scene: its UI and dialogs come as a part, so Scene_Loaded follows MapUI.Start as in the game
+
+	MapUI map;
+
+	void Map()
+	{
+		StandIn.Scene("Map", () =>
+		{
+			var o = Go("Map");
+			o.SetActive(false);
+			Add<BrivoMex.Map>(o, m => m.parts = new[] { new ScenePartReference("Map_UI", 1, true) });
+			var c = Go("Camera", o.transform);
+			c.tag = "MainCamera";
+			c.AddComponent<Camera>();
+			o.SetActive(true);
+		});
+		StandIn.Scene("Map_UI", () =>
+		{
+			var o = Go("Map_UI");
+			o.SetActive(false);
+			Dialogs<MapDialogs>(Go("Dialogs", o.transform), Dialog<MapDialog_Level>("LEVEL", d => d.stars = Kids(d.transform, 3).Select(k => k.AddComponent<tk2dSprite>()).ToArray()),
+				Dialog<MapDialog_Lock>("STAR LOCK", d => d.textCount = Go("t", d.transform).AddComponent<TMPro.TextMeshPro>()), Dialog<MapDialog_ThankYou>("THANK YOU"));
+			var drag = Add<InputColliderTouchDragger>(Go("Dragger", o.transform), d => d.target = Go("Path", d.transform));
+			drag.gameObject.AddComponent<BoxCollider2D>();
+			for (var i = 0; i < GlobalReference.data.levels.levels.Count; i++)
+				Add<Map_ButtonMarker>(Go("m_" + i, drag.target.transform)).transform.localPosition = new Vector3(300 * i, 100 * (i % 2), 0);
+			var avatar = Go("Avatar", o.transform);
+			avatar.AddComponent<TweenerPosition>();
+			var button = Go("MapButton", templates);
+			var form = button.AddComponent<InputColliderTouchFormBinderDraggerButton>();
+			form.formCollider = button.AddComponent<BoxCollider2D>();
+			button.AddComponent<TweenerMultiScaleStagger>();
+			var clip = new AnimationClip { length = 0.5f, events = new[] { new AnimationEvent { time = 0.5f, functionName = "Event_Animation_Ready" } } };
+			button.AddComponent<Animation>().AddClip(clip, "Map Locked To Ready");
+			Add<MapButton>(button, b => { b.formButton = form; b.states = Kids(button.transform, 3); b.stars = Kids(button.transform, 3); });
+			foreach (var i in button.GetComponent<MapButton>().stars) i.SetActive(false);
+			map = Add<MapUI>(Go("UI", o.transform), u =>
+			{
+				u.dragger = drag;
+				u.avatar = avatar.AddComponent<MapAvatar>();
+				u.sourceLevelButton = button;
+				u.sourceLevelConnector = Go("Connector", templates);
+				u.sourceLevelConnector.AddComponent<tk2dTiledSprite>();
+			});
+			o.SetActive(true);
+		});
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Map");
+		StandIn.Run(0.2f);
+	}
+
+	MapButton[] Buttons => map.dragger.target.GetComponentsInChildren<MapButton>().OrderBy(o => o.levelIndex).ToArray();
+
+	static string Active(DialogManager p) => p.active == null ? null : p.active.uid;
+
+	[Fact]
+	public void Map_BuildsAButtonPerLevelFromTheProgressAndCentresTheCurrent()
+	{
+		Persist(0, 0, 0, 7, 0);
+		Played(3, 2);
+		Player.Progression_SetPrevious();
+		Player.food.AddRange(new[] { DataFood.Type.ProtonPie, DataFood.Type.CometCupcake });
+		Map();
+
+		var b = Buttons;
+		Assert.Equal(new[] { MapButton.State.Completed, MapButton.State.Completed, MapButton.State.Ready, MapButton.State.Locked, MapButton.State.Locked }, b.Select(o => o.state));
+		Assert.Equal(new[] { 3, 2, 0, 0, 0 }, b.Select(o => o.stars.Count(s => s.activeSelf)));
+		Assert.Equal(new[] { false, false, false, true, false }, b.Select(o => o.starLock.activeSelf));
+		Assert.Equal("7", b[3].starLockText.text);
+		Assert.Equal("3", b[2].text.text);
+		Assert.Equal(new[] { true, true, true, false, false }, b.Select(o => o.states[(int)o.state].activeSelf && o.text.gameObject.activeSelf));
+		Assert.Empty(map.dragger.target.GetComponentsInChildren<Map_ButtonMarker>());
+		var connectors = map.dragger.target.GetComponentsInChildren<tk2dTiledSprite>();
+		Assert.Equal(4, connectors.Length);
+		Assert.Equal(Mathf.Sqrt(300 * 300 + 100 * 100), connectors[0].dimensions.x, 3);
+		Assert.Equal(-b[2].transform.localPosition, map.dragger.target.transform.localPosition);
+		Assert.Equal(b[2].transform.localPosition + new Vector3(-187, -89, -20), map.avatar.transform.localPosition);
+		Assert.Equal("2", map.textFoodCount.text);
+		Assert.True(map.foodNotification.activeSelf);
+	}
+}
