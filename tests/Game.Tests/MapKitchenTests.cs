@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 public class MapKitchenTests : StandInTest
 {
 	const KeyCode SELECT = KeyCode.Space;
-	readonly List<string> loaded = new List<string>();
+	readonly List<string> loaded = new List<string>(), opened = new List<string>();
 	Transform templates;
 
 	// ---- builder: objects are made inactive, wired as the scene would, then activated so Awake sees them
@@ -46,11 +46,26 @@ public class MapKitchenTests : StandInTest
 	static GameObject[] Kids(Transform pParent, int pCount) => Enumerable.Range(0, pCount).Select(i => Go("kid" + i, pParent)).ToArray();
 
 	// A dialog prefab (kept under the inactive template root) with no open or close animation.
-	T Dialog<T>(string pUid, Action<T> pSet = null) where T : Dialog => Add<T>(Go(pUid, templates), o => { o.uid = pUid; pSet?.Invoke(o); });
+	// Opening raises "DIALOG OPEN" with its uid.
+	T Dialog<T>(string pUid, Action<T> pSet = null) where T : Dialog => Add<T>(Go(pUid, templates), o =>
+	{
+		o.uid = pUid;
+		o.events.open = new EventObjectData { name = "DIALOG OPEN", data = pUid };
+		pSet?.Invoke(o);
+	});
+
+	// A press on a button that has started.
+	static void Press(InputColliderTouchButton pButton)
+	{
+		StandIn.Frame();
+		pButton.Input_Pressed();
+		pButton.Input_Released();
+	}
 
 	static T Dialogs<T>(GameObject pObject, params Dialog[] pSources) where T : DialogManager => Add<T>(pObject, o =>
 	{
 		o.eventNameOpen = o.eventNameClose = "";
+		Go("Blocker", o.transform).AddComponent<DialogBlocker>();
 		foreach (var i in pSources) o.source.Add(new DialogManager.DialogItem { prefab = i });
 	});
 
@@ -59,6 +74,8 @@ public class MapKitchenTests : StandInTest
 	void Persist(params int[] pStarLocks)
 	{
 		Global.Init();
+		EventManager.RegisterEvent("DIALOG OPEN").scope = EventManager.EventScope.Global;
+		EventManager.AddListener("DIALOG OPEN", o => opened.Add((string)o));
 		templates = Go("Templates").transform;
 		templates.gameObject.SetActive(false);
 		Object.DontDestroyOnLoad(templates);
@@ -127,7 +144,7 @@ public class MapKitchenTests : StandInTest
 			var o = Go("Map_UI");
 			o.SetActive(false);
 			Dialogs<MapDialogs>(Go("Dialogs", o.transform), Dialog<MapDialog_Level>("LEVEL", d => d.stars = Kids(d.transform, 3).Select(k => k.AddComponent<tk2dSprite>()).ToArray()),
-				Dialog<MapDialog_Lock>("STAR LOCK", d => d.textCount = Go("t", d.transform).AddComponent<TMPro.TextMeshPro>()), Dialog<MapDialog_ThankYou>("THANK YOU"));
+				Dialog<MapDialog_Lock>("STAR LOCK", d => (d.textCount = Go("t", d.transform).AddComponent<TMPro.TextMeshPro>()).text = "## MORE"), Dialog<MapDialog_ThankYou>("THANK YOU"));
 			var drag = Add<InputColliderTouchDragger>(Go("Dragger", o.transform), d => d.target = Go("Path", d.transform));
 			drag.gameObject.AddComponent<BoxCollider2D>();
 			for (var i = 0; i < GlobalReference.data.levels.levels.Count; i++)
@@ -184,5 +201,88 @@ public class MapKitchenTests : StandInTest
 		Assert.Equal(b[2].transform.localPosition + new Vector3(-187, -89, -20), map.avatar.transform.localPosition);
 		Assert.Equal("2", map.textFoodCount.text);
 		Assert.True(map.foodNotification.activeSelf);
+	}
+
+	[Fact]
+	public void Map_AnimatesTheProgressSinceTheLastVisitThenRemembersIt()
+	{
+		Persist(0, 0, 0, 0);
+		Played(3);
+		Player.Progression_SetPrevious();
+		Played(3, 2);
+		Map();
+
+		var b = Buttons;
+		Assert.Equal(new[] { MapButton.State.Completed, MapButton.State.Ready, MapButton.State.Locked }, b.Take(3).Select(o => o.state));
+		StandIn.Run(1f);
+		Assert.Equal(2, b[1].GetComponent<TweenerMultiScaleStagger>().transforms.Length);
+		StandIn.Run(5f);
+		Assert.Equal(new[] { MapButton.State.Completed, MapButton.State.Completed, MapButton.State.Ready }, b.Take(3).Select(o => o.state));
+		Assert.Equal(2, b[1].stars.Count(s => s.activeSelf));
+		Assert.Equal(-b[2].transform.localPosition, map.dragger.target.transform.localPosition);
+		Assert.Equal(b[2].transform.localPosition + new Vector3(-187, -89, -20), map.avatar.transform.localPosition);
+
+		GlobalReference.data.Load();
+		Assert.Equal(2, Player.progressionPrevious.Count);
+		Map();
+		Assert.Equal(MapButton.State.Ready, Buttons[2].state);
+	}
+
+	[Fact]
+	public void Map_TapOnALevel_ChecksTheStarLock_ShowsAPlayedLevel_LoadsANewOne()
+	{
+		Persist(0, 0, 0, 9, 0);
+		Played(3, 2);
+		Player.Progression_SetPrevious();
+		Map();
+		var b = Buttons;
+		Press(b[0]);
+		Assert.Null(Active(MapGlobal.dialogs));
+
+		StandIn.Run(0.5f);
+		Press(b[3]);
+		Assert.Equal("STAR LOCK", Active(MapGlobal.dialogs));
+		Assert.Equal("4 MORE", ((MapDialog_Lock)MapGlobal.dialogs.active).textCount.text);
+		Tap(KeyCode.Escape);
+		Assert.Null(Active(MapGlobal.dialogs));
+
+		Press(b[0]);
+		var level = (MapDialog_Level)MapGlobal.dialogs.active;
+		Assert.Equal(new[] { "1", "1:15", "10", "3" }, new[] { level.textChapter.text, level.textTime.text, level.textMoves.text, level.stars.Count(o => o.gameObject.activeSelf).ToString() });
+		Press(level.buttonClose);
+		Assert.Null(Active(MapGlobal.dialogs));
+
+		Press(b[2]);
+		StandIn.Run(0.3f);
+		Assert.Equal(new[] { "Level_2" }, loaded);
+	}
+
+	[Fact]
+	public void Map_SelectKey_PlaysTheNextLevel_OnlyWithNoMapDialogOpen_AndChecksTheStarLock()
+	{
+		Persist(0, 0, 0, 9, 0);
+		Played(3, 2);
+		Player.Progression_SetPrevious();
+		Map();
+		StandIn.Run(0.5f);
+		Press(Buttons[0]);
+		Tap(SELECT);
+		StandIn.Run(0.3f);
+		Assert.Equal(new[] { "Level_0" }, loaded);
+
+		Map();
+		StandIn.Run(0.5f);
+		Tap(SELECT);
+		StandIn.Run(0.3f);
+		Assert.Equal(new[] { "Level_0", "Level_2" }, loaded);
+
+		Played(3, 2, 1);
+		Player.Progression_SetPrevious();
+		Map();
+		StandIn.Run(0.5f);
+		Tap(SELECT);
+		StandIn.Run(0.3f);
+		Assert.Equal("STAR LOCK", opened.Last());
+		Assert.Equal(2, loaded.Count);
 	}
 }
