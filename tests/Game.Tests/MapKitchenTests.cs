@@ -285,4 +285,51 @@ public class MapKitchenTests : StandInTest
 		Assert.Equal("STAR LOCK", opened.Last());
 		Assert.Equal(2, loaded.Count);
 	}
+
+	[Fact]
+	public void Map_MenuButtons_OpenSettingsShareAndThanks_GoToTheCafe_ExitAfterConfirming()
+	{
+		Persist(0, 0);
+		Map();
+		Press(map.buttonSettings);
+		Press(map.buttonShareTheLove);
+		Assert.Equal(new[] { "SETTINGS", "SHARE" }, opened);
+		Press(map.buttonComingSoon);
+		Assert.Equal("THANK YOU", Active(MapGlobal.dialogs));
+		GlobalReference.data.Load();
+		Assert.True(Player.seenThankYou);
+
+		Press(map.buttonCafe);
+		StandIn.Run(0.3f);
+		Assert.Equal(new[] { "Kitchen" }, loaded);
+
+		Map();
+		Press(map.buttonExit);
+		var confirm = (GlobalDialog_Confirm)GlobalReference.dialogs.active;
+		Press(confirm.buttonNo);
+		Assert.False(StandIn.quitting);
+		Press(map.buttonExit);
+		Press(((GlobalDialog_Confirm)GlobalReference.dialogs.active).buttonYes);
+		Assert.True(StandIn.quitting);
+	}
+
+	[Fact]
+	public void Map_ParallaxLayersFollowTheDraggedPath()
+	{
+		var path = Go("Path");
+		var layer = Go("Layer");
+		layer.SetActive(false);
+		layer.transform.position = new Vector3(10, 20, 5);
+		Add<MapParalax>(layer, o => { o.target = path.transform; o.speed = 0.5f; });
+		var child = Go("Cloud", layer.transform);
+		child.transform.localPosition = new Vector3(1, 2, 3);
+		Add<MapParalaxRelativeChild>(child, o => o.multi = 0.1f);
+		layer.SetActive(true);
+
+		path.transform.position = new Vector3(-40, 60, 7);
+		StandIn.Frame();
+		Assert.Equal(new Vector3(-10, 50, 5), layer.transform.position);
+		var o = layer.transform.position;
+		Assert.Equal(new Vector3(1 + o.x * 0.1f, 2 + o.y * 0.1f, 3), child.transform.localPosition);
+	}
 }
