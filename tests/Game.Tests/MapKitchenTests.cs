@@ -90,6 +90,7 @@ public class MapKitchenTests : StandInTest
 		StandIn.Scene("Kitchen", () => loaded.Add("Kitchen"));
 		var language = new LocalizerLanguage();
 		language.strings.Add(new LocalizerLanguage.LanguageKeyPair("KITCHEN EARNED", "EARNED"));
+		language.strings.Add(new LocalizerLanguage.LanguageKeyPair("REWARD UNDOS", "TIME COOKIES"));
 		StandIn.Asset("Localization/English", language);
 		Add<Game>(o);
 		Add<DataManager>(o, d =>
@@ -331,5 +332,81 @@ public class MapKitchenTests : StandInTest
 		Assert.Equal(new Vector3(-10, 50, 5), layer.transform.position);
 		var o = layer.transform.position;
 		Assert.Equal(new Vector3(1 + o.x * 0.1f, 2 + o.y * 0.1f, 3), child.transform.localPosition);
+	}
+
+	// ---- the Kitchen scene: a shelf of these dishes
+
+	KitchenFoodItem[] Kitchen(params DataFood.Type[] pShelf)
+	{
+		var o = Go("Kitchen");
+		o.SetActive(false);
+		Add<Kitchen>(o);
+		Dialogs<KitchenDialogs>(Go("Dialogs", o.transform), Dialog<KitchenDialog_Item>("ITEM"), Dialog<KitchenDialog_Lives_Claim>(DataReward.DIALOG_LIVES), Dialog<KitchenDialog_Undos_Claim>(DataReward.DIALOG_UNDOS));
+		Add<KitchenMain>(Go("Main", o.transform), m => m.lockedColor = LOCKED);
+		var r = pShelf.Select(t => Add<KitchenFoodItem>(Go(t.ToString(), o.transform), f => { f.type = t; f.gameObject.AddComponent<SpriteRenderer>(); })).ToArray();
+		o.SetActive(true);
+		StandIn.Frame();
+		return r;
+	}
+
+	static readonly Color LOCKED = new Color(0.5f, 0.5f, 0.5f, 1);
+	const DataFood.Type PIE = DataFood.Type.ProtonPie, CUPCAKE = DataFood.Type.CometCupcake, WAFFLES = DataFood.Type.WormholeWaffles;
+
+	[Fact]
+	public void Kitchen_ShelfShowsClaimedDishes_UnlocksNewlyFoundOnes_KeepsTheRestLocked()
+	{
+		Persist(0);
+		Player.food.AddRange(new[] { PIE, CUPCAKE });
+		Player.foodPrevious.Add(PIE);
+		var shelf = Kitchen(PIE, CUPCAKE, WAFFLES);
+		Assert.Equal(new[] { Color.white, LOCKED, LOCKED }, shelf.Select(o => o.GetComponent<SpriteRenderer>().color));
+		Assert.Equal(new[] { false, true, false }, shelf.Select(o => o.unlock));
+
+		StandIn.Run(1f);
+		Assert.Equal(new[] { Color.white, Color.white, LOCKED }, shelf.Select(o => o.GetComponent<SpriteRenderer>().color));
+		Assert.Equal(new[] { false, false, true }, shelf.Select(o => o.assetOff.activeSelf));
+		Assert.Equal(new[] { false, true, false }, shelf.Select(o => o.particlesNew.isPlaying && o.particlesUnlock.isPlaying));
+		Press(shelf[2].button);
+		Assert.Equal("MESSAGE", Active(GlobalReference.dialogs));
+		Press(shelf[1].button);
+		Assert.Equal("ITEM", Active(KitchenGlobal.dialogs));
+	}
+
+	[Fact]
+	public void Kitchen_DishCardClaimsItsRewardOnce_ThePopUpGrantsSavesAndClosesByKeyOrTap()
+	{
+		Persist(0);
+		Player.food.AddRange(new[] { PIE, CUPCAKE });
+		var shelf = Kitchen(PIE, CUPCAKE);
+		Press(shelf[1].button);
+		var card = (KitchenDialog_Item)KitchenGlobal.dialogs.active;
+		Assert.Equal("EARNED <size=+10>+3 TIME COOKIES!</size>", card.textClaimed.text);
+		Assert.True(card.buttonClaim.gameObject.activeSelf);
+
+		Press(card.buttonClaim);
+		var cookies = (KitchenDialog_Undos_Claim)KitchenGlobal.dialogs.active;
+		Assert.Equal("+3 TIME COOKIES!", cookies.textCount.text);
+		Assert.True(cookies.particlesBurst.isPlaying);
+		GlobalReference.data.Load();
+		Assert.Equal((3, 0), (Player.undos, Player.lives));
+		Assert.Contains(CUPCAKE, Player.foodPrevious);
+
+		Tap(SELECT);
+		Assert.Same(card, KitchenGlobal.dialogs.active);
+		Assert.False(card.buttonClaim.gameObject.activeSelf);
+		Assert.True(card.textClaimed.gameObject.activeSelf);
+		Tap(SELECT);
+		Assert.Same(card, KitchenGlobal.dialogs.active);
+		Assert.Equal(3, Player.undos);
+		Tap(KeyCode.Escape);
+
+		Press(shelf[0].button);
+		Press(((KitchenDialog_Item)KitchenGlobal.dialogs.active).buttonClaim);
+		var lives = (KitchenDialog_Lives_Claim)KitchenGlobal.dialogs.active;
+		Assert.Equal("+2", lives.textCount.text);
+		Press(lives.buttonHit);
+		Assert.Equal("ITEM", Active(KitchenGlobal.dialogs));
+		GlobalReference.data.Load();
+		Assert.Equal((3, 2), (Player.undos, Player.lives));
 	}
 }
