@@ -1,13 +1,13 @@
 /*
  * Notifications prompt: opening it records and saves that the player has seen it, the close button
- * closes it, and the notify button asks GlobalReference.notifications to register.
+ * or the cancel key closes it, and the notify button asks GlobalReference.notifications to register.
  */
 using CymeLio.Dialogs;
 using UnityEngine;
 
 namespace BrivoMex
 {
-	public class GlobalDialog_Notifications : Dialog
+	public class GlobalDialog_Notifications : GlobalDialogKeyInput
 	{
 		public InputColliderTouchButton buttonClose;
 		public InputColliderTouchButton buttonNotify;
@@ -34,6 +34,12 @@ namespace BrivoMex
 				GlobalReference.data.player.seenNotifications = true;
 				GlobalReference.data.Save();
 			}
+		}
+
+		protected override void Input_Key_Cancel()
+		{
+			base.Input_Key_Cancel();
+			Event_Button_Close(null);
 		}
 
 		protected override void Events_Set()

@@ -20,6 +20,12 @@ namespace BrivoMex
         private void Start()
         {
             Events_Set();
+
+            // Asks once for push notifications; the prompt records that it was seen.
+            if (!GlobalReference.data.player.seenNotifications)
+            {
+                GlobalReference.dialogs.Open(GlobalReference.DIALOGS_NOTIFY);
+            }
         }
 
         private void OnDestroy()

@@ -1,0 +1,7 @@
+namespace BrivoMex.Platforms
+{
+	public enum Platform
+	{
+		Steam
+	}
+}
