@@ -32,6 +32,7 @@ public class AnimatedParticleSystem : MonoBehaviour
 
     private void OnEnable()
     {
+        lastTime = Time.realtimeSinceStartup;
         particles.Play();
     }
 

@@ -155,7 +155,9 @@ public class InputColliderTouchForm : MonoBehaviour {
 	/// </summary>
 	/// <param name="pBinder">P binder.</param>
 	public void Binders_Remove (InputColliderTouchFormBinder pBinder) {
+		InputColliderTouchFormBinder oSelected = selectedIndex >= 0 ? binders[selectedIndex] : null;
 		binders.Remove(pBinder);
+		selectedIndex = binders.IndexOf(oSelected);
 		bindersColliders.Remove(pBinder.formCollider);
 		joystickHit = new RaycastHit2D[binders.Count];
 	}

@@ -23,10 +23,16 @@ public class InputColliderTouchFormBinderDragger : InputColliderTouchFormBinder 
 	InputColliderTouchDragger dragger;
 	Vector2 direction;
 	protected int index;
+	bool held;
 
 	protected virtual void Awake () {
 		dragger = GetComponent<InputColliderTouchDragger>();
 		axis.Normalize();
+	}
+
+	public override void Init (InputColliderTouchForm pForm) {
+		base.Init(pForm);
+		for (int i = 0; i < binders.Count; i++) { binders[i].Init(null); }
 	}
 
 	public override void Select (bool pSelected) {
@@ -52,11 +58,14 @@ public class InputColliderTouchFormBinderDragger : InputColliderTouchFormBinder 
 		//slider move
 		if (Mathf.Abs(dot) > axisThreshold) {
 			moved = true;
-			int next = index + (int)Mathf.Sign(dot);
-			next = Mathf.Clamp(next, 0, binders.Count - 1);
-			Binders_Select(next);
+			if (!held) {
+				int next = index + (int)Mathf.Sign(dot);
+				next = Mathf.Clamp(next, 0, binders.Count - 1);
+				Binders_Select(next);
+			}
 		}
 
+		held = moved;
 		return !moved;
 	}
 

@@ -45,7 +45,7 @@ public class InputColliderTouchFormBinderSlider : InputColliderTouchFormBinder {
 			moved = true;
 			// The change is dot × stick length × speed per second. Fully along the offset with
 			// speed 0.2, the ratio rises by 0.2 each second, about 0.0033 per frame at 60 fps.
-			slider.Set(slider.ratio + (dot * mag * speed) * Time.deltaTime);
+			slider.Set(Mathf.Clamp01(slider.ratio + (dot * mag * speed) * Time.deltaTime));
 		}
 
 		return !moved;

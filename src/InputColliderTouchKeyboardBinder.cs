@@ -94,7 +94,7 @@ public class InputColliderTouchKeyboardBinder : MonoBehaviour {
 
 			Event e = Event.current;
 
-			if (e != null && e.isKey) {
+			if (e != null && e.type == EventType.KeyDown) {
 				if (e.keyCode == KeyCode.Backspace || e.keyCode == KeyCode.Delete) {
 
 					// Both Backspace and Delete remove the last character; there is no cursor.

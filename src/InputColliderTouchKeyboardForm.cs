@@ -1,6 +1,6 @@
 /*
  * Coordinates a group of text fields. Start hides the blocker and cover, finds a camera up the
- * hierarchy or falls back to Camera.current, then initializes each field so it registers its
+ * hierarchy or falls back to Camera.main, then initializes each field so it registers its
  * collider with that camera. The form keeps at most one current field: tapping a field opens it
  * and closes the previous one. Field states are mirrored onto the blocker and cover.
  */
@@ -57,7 +57,7 @@ public class InputColliderTouchKeyboardForm : MonoBehaviour {
 		//find camera
 		if (localCamera == null && !dontFindCamera) {
 			localCamera = UnityHelper.FindCameraUpTree(gameObject);
-			localCamera = localCamera == null ? Camera.current : localCamera;
+			localCamera = localCamera == null ? Camera.main : localCamera;
 		}
 
 		//init fields

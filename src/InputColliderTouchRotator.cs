@@ -35,7 +35,7 @@ public class InputColliderTouchRotator : MonoBehaviour
         if (localCamera == null)
         {
             localCamera = UnityHelper.FindCameraUpTree(gameObject);
-            localCamera = localCamera == null ? Camera.current : localCamera;
+            localCamera = localCamera == null ? Camera.main : localCamera;
         }
         angle = anglePrevious = _transform.localEulerAngles.z;
         // init input
@@ -84,7 +84,7 @@ public class InputColliderTouchRotator : MonoBehaviour
 
                 // dispatch dragging callback
                 if (__dragging != null)
-                    __dragging(angle, angle - anglePrevious);
+                    __dragging(angle, Mathf.DeltaAngle(anglePrevious, angle));
             }
 
         }
@@ -110,7 +110,7 @@ public class InputColliderTouchRotator : MonoBehaviour
         _transform.localEulerAngles = _eular;
         if (pSoft == false && __dragging != null)
         {
-            __dragging(angle, angle - anglePrevious);
+            __dragging(angle, Mathf.DeltaAngle(anglePrevious, angle));
         }
     }
     public Boolean Snap()

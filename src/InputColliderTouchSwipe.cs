@@ -32,7 +32,7 @@ public class InputColliderTouchSwipe : MonoBehaviour
         if (camera == null && dontFindCamera == false)
         {
             camera = UnityHelper.FindCameraUpTree(gameObject);
-            camera = camera == null ? Camera.current : camera;
+            camera = camera == null ? Camera.main : camera;
         }
         screenMulti = 1f / Screen.height;
         // cache collider2D for faster detecting
@@ -85,7 +85,7 @@ public class InputColliderTouchSwipe : MonoBehaviour
             if (collided == false)
             {
                 // chop 1 swipe into multi cheks. check it needs
-                int onSwipeCheckCount = Mathf.CeilToInt(sqrDistancePassed / maxStepDistance);
+                int onSwipeCheckCount = Mathf.CeilToInt(touchDelta.magnitude / maxStepDistance);
                 if (onSwipeCheckCount <= 1)
                 {
                     collided = InputManager.Collider_In(camera, screenPosition, colliderHit, colliderHit2D);
@@ -94,7 +94,7 @@ public class InputColliderTouchSwipe : MonoBehaviour
                 {
                     Vector3 touchStep = touchDelta / onSwipeCheckCount;
                     for (int i = 0; i < onSwipeCheckCount && collided == false; i++)
-                        collided = InputManager.Collider_In(camera, (touchPositionPrevious + touchStep * i) / screenMulti, colliderHit, colliderHit2D);
+                        collided = InputManager.Collider_In(camera, (touchPositionPrevious + touchStep * (i + 1)) / screenMulti, colliderHit, colliderHit2D);
                 }
             }
 
