@@ -63,10 +63,11 @@ public class SolsaVoQualityResourceLoader : MonoBehaviour
         {
             if(resources[i].quality.index == CymeLio.QualityManager.instance.qualitySetting)
             {
-                GameObject _object = Instantiate(Resources.Load(resources[i].resourcePath) as GameObject);
+                GameObject _object = Resources.Load(resources[i].resourcePath) as GameObject;
 
                 if(_object != null)
                 {
+                    _object = Instantiate(_object);
                     _object.transform.parent = container;
                     _object.transform.localPosition = Vector3.zero;
                     _object.transform.localRotation = Quaternion.identity;

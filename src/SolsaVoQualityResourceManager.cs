@@ -19,7 +19,7 @@ public class SolsaVoQualityResourceManager : MonoBehaviour
 
     void Awake()
     {
-        if(CymeLio.Global.instance != null)
+        if(CymeLio.QualityManager.instance != null)
         {
             Load();
             Events_Set();

@@ -49,9 +49,11 @@ public class SolsaVoQualityTextureManager : MonoBehaviour
             {
                 for(int i = 0; i < slots.Length; i++)
                 {
+                    string slot = slots[i].slot;
                     eventGet.Call(new EventReturn(new string[] { slots[i].textureName, textureCollection }, pOutput =>
                     {
                         textures.Add(pOutput as Texture2D);
+                        material.SetTexture(slot, pOutput as Texture2D);
                     }));
                 }
 

@@ -12,6 +12,9 @@ namespace BrivoMex
 {
 	public class GlobalDialogKeyInput : Dialog
 	{
+		// The keys listened to, so a rebinding meanwhile does not leave their listeners behind.
+		private KeyCode keyCancel;
+		private KeyCode keySelect;
 
 		protected virtual void Input_Key_Select() { }
 		protected virtual void Input_Key_Cancel() { }
@@ -21,18 +24,18 @@ namespace BrivoMex
 			base.Events_Set();
 
 			DataPlayerInput input = GlobalReference.data.player.input;
+			keyCancel = input.keyCancel.key;
+			keySelect = input.keySelect.key;
 
-			InputManager.Keys_AddListeners(input.keyCancel.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
-			InputManager.Keys_AddListeners(input.keySelect.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
+			InputManager.Keys_AddListeners(keyCancel, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
+			InputManager.Keys_AddListeners(keySelect, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
 		}
 		protected override void Events_Clear()
 		{
 			// Listeners are removed before base.Events_Clear, the reverse of the order in
 			// Events_Set.
-			DataPlayerInput input = GlobalReference.data.player.input;
-
-			InputManager.Keys_RemoveListeners(input.keyCancel.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
-			InputManager.Keys_RemoveListeners(input.keySelect.key, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
+			InputManager.Keys_RemoveListeners(keyCancel, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Cancel_Released);
+			InputManager.Keys_RemoveListeners(keySelect, GlobalReference.INPUT_KEY_DIALOGS, null, Event_Key_Select_Released);
 
 			base.Events_Clear();
 		}

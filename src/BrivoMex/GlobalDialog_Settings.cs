@@ -117,7 +117,7 @@ namespace BrivoMex
 			sliderFX.__dragging += Event_Slider_FX_Dragging;
 
 			sliderMusic.__pressed += Event_Slider_Music_Pressed;
-			sliderFX.__pressed += Event_Slider_Music_Pressed;
+			sliderFX.__pressed += Event_Slider_FX_Pressed;
 		}
 		protected override void Events_Clear()
 		{
@@ -135,7 +135,7 @@ namespace BrivoMex
 			sliderFX.__dragging -= Event_Slider_FX_Dragging;
 
 			sliderMusic.__pressed -= Event_Slider_Music_Pressed;
-			sliderFX.__pressed -= Event_Slider_Music_Pressed;
+			sliderFX.__pressed -= Event_Slider_FX_Pressed;
 		}
 		/// <summary>
 		/// pButton is not read, which is why the cancel path can pass null.

@@ -165,12 +165,12 @@ namespace BrivoMex
 					oConfirm.Close();
 				}, true);
 
-				// Accepting stores Screen.currentResolution and the full-screen flag in player
+				// Accepting stores the chosen resolution and the full-screen flag in player
 				// data and removes the timer. Declining removes the timer first, so the timed
 				// revert does not also run, then restores the old size.
 				oConfirm.Set("Is everything cool?", "Do you want to keep this resolution? This dialog will automatically revert if no action is taken in 10 seconds.", () =>
 				{
-					GlobalReference.data.player.videoResolution = Screen.currentResolution;
+					GlobalReference.data.player.videoResolution = pResolution;
 					GlobalReference.data.player.videoFullScreen = Screen.fullScreen;
 					Global.instance.Wait_Remove(oResolutionConfirm);
 				}, () =>

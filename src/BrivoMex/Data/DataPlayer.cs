@@ -3,7 +3,8 @@
  * collected dishes, seen tutorials, volumes, video settings and key bindings. DataManager writes
  * the whole object as JSON, so its public serializable fields are what gets saved. Level lookups
  * go through GlobalReference.data.levels. The list overload of Food_Set also reports new dishes to
- * GlobalReference.platforms. Only Event_Launch writes to storage; everything else changes memory.
+ * GlobalReference.platforms. Only Event_Launch and the two resets write to storage; everything else
+ * changes memory.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -108,21 +109,22 @@ namespace BrivoMex.Data
 		}
 
 		/// <summary>
-		/// Resets in memory only, then loads the Splash scene through GlobalReference.game; nothing
-		/// is saved here.
+		/// Resets and saves, then loads the Splash scene through GlobalReference.game.
 		/// </summary>
 		public void Reset()
 		{
 			this.SetDefaults();
+			GlobalReference.data.Save();
 			GlobalReference.game.Load("Splash");
 		}
 
 		/// <summary>
-		/// Clears all tutorial records in memory, then loads the Splash scene.
+		/// Clears all tutorial records and saves, then loads the Splash scene.
 		/// </summary>
 		public void ResetTutorials()
 		{
 			this.Tutorials_Reset();
+			GlobalReference.data.Save();
 			GlobalReference.game.Load("Splash");
 		}
 
