@@ -43,6 +43,9 @@ public class MapKitchenTests : StandInTest
 		return r;
 	}
 
+	// A clip that sends pEvent at its end.
+	static AnimationClip Clip(float pLength, string pEvent) => new AnimationClip { length = pLength, events = new[] { new AnimationEvent { time = pLength, functionName = pEvent } } };
+
 	static GameObject[] Kids(Transform pParent, int pCount) => Enumerable.Range(0, pCount).Select(i => Go("kid" + i, pParent)).ToArray();
 
 	// A dialog prefab (kept under the inactive template root) with no open or close animation.
@@ -156,8 +159,7 @@ public class MapKitchenTests : StandInTest
 			var form = button.AddComponent<InputColliderTouchFormBinderDraggerButton>();
 			form.formCollider = button.AddComponent<BoxCollider2D>();
 			button.AddComponent<TweenerMultiScaleStagger>();
-			var clip = new AnimationClip { length = 0.5f, events = new[] { new AnimationEvent { time = 0.5f, functionName = "Event_Animation_Ready" } } };
-			button.AddComponent<Animation>().AddClip(clip, "Map Locked To Ready");
+			button.AddComponent<Animation>().AddClip(Clip(0.5f, "Event_Animation_Ready"), "Map Locked To Ready");
 			Add<MapButton>(button, b => { b.formButton = form; b.states = Kids(button.transform, 3); b.stars = Kids(button.transform, 3); });
 			foreach (var i in button.GetComponent<MapButton>().stars) i.SetActive(false);
 			map = Add<MapUI>(Go("UI", o.transform), u =>
@@ -408,5 +410,90 @@ public class MapKitchenTests : StandInTest
 		Assert.Equal("ITEM", Active(KitchenGlobal.dialogs));
 		GlobalReference.data.Load();
 		Assert.Equal((3, 2), (Player.undos, Player.lives));
+	}
+
+	// ---- tutorials in a Play scene (Level.cs): a floor, a jelly, the dialogs' blocker; prefabs open and close by clips
+
+	Level play;
+	TutorialManager Tutorials => play.root.GetComponentInChildren<TutorialManager>(true);
+
+	Level Play()
+	{
+		play = new Level();
+		play.Blocks(-3, 0, 0, 3, 0, 0);
+		play.Jelly(Jelly.Type.Brute, 0, 1, 0);
+		play.Part<DialogBlocker>(play.root.GetComponentInChildren<PlayDialogs>(true).gameObject, "Blocker");
+		return play;
+	}
+
+	// A tutorial prefab; prompts do not block, so the player can act.
+	TutorialDialogSource Tutorial<T>(string pUid, Action<T> pSet = null) where T : Tutorial
+	{
+		var r = Add<T>(play.Go(pUid, play.prefabs.transform), o =>
+		{
+			var a = o.gameObject.AddComponent<Animation>();
+			a.AddClip(Clip(0.2f, "Event_Opened"), "In");
+			a.AddClip(Clip(0.2f, "Event_Closed"), "Out");
+			o.blocker = false;
+			pSet?.Invoke(o);
+		});
+		(typeof(T).GetField("hand")?.GetValue(r) as GameObject)?.AddComponent<Animation>();
+		return new TutorialDialogSource { uid = pUid, source = r, references = new List<TutorialDialogRefernce>() };
+	}
+
+	static Tutorial Open => PlayGlobal.dialogs.active as Tutorial;
+
+	static PlayUISpeech[] Bubbles => PlayGlobal.ui.GetComponentsInChildren<PlayUISpeech>();
+
+	static Tutorial_Speech.Tutorial_Speech_Bubble Bubble(string pText, float pDelay = 0, string pFocus = null) =>
+		new Tutorial_Speech.Tutorial_Speech_Bubble { text = pText, format = true, delayStart = pDelay, focusReference = pFocus };
+
+	// The level opens this conversation at its start; its uid is "HELLO".
+	void Speech(params Tutorial_Speech.Tutorial_Speech_Bubble[] pBubbles)
+	{
+		Play();
+		Tutorials.levelStart = Tutorial<Tutorial_Speech>("HELLO", o =>
+		{
+			o.blocker = true;
+			o.conversation.AddRange(pBubbles);
+		});
+		Tutorials.levelStart.references.Add(new TutorialDialogRefernce { name = "Door", asset = play.Go("Door") });
+		play.Load();
+		StandIn.Run(0.7f);
+	}
+
+	[Fact]
+	public void Tutorials_SpeechBubblesAdvanceByKeyOrTapThenClose()
+	{
+		Speech(Bubble("hello"), Bubble("look", 0.5f, "Door"));
+		var jelly = PlayGlobal.camera.target;
+		Assert.Equal(new[] { "HELLO" }, Bubbles.Select(o => o.text.text));
+		Tap(SELECT);
+		Tap(SELECT);
+		StandIn.Run(0.4f);
+		Assert.Single(Bubbles);
+		StandIn.Run(0.2f);
+		Assert.Equal("LOOK", Bubbles.Last().text.text);
+		Assert.Equal("Door", PlayGlobal.camera.target.name);
+
+		StandIn.Run(0.3f);
+		StandIn.Mouse(new Vector3(600, 300), true);
+		StandIn.Frame();
+		StandIn.Mouse(new Vector3(600, 300), false);
+		StandIn.Run(0.3f);
+		Assert.Null(Open);
+		Assert.Same(jelly, PlayGlobal.camera.target);
+		Assert.True(Player.Tutorials_Contains("TEST", "HELLO"));
+	}
+
+	[Fact]
+	public void Tutorials_SpeechClosedWhileABubbleWaitsLeavesNoBubbleBehind()
+	{
+		Speech(Bubble("hello"), Bubble("look", 0.5f));
+		Tap(SELECT);
+		EventManager.Call("DIALOGS_CLOSE");
+		StandIn.Run(1f);
+		Assert.Null(Open);
+		Assert.Equal(new[] { "HELLO" }, Bubbles.Select(o => o.text.text));
 	}
 }
