@@ -496,4 +496,33 @@ public class MapKitchenTests : StandInTest
 		Assert.Null(Open);
 		Assert.Equal(new[] { "HELLO" }, Bubbles.Select(o => o.text.text));
 	}
+
+	[Fact]
+	public void Tutorials_ViewWalkthroughGoesFromViewToSwipeToZoomToPlayThenCloses()
+	{
+		Play();
+		var view = Tutorial<Tutorial_View>("VIEW", o => o.pages = Kids(o.transform, 3));
+		play.Load();
+		Tutorials.Open(view);
+		StandIn.Run(0.3f);
+		var pages = ((Tutorial_View)Open).pages;
+		Func<int> page = () => Array.FindIndex(pages, o => o.activeSelf);
+		Assert.Equal(0, page());
+
+		Press(play.ui.buttonView);
+		StandIn.Run(0.6f);
+		Assert.Equal(1, page());
+		StandIn.Mouse(new Vector3(600, 300), true);
+		StandIn.Frame();
+		StandIn.Mouse(new Vector3(500, 300), false);
+		StandIn.Run(0.6f);
+		Assert.Equal(2, page());
+		Input.StandIn_Axis("Mouse ScrollWheel", 0.1f);
+		StandIn.Run(0.6f);
+		Assert.Equal(0, page());
+		Press(play.ui.buttonPlay);
+		StandIn.Run(0.3f);
+		Assert.Null(Open);
+		Assert.True(Player.Tutorials_Contains("TEST", "VIEW"));
+	}
 }
