@@ -176,7 +176,8 @@ public class Jelly : Base3D {
 
 		// fetch data once the globals are initialized
 		if(GlobalReference.initialized) {
-			this.data = GlobalReference.data.jellies.FromType(this.type);
+			// a copy of its own: Brute and Brawn toggle canPush and canLift on it
+			this.data = JsonUtility.FromJson<DataJelly>(JsonUtility.ToJson(GlobalReference.data.jellies.FromType(this.type)));
 		}
 
 		grid                        = GetComponent<GridObject>();
@@ -219,8 +220,6 @@ public class Jelly : Base3D {
 		Special_Update();
 
 		Passenger_Update();
-
-		corners.Process();
 	}
 
 
@@ -229,6 +228,7 @@ public class Jelly : Base3D {
 		if(PlayGlobal.level.state == PlayLevel.State.Play) {
 			lookAtRotation = Quaternion.Lerp(lookAtRotation, lookAtRotationTarget, 0.2f);
 			brainTransform.rotation                     = lookAtRotation;
+			corners.FixedUpdate();
 		}
 
 		Fall_Update();
@@ -682,7 +682,7 @@ public class Jelly : Base3D {
 				Fall_Stop();
 			}
 			// keep falling up to fall limit
-			else if(Mathf.Abs(position[o.downIndex]) > FALL_LIMIT) {
+			else if(Mathf.Abs(position[o.downIndex] - fallfrom[o.downIndex]) > FALL_LIMIT) {
 				Die();
 			}
 

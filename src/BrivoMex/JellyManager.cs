@@ -137,9 +137,9 @@ namespace BrivoMex
 			
 			for(i = 0; i < count; i++)
 			{
-				ray.direction = stack[i].position - ray.origin;
-				t = ray.direction.magnitude;
-				ray.direction.Normalize();
+				Vector3 v = stack[i].position - ray.origin;
+				t = v.magnitude;
+				ray.direction = v;
 				
 				if(t <= pMaxDistance && Vector3.Dot(ray.direction, pViewDirection) >= pViewDot)
 				{

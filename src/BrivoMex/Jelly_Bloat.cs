@@ -48,7 +48,7 @@ namespace BrivoMex
 
 		public override void Move(int pAxis, int pDir)
         {
-			if(!bloated)
+			if(!bloated && !bloating)
             {
 				base.Move(pAxis, pDir);
 			}

@@ -47,7 +47,6 @@ namespace BrivoMex
 
         public override void Special()
 		{
-			base.Special();
 			if (specialAlwaysOn)
 			{
 				eventSpecial.Call(this);
@@ -85,6 +84,7 @@ namespace BrivoMex
 					liftTo = test;
 					liftRotationFrom = transform.rotation;
 					liftObject = snap.GetComponent<Interactable>();
+					PlayGlobal.history.Capture();
 					corners.Stop();
 					liftTime = 0;
 					lifting = true;
@@ -143,7 +143,7 @@ namespace BrivoMex
 
 		public void Event_Lift_Complete()
 		{
-			Fall_CheckIfCan();
+			if (Fall_CheckIfCan()) Fall();
 		}
 
 		public void History_Get(ref HistoryItem_JellyBrawn oItem)

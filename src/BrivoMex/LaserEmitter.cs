@@ -116,9 +116,9 @@ namespace BrivoMex
 					
 					if(t)
 					{
-						_ray.direction = t.transform.position - _ray.origin;
-						d = _ray.direction.magnitude;
-						_ray.direction.Normalize();
+						v = t.transform.position - _ray.origin;
+						d = v.magnitude;
+						_ray.direction = v;
 						Cast_CheckChange(ref c, f, _ray, d);
 						if(t != trigger) { c = true; break; }
 						break;

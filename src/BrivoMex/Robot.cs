@@ -124,7 +124,7 @@ namespace BrivoMex
 
         void Laser(Transform pTarget, State pState)
         {
-            laserPreviousState = pState;
+            if (pState != State.Lasering && pState != State.Cooling) laserPreviousState = pState;
             laserTarget = pTarget;
             state = State.Lasering;
             laserTime = 0;
