@@ -1,0 +1,283 @@
+using BrivoMex;
+using UnityEngine;
+using Xunit;
+using static BrivoMex.Jelly;
+
+// The gameplay rules on small levels, driven as the game drives them: move keys through PlayGame, swipes and taps on
+// jellies, specials, the slow tick of PlayGame, frames of the stand-in. Cells: x right, y up, z forward.
+public class GameplayTests : StandInTest
+{
+	static readonly Vector3 LEFT = Vector3.left, RIGHT = Vector3.right;
+
+	// A level with a floor of blocks at y = 0 from x0 to x1 (z = 0).
+	static Level Floor(int x0 = -3, int x1 = 3)
+	{
+		var r = new Level();
+		r.Blocks(x0, 0, 0, x1, 0, 0);
+		return r;
+	}
+
+	static Vector3 V(float x, float y, float z) => new Vector3(x, y, z);
+
+	// A swipe on the jelly (as a held move key gives it), then time for the move and what follows.
+	static void Swipe(Jelly j, Vector3 d, float t = 0.5f)
+	{
+		j.Event_Touch_Swipe(d);
+		StandIn.Run(t);
+	}
+
+	[Fact]
+	public void MoveKeysWalkTheSelectedJellyOneCellAndCountTheMove()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		Tap(KeyCode.LeftArrow);
+		StandIn.Run(0.5f);
+		Assert.Equal(V(-1, 1, 0), j.transform.position);
+		Tap(KeyCode.D);
+		StandIn.Run(0.5f);
+		Assert.Equal(V(0, 1, 0), j.transform.position);
+		Assert.Equal(2, l.level.statistics.moves);
+	}
+
+	[Fact]
+	public void AJellyClimbsOneStepButNotTwoNorUnderALowCeiling()
+	{
+		var l = Floor();
+		l.Blocks(1, 1, 0, 2, 1, 0);
+		l.Blocks(-1, 1, 0, -1, 2, 0);
+		l.Block<Block>(2, 2, 0);
+		l.Block<Block>(1, 3, 0);
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		Swipe(j, LEFT);
+		Assert.Equal(V(0, 1, 0), j.position);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 2, 0), j.position);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 2, 0), j.position);
+	}
+
+	[Fact]
+	public void AJellyWillNotWalkIntoTheVoidButWalksOffALedge()
+	{
+		var l = Floor(-1, 1);
+		l.Blocks(2, -3, 0, 2, -3, 0);
+		var j = l.Jelly(Type.Brute, 1, 1, 0);
+		var k = l.Jelly(Type.Bloat, -1, 1, 0);
+		l.Load();
+		Swipe(k, LEFT);
+		Assert.Equal(V(-1, 1, 0), k.position);
+		Swipe(j, RIGHT, 2);
+		Assert.Equal(V(2, -2, 0), j.position);
+		Assert.False(j.falling || j.dead);
+	}
+
+	[Fact]
+	public void BruteTogglesPushAndPushesACrateOnlyOntoGroundElseClimbsIt()
+	{
+		var l = Floor(-3, 2);
+		var j = l.Jelly(Type.Brute, -2, 1, 0);
+		var c = l.Crate(-1, 1, 0);
+		var d = l.Crate(2, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		Swipe(j, RIGHT);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(0, 1, 0), j.position);
+		Assert.Equal(V(1, 1, 0), c.position);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 2, 0), j.position);
+		Assert.Equal(V(1, 1, 0), c.position);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(2, 2, 0), j.position);
+		Assert.Equal(V(2, 1, 0), d.position);
+	}
+
+	[Fact]
+	public void AJellyFallsLandsAndWobblesFromAnyHeight()
+	{
+		var l = new Level();
+		l.Blocks(0, 40, 0, 1, 40, 0);
+		l.Blocks(2, 37, 0, 2, 37, 0);
+		var j = l.Jelly(Type.Brute, 1, 41, 0);
+		l.Load();
+		Swipe(j, RIGHT, 2);
+		Assert.Equal(V(2, 38, 0), j.position);
+		Assert.False(j.dead || j.falling);
+		Assert.True(j.corners.active);
+	}
+
+	[Fact]
+	public void GravityTurnedToTheVoidDropsAJellyToItsDeathAndTheLevelFails()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		l.level.Orientation_Flip_Manual(1);
+		Assert.Equal(Vector3.right, l.level.orientation.down);
+		Assert.True(j.falling);
+		StandIn.Run(1.5f);
+		Assert.False(j.dead);
+		StandIn.Run(0.5f);
+		Assert.True(j.dead);
+		Assert.False(j.gameObject.activeSelf);
+		l.level.Save();
+		Assert.False(j.dead);
+		Assert.Equal(V(0, 1, 0), j.position);
+		Assert.Equal(Vector3.down, l.level.orientation.down);
+	}
+
+	[Fact]
+	public void TheSelectionSwitchesByTapKeyAndPortrait()
+	{
+		var l = Floor();
+		var a = l.Jelly(Type.Brute, -2, 1, 0);
+		var b = l.Jelly(Type.Bloat, 0, 1, 0);
+		var c = l.Jelly(Type.Brain, 2, 1, 0);
+		l.Load();
+		Assert.Same(a, l.jellies.jelly);
+		var p = l.camera.GetComponent<Camera>().WorldToScreenPoint(c.position);
+		StandIn.Mouse(p, true);
+		StandIn.Frame();
+		StandIn.Mouse(p, false);
+		StandIn.Frame();
+		Assert.Same(c, l.jellies.jelly);
+		Tap(KeyCode.Tab);
+		Assert.Same(a, l.jellies.jelly);
+		System.Array.Find(Object.FindObjectsOfType<PlayUIJelly>(), o => o.jelly == b).Input_Released();
+		Assert.Same(b, l.jellies.jelly);
+		Assert.Same(b.transform, l.camera.target);
+	}
+
+	// A press and release of the mouse on the screen point of a world position.
+	static void Click(Level l, Vector3 pWorld)
+	{
+		var p = l.camera.GetComponent<Camera>().WorldToScreenPoint(pWorld);
+		StandIn.Mouse(p, true);
+		StandIn.Frame();
+		StandIn.Mouse(p, false);
+		StandIn.Frame();
+	}
+
+	[Fact]
+	public void BiancaSticksToABlockStaysThroughAFlipAndFallsWhenLetGo()
+	{
+		var l = Floor();
+		var j = (Jelly_Bianca)l.Jelly(Type.Bianca, 0, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		Assert.True(j.sticking && j.grid.ground);
+		Swipe(j, RIGHT);
+		l.level.Orientation_Flip_Manual(1);
+		StandIn.Run(0.5f);
+		Assert.Equal(V(0, 1, 0), j.position);
+		Tap(KeyCode.Return);
+		StandIn.Run(0.5f);
+		Assert.True(j.falling);
+		Assert.True(j.position.x > 0.5f);
+	}
+
+	[Fact]
+	public void BloatGrowsACellLiftingWhatIsOnTopAndCannotWalkWhileBloating()
+	{
+		var l = Floor();
+		var j = (Jelly_Bloat)l.Jelly(Type.Bloat, 0, 1, 0);
+		var c = l.Crate(0, 2, 0);
+		l.Load();
+		j.Special();
+		Swipe(j, RIGHT, 0.1f);
+		Assert.False(j.moving);
+		StandIn.Run(0.5f);
+		Assert.True(j.bloated);
+		Assert.Equal(V(0, 3, 0), c.position);
+		Assert.Same(j.grid, l.level.grid.At(0, 2, 0));
+		Swipe(j, RIGHT);
+		Assert.Equal(V(0, 1, 0), j.position);
+		j.Special();
+		StandIn.Run(1);
+		Assert.False(j.bloated);
+		Assert.Equal(V(0, 2, 0), c.position);
+	}
+
+	[Fact]
+	public void BrainLightsANearbyComputerWhoseTapRunsItsActions()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brain, 0, 1, 0);
+		var computer = l.Block<BlockComputer>(2, 1, 0);
+		var door = l.Block<BlockHideable>(-2, 1, 0);
+		computer.data.actions = new TriggerAction[] { door.gameObject.AddComponent<TriggerAction_ToggleHideable>() };
+		l.Load();
+		Assert.False(computer.activityLights.isPlaying);
+		Swipe(j, RIGHT);
+		Assert.True(computer.activityLights.isPlaying);
+		Click(l, computer.transform.position);
+		StandIn.Run(1.5f);
+		Assert.Equal(BlockHideable.State.Closed, door.state);
+		Tap(KeyCode.Return);
+		StandIn.Run(1.5f);
+		Assert.Equal(BlockHideable.State.Open, door.state);
+		Swipe(j, LEFT);
+		Assert.False(computer.activityLights.isPlaying);
+	}
+
+	[Fact]
+	public void BrawnTogglesLiftOnceAndSwapsPlacesWithAGroundedCrate()
+	{
+		var l = Floor();
+		var j = (Jelly_Brawn)l.Jelly(Type.Brawn, 0, 1, 0);
+		var c = l.Crate(1, 1, 0);
+		var specials = 0;
+		l.Load();
+		EventManager.AddListener("JELLY_SPECIAL", o => specials++);
+		var snapshots = PlayGlobal.history.snapshots.Count;
+		Tap(KeyCode.Return);
+		Assert.Equal((1, snapshots + 1), (specials, PlayGlobal.history.snapshots.Count));
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 1, 0), j.position);
+		Assert.Equal(V(1, 2, 0), c.position);
+		l.level.Undo();
+		Assert.Equal(V(0, 1, 0), j.position);
+		Assert.Equal(V(1, 1, 0), c.position);
+	}
+
+	[Fact]
+	public void BrawnFallsAsSoonAsItsLiftEndsOverAVanishedSupport()
+	{
+		var l = new Level();
+		l.Blocks(0, 0, 0, 0, 0, 0);
+		l.Blocks(1, -1, 0, 1, -1, 1);
+		var k = l.Jelly(Type.Brute, 1, 0, 0);
+		var j = (Jelly_Brawn)l.Jelly(Type.Brawn, 0, 1, 0);
+		l.Crate(1, 1, 0);
+		l.Load();
+		j.Special();
+		j.Event_Touch_Swipe(RIGHT);
+		k.Event_Touch_Swipe(Vector3.up);
+		Assert.True(j.lifting && k.moving);
+		StandIn.Frame(0.3f);
+		Assert.Equal(V(1, 0, 1), k.position);
+		Assert.False(j.lifting);
+		Assert.True(j.falling);
+	}
+
+	[Fact]
+	public void BubblesFloatsUpToTheCeilingAndFallsBackWhenToggledOff()
+	{
+		var l = Floor();
+		l.Blocks(0, 4, 0, 0, 4, 0);
+		var j = (Jelly_Bubbles)l.Jelly(Type.Bubbles, 0, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		StandIn.Run(6);
+		Assert.True(j.floating && j.grid.ground);
+		Assert.Equal(3, j.position.y, 1);
+		Swipe(j, RIGHT);
+		Assert.Equal(0, j.position.x);
+		Tap(KeyCode.Return);
+		StandIn.Run(1.5f);
+		Assert.Equal(V(0, 1, 0), j.position);
+	}
+}
