@@ -280,4 +280,65 @@ public class GameplayTests : StandInTest
 		StandIn.Run(1.5f);
 		Assert.Equal(V(0, 1, 0), j.position);
 	}
+
+	[Fact]
+	public void AButtonSquashesItsJellyThenRunsItsEnterAndExitActions()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		var b = l.Trigger<TriggerButton>(1, 1, 0);
+		var door = l.Block<BlockHideable>(-3, 1, 0);
+		b.data.actionsEnter = b.data.actionsExit = new TriggerAction[] { door.gameObject.AddComponent<TriggerAction_ToggleHideable>() };
+		l.Load();
+		Swipe(j, RIGHT);
+		Assert.True(b.on);
+		Swipe(j, RIGHT, 1.5f);
+		Assert.Equal(V(1, 1, 0), j.position);
+		var squash = j.transform.localScale;
+		Assert.Equal(0.7f, Mathf.Min(squash.x, squash.y), 3);
+		Assert.Equal(BlockHideable.State.Closed, door.state);
+		Assert.False(door.grid.active);
+		Swipe(j, RIGHT, 2);
+		Assert.False(b.on);
+		Assert.Equal(Vector3.one, j.transform.localScale);
+		Assert.Equal(BlockHideable.State.Open, door.state);
+	}
+
+	// Swipes on the jelly one after another.
+	static void Swipes(Jelly j, params Vector3[] d)
+	{
+		foreach (var o in d) Swipe(j, o);
+	}
+
+	// What the newest speech bubble says.
+	static string Speech() => System.Array.FindLast(Object.FindObjectsOfType<PlayUISpeech>(), o => true)?.text.text;
+
+	[Fact]
+	public void TheExitTakesJelliesHomeButRefusesTheLastWithoutAStarOrWithATreasureOut()
+	{
+		Vector3 up = Vector3.up, down = Vector3.down;
+		var l = new Level();
+		l.Blocks(0, 0, 0, 3, 0, 1);
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, 3, 1, 1);
+		j.specialAlwaysOn = true;
+		var k = l.Jelly(Type.Bloat, 2, 1, 0);
+		l.Trigger<TriggerExit>(3, 1, 0);
+		l.Trigger<TriggerCollect>(2, 1, 1);
+		var t = l.Crate(1, 1, 0, true).GetComponent<Treasure>();
+		l.Load();
+		Swipe(k, RIGHT);
+		Assert.True(k.home && !k.gameObject.activeSelf);
+		Assert.Same(j, l.jellies.jelly);
+		Swipe(j, down);
+		Assert.Equal((false, "PLAY EXIT NOT ENOUGH"), (j.home, Speech()));
+		Swipes(j, up, LEFT, RIGHT, down);
+		Assert.Equal(3, l.level.stars);
+		Assert.Equal((false, "PLAY EXIT TREASURE"), (j.home, Speech()));
+		Swipes(j, up, LEFT, LEFT, LEFT, down, RIGHT, RIGHT);
+		Assert.True(t.home && !t.gameObject.activeSelf);
+		Swipe(j, RIGHT);
+		Assert.True(j.home);
+		Assert.Equal(PlayLevel.State.Completed, l.level.state);
+		Assert.Equal(3, l.data.player.Progression_GetTotalStars());
+	}
 }
