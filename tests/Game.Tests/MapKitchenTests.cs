@@ -426,7 +426,7 @@ public class MapKitchenTests : StandInTest
 		return play;
 	}
 
-	// A tutorial prefab; prompts do not block, so the player can act.
+	// A tutorial prefab; prompts neither block nor forbid, so the player can act.
 	TutorialDialogSource Tutorial<T>(string pUid, Action<T> pSet = null) where T : Tutorial
 	{
 		var r = Add<T>(play.Go(pUid, play.prefabs.transform), o =>
@@ -435,6 +435,7 @@ public class MapKitchenTests : StandInTest
 			a.AddClip(Clip(0.2f, "Event_Opened"), "In");
 			a.AddClip(Clip(0.2f, "Event_Closed"), "Out");
 			o.blocker = false;
+			o.inputs = new TutorialInput { tap = true, doubleTap = true, swipe = true, rotate = true };
 			pSet?.Invoke(o);
 		});
 		(typeof(T).GetField("hand")?.GetValue(r) as GameObject)?.AddComponent<Animation>();
@@ -524,5 +525,66 @@ public class MapKitchenTests : StandInTest
 		StandIn.Run(0.3f);
 		Assert.Null(Open);
 		Assert.True(Player.Tutorials_Contains("TEST", "VIEW"));
+	}
+
+	static void Key(KeyCode pKey, float pTime = 0.6f)
+	{
+		Tap(pKey);
+		StandIn.Run(pTime);
+	}
+
+	// A turn of the world by the keys: hold the rotate key, a quarter turn, let go.
+	static void Turn()
+	{
+		StandIn.Key(KeyCode.Space, true);
+		StandIn.Run(0.1f);
+		Key(KeyCode.LeftArrow, 1);
+		StandIn.Key(KeyCode.Space, false);
+		StandIn.Run(1);
+	}
+
+	[Fact]
+	public void Tutorials_EachPromptClosesOnTheActionItAsksFor()
+	{
+		Play();
+		play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
+		play.Block<BlockComputer>(-3, 1, 0).name = "Computer";
+		play.Trigger<TriggerExit>(3, 1, 0);
+		play.Load();
+		PlayGlobal.ui.View(PlayUIView.Type.Play);
+		var left = true;
+		Action move = () => Key((left = !left) ? KeyCode.RightArrow : KeyCode.LeftArrow);
+		Action select = () => EventManager.Call("JELLY_SELECT");
+		Action undo = () => EventManager.Call("LEVEL_UNDO");
+		var cases = new (TutorialDialogSource tutorial, Action first, Action act)[]
+		{
+			(Tutorial<Tutorial_Swipe>("SWIPE"), null, move),
+			(Tutorial<Tutorial_SwipeZ>("SWIPE Z"), null, move),
+			(Tutorial<Tutorial_SwipeZ_PC>("SWIPE Z PC"), null, move),
+			(Tutorial<Tutorial_MoveKeys>("MOVE KEYS"), null, move),
+			(Tutorial<Tutorial_Rotate>("ROTATE"), null, Turn),
+			(Tutorial<Tutorial_Rotate_PC>("ROTATE PC"), null, Turn),
+			(Tutorial<Tutorial_Switching>("SWITCHING"), select, () => Key(KeyCode.Tab)),
+			(Tutorial<Tutorial_Bianca>("BIANCA"), null, () => Key(KeyCode.Return)),
+			(Tutorial<Tutorial_Computers>("COMPUTERS"), null, () => Key(KeyCode.Return)),
+			(Tutorial<Tutorial_Computers_PC>("COMPUTERS PC"), null, () => Key(KeyCode.Return)),
+			(Tutorial<Tutorial_Switching_UI>("SWITCHING UI"), select, () => Key(KeyCode.Tab)),
+			(Tutorial<Tutorial_TimeCookies>("TIME COOKIES"), undo, undo),
+		};
+		foreach (var (tutorial, first, act) in cases)
+		{
+			Tutorials.Open(tutorial);
+			StandIn.Run(0.3f);
+			Assert.Equal(tutorial.source.GetType(), Open?.GetType());
+			if (first != null)
+			{
+				first();
+				StandIn.Run(0.3f);
+				Assert.NotNull(Open);
+			}
+			act();
+			StandIn.Run(0.3f);
+			Assert.True(Open == null && Player.Tutorials_Contains("TEST", tutorial.uid), tutorial.uid);
+		}
 	}
 }
