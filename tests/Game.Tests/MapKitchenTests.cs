@@ -426,6 +426,13 @@ public class MapKitchenTests : StandInTest
 		return play;
 	}
 
+	// Loads the level; its start (LEVEL_BEGIN) is followed by the Play view, as at the intro's end.
+	void Begin()
+	{
+		play.Load();
+		PlayGlobal.ui.View(PlayUIView.Type.Play);
+	}
+
 	// A tutorial prefab; prompts neither block nor forbid, so the player can act.
 	TutorialDialogSource Tutorial<T>(string pUid, Action<T> pSet = null) where T : Tutorial
 	{
@@ -450,23 +457,24 @@ public class MapKitchenTests : StandInTest
 		new Tutorial_Speech.Tutorial_Speech_Bubble { text = pText, format = true, delayStart = pDelay, focusReference = pFocus };
 
 	// The level opens this conversation at its start; its uid is "HELLO".
-	void Speech(params Tutorial_Speech.Tutorial_Speech_Bubble[] pBubbles)
+	void Speech(Action<Tutorial_Speech> pSet, params Tutorial_Speech.Tutorial_Speech_Bubble[] pBubbles)
 	{
 		Play();
 		Tutorials.levelStart = Tutorial<Tutorial_Speech>("HELLO", o =>
 		{
 			o.blocker = true;
 			o.conversation.AddRange(pBubbles);
+			pSet?.Invoke(o);
 		});
 		Tutorials.levelStart.references.Add(new TutorialDialogRefernce { name = "Door", asset = play.Go("Door") });
-		play.Load();
+		Begin();
 		StandIn.Run(0.7f);
 	}
 
 	[Fact]
 	public void Tutorials_SpeechBubblesAdvanceByKeyOrTapThenClose()
 	{
-		Speech(Bubble("hello"), Bubble("look", 0.5f, "Door"));
+		Speech(null, Bubble("hello"), Bubble("look", 0.5f, "Door"));
 		var jelly = PlayGlobal.camera.target;
 		Assert.Equal(new[] { "HELLO" }, Bubbles.Select(o => o.text.text));
 		Tap(SELECT);
@@ -490,7 +498,7 @@ public class MapKitchenTests : StandInTest
 	[Fact]
 	public void Tutorials_SpeechClosedWhileABubbleWaitsLeavesNoBubbleBehind()
 	{
-		Speech(Bubble("hello"), Bubble("look", 0.5f));
+		Speech(null, Bubble("hello"), Bubble("look", 0.5f));
 		Tap(SELECT);
 		EventManager.Call("DIALOGS_CLOSE");
 		StandIn.Run(1f);
@@ -503,7 +511,7 @@ public class MapKitchenTests : StandInTest
 	{
 		Play();
 		var view = Tutorial<Tutorial_View>("VIEW", o => o.pages = Kids(o.transform, 3));
-		play.Load();
+		Begin();
 		Tutorials.Open(view);
 		StandIn.Run(0.3f);
 		var pages = ((Tutorial_View)Open).pages;
@@ -550,8 +558,7 @@ public class MapKitchenTests : StandInTest
 		play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
 		play.Block<BlockComputer>(-3, 1, 0).name = "Computer";
 		play.Trigger<TriggerExit>(3, 1, 0);
-		play.Load();
-		PlayGlobal.ui.View(PlayUIView.Type.Play);
+		Begin();
 		var left = true;
 		Action move = () => Key((left = !left) ? KeyCode.RightArrow : KeyCode.LeftArrow);
 		Action select = () => EventManager.Call("JELLY_SELECT");
@@ -586,5 +593,31 @@ public class MapKitchenTests : StandInTest
 			StandIn.Run(0.3f);
 			Assert.True(Open == null && Player.Tutorials_Contains("TEST", tutorial.uid), tutorial.uid);
 		}
+	}
+
+	static (bool, bool, bool, bool) Allowed => (PlayGlobal.game.inputAllowTap, PlayGlobal.game.inputAllowDoubleTap, PlayGlobal.game.inputAllowSwipe, PlayGlobal.game.inputAllowRotate);
+
+	[Fact]
+	public void Tutorials_ALevelOpensItsTutorialOnce_WithItsInputs_ThenRestoresForcesRecordsAndChains()
+	{
+		Speech(o =>
+		{
+			o.inputs = new TutorialInput { swipe = true };
+			o.inputForceOnClosed = new[] { new TutorialInputOverride { type = TutorialInputOverride.Type.DoubleTap } };
+			o.tutorialOnClosed = Tutorial<Tutorial_MoveKeys>("MOVE");
+		}, Bubble("hello"));
+		Assert.Equal((false, false, true, false), Allowed);
+
+		Tap(SELECT);
+		StandIn.Run(0.3f);
+		Assert.Equal((true, false, true, true), Allowed);
+		Assert.IsType<Tutorial_MoveKeys>(Open);
+		GlobalReference.data.Load();
+		Assert.True(Player.Tutorials_Contains("TEST", "HELLO"));
+		Assert.False(Player.Tutorials_Contains("TEST", "MOVE"));
+
+		play.level.Begin();
+		StandIn.Run(0.3f);
+		Assert.Empty(Object.FindObjectsOfType<Tutorial_Speech>());
 	}
 }
