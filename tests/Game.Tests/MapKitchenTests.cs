@@ -48,8 +48,8 @@ public class MapKitchenTests : StandInTest
 
 	static GameObject[] Kids(Transform pParent, int pCount) => Enumerable.Range(0, pCount).Select(i => Go("kid" + i, pParent)).ToArray();
 
-	// A dialog prefab (kept under the inactive template root) with no open or close animation.
-	// Opening raises "DIALOG OPEN" with its uid.
+	// A dialog prefab under the inactive template root, with no open or close animation; opening raises
+	// "DIALOG OPEN" with its uid.
 	T Dialog<T>(string pUid, Action<T> pSet = null) where T : Dialog => Add<T>(Go(pUid, templates), o =>
 	{
 		o.uid = pUid;
