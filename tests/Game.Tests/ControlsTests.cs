@@ -89,7 +89,7 @@ public class ControlsTests : StandInTest
 
 	// J3, GameUIButtonScale
 	[Fact]
-	public void A_tap_goes_to_the_highest_camera_that_has_a_hit_and_a_lift_elsewhere_cancels()
+	public void A_tap_goes_to_the_highest_camera_with_an_enabled_hit_and_a_lift_elsewhere_cancels()
 	{
 		var ui = Add<GameUIButtonScale>(Cam(1, 100), 0, 0, null, B2);
 		var eye = Cam();
@@ -111,8 +111,10 @@ public class ControlsTests : StandInTest
 		StandIn.Frame();
 		StandIn.Mouse(Px(3, 0), false);
 		StandIn.Frame();
+		ui.Disable();
+		Click(Px(0, 0));
 
-		Assert.Equal("ui world ", log);
+		Assert.Equal("ui world world ", log);
 		Assert.Equal(1f, ui.transform.localScale.x);
 	}
 

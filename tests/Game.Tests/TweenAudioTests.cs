@@ -28,7 +28,7 @@ public class TweenAudioTests : StandInTest
 
 	// J12
 	[Fact]
-	public void Tweens_found_by_name_play_over_their_time()
+	public void Tweens_found_by_name_play_over_their_time_unless_stopped()
 	{
 		var dialog = new GameObject("Dialog");
 		Add<TweenerTransform>(o => { o.id = "SHOW"; o.local = true; o.position.to = new Vector3(2, 0, 0); }, dialog);
@@ -41,11 +41,24 @@ public class TweenAudioTests : StandInTest
 		StandIn.Run(0.25f);
 		Near(new Vector3(0.5f, 0, 0), show.transform.localPosition);
 		Near(Vector3.one * 0.125f, pop.transform.localScale);
+		pop.Stop();
 		StandIn.Run(0.8f);
 		Near(new Vector3(2, 0, 0), show.transform.localPosition);
-		Near(Vector3.one, pop.transform.localScale);
+		Near(Vector3.one * 0.125f, pop.transform.localScale);
 		Assert.Equal(1, done);
 		Assert.Null(TweenHelper.FindFromName(dialog, "HIDE"));
+	}
+
+	// Every tween ends on its values: each ease, listed in EaseType's order, runs from its start to its end.
+	[Fact]
+	public void Every_ease_starts_at_from_and_ends_at_to()
+	{
+		Assert.Equal(Enum.GetValues(typeof(TweenHelper.EaseType)).Length, TweenHelper.EaseMethods.Length);
+		foreach (TweenHelper.EaseType e in Enum.GetValues(typeof(TweenHelper.EaseType)))
+		{
+			Assert.Equal(2f, TweenHelper.Ease(2, 5, 0, e), 4);
+			Assert.Equal(5f, TweenHelper.Ease(2, 5, 1, e), 4);
+		}
 	}
 
 	// J12: TweenerEventedTransform
