@@ -80,7 +80,7 @@ namespace CymeLio.Bundles
 
 		/// <summary>
 		/// Unloads the bundle and every object loaded from it, then leaves the entry Idle so Load
-		/// can run again; assetPaths stays null until Loaded rebuilds it.
+		/// can run again; assetPaths stays empty until Loaded rebuilds it.
 		/// </summary>
 		public void Flush()
 		{
@@ -91,7 +91,6 @@ namespace CymeLio.Bundles
 
 			bundle = null;
 			assetPaths.Clear();
-			assetPaths = null;
 			state = State.Idle;
 		}
 
@@ -167,17 +166,12 @@ namespace CymeLio.Bundles
 
 					case LoadPathway.Streaming:
 						path = Application.streamingAssetsPath + "/" + paths[loadPathIndex];
-						if (tryOverrideWebCache)
-						{
-							path = path + "?xCache=" + MathHelper.ShortUniqueID();
-						}
-
 						Debug.Log("Bundles: Loading from Streaming Assets (" + path + ")");
 						
 						if (path.Contains("file://") == true)
 						{
 							Debug.Log("Bundles: Loading As Web Request");
-							wwwRequest = WWW.LoadFromCacheOrDownload(path, version);
+							wwwRequest = WWW.LoadFromCacheOrDownload(tryOverrideWebCache ? path + "?xCache=" + MathHelper.ShortUniqueID() : path, version);
 						}
 						else
 						{

@@ -192,6 +192,7 @@ namespace CymeLio.Dialogs
 		
 		private void RefreshPause()
 		{
+			if(ignorePause) return;
 			int i;
 
 			bool somePaused = false;
@@ -260,7 +261,6 @@ namespace CymeLio.Dialogs
 
 				result.resourceAsset = pFromResources;
 
-				this._active = result;
 				Set(result);
 				result.Open();
 			}
@@ -378,6 +378,7 @@ namespace CymeLio.Dialogs
 			{
 				float z = dialogs.Count <= 0 ? 0 : dialogs[dialogs.Count - 1].transform.localPosition.z + dialogs[dialogs.Count - 1].depth.to - DEPTH_PADDING/2;
 				Blocker_Show();
+				if(blocker == null) return;
 				position = blocker.transform.localPosition;
 				position.z = z;
 				blocker.transform.localPosition = position;	
@@ -389,6 +390,7 @@ namespace CymeLio.Dialogs
 					if(dialogs[i].blocker)
 					{
 						Blocker_Show();
+						if(blocker == null) return;
 						position = blocker.transform.localPosition;
 						position.z = dialogs[i].transform.localPosition.z + dialogs[i].depth.from + DEPTH_PADDING/2;
 						blocker.transform.localPosition = position;	

@@ -33,7 +33,7 @@ namespace CymeLio.Dialogs
 				{
 					time = 0;
 					waiting = false;
-					manager.Close();
+					manager.Close(this);
 				}
 			}
 		}

@@ -24,6 +24,11 @@ namespace CymeLio.Localization
 			Render();
 		}
 
+		void OnDestroy()
+		{
+			Events_Clear();
+		}
+
         protected virtual void GetValue()
 		{
 			if(Localizer.instance != null)

@@ -124,6 +124,7 @@ namespace CymeLio.Scenes
                         if (buffer != null)
                         {
                             bundles[loadingIndex].bundle = buffer;
+                            if (buffer.bundle != null) { Load_Bundle_Complete(); return; }
                         }
                         else
                         {
@@ -219,10 +220,14 @@ namespace CymeLio.Scenes
                     if (hasTimedOut)
                     {
                         Debug.Log("Loading Bundle Timeout!");
-                        bundles[loadingIndex].bundle.Request_Error(true);
-                        loadingState = State.Idle;
-                        Load_Bundle_Complete();
-                        return;
+                        if (bundles[loadingIndex].bundle.Request_Error(true))
+                        {
+                            loadingState = State.Idle;
+                            Load_Bundle_Complete();
+                            return;
+                        }
+                        loadingTimeActivity = Time.realtimeSinceStartup;
+                        loadingRatioActivity = 0;
                     }
                     else
                     {
