@@ -22,6 +22,7 @@ public class FrameworkTests : StandInTest
 {
 	GameObject assets;
 
+	// The bundle registry and the deferred calls are static: each test starts without them.
 	public FrameworkTests()
 	{
 		BundleManager.Flush();
@@ -79,12 +80,11 @@ public class FrameworkTests : StandInTest
 		events = pEvents.Select(o => new AnimationEvent { time = o.t, functionName = o.call, stringParameter = o.data }).ToArray()
 	};
 
-	static QualityManager Quality(int pSetting)
+	static void Quality(int pSetting)
 	{
-		var r = new GameObject("Quality").AddComponent<QualityManager>();
-		r.qualitySetting = pSetting;
-		QualityManager.instance = r;
-		return r;
+		var o = new GameObject("Quality").AddComponent<QualityManager>();
+		o.qualitySetting = pSetting;
+		QualityManager.instance = o;
 	}
 
 	[Fact]
