@@ -80,12 +80,9 @@ public class FrameworkTests : StandInTest
 		events = pEvents.Select(o => new AnimationEvent { time = o.t, functionName = o.call, stringParameter = o.data }).ToArray()
 	};
 
-	static void Quality(int pSetting)
-	{
-		var o = new GameObject("Quality").AddComponent<QualityManager>();
-		o.qualitySetting = pSetting;
-		QualityManager.instance = o;
-	}
+	// One quality profile for every screen, at the given tier.
+	static void Quality(int pTier) => Build<QualityManager>("Quality", o =>
+		o.profiles.Add(new QualityPixelCount { pixels = new Range(0, 1e8f), quality = new QualityType { index = pTier } }));
 
 	[Fact]
 	public void SceneLoadsItsBundlesAndPartsReportingProgressThenRaisesLoaded()
