@@ -26,13 +26,11 @@ namespace BrivoMex
 		public override void Open()
 		{
 			base.Open();
-			Events_Set();
 		}
 
 		public override void Close()
 		{
 			base.Close();
-			Events_Clear();
 		}
 
 		public override void Opened()

@@ -82,6 +82,7 @@ namespace BrivoMex
 		// Events
 		protected override void Events_Set()
 		{
+			base.Events_Set();
 			buttonClose.__released += Event_Button_Close;
 			buttonMainMenu.__released += Event_Button_MainMenu;
 			buttonReload.__released += Event_Button_Reload;
@@ -94,6 +95,7 @@ namespace BrivoMex
 			buttonMainMenu.__released -= Event_Button_MainMenu;
 			buttonReload.__released -= Event_Button_Reload;
 			buttonSettings.__released -= Event_Button_Settings;
+			base.Events_Clear();
 		}
 
 		private void Event_Button_MainMenu(GameObject pButton)

@@ -114,7 +114,7 @@ namespace BrivoMex {
 
         private void Fly_Update() {           
             // Go
-            flyTime += Time.fixedDeltaTime;
+            flyTime += Time.deltaTime;
 
             if (flyTime >= FLY_TIME) {
                 Fly_Lerp(1);

@@ -72,6 +72,7 @@ namespace BrivoMex
             ui = null;
             camera = null;
             level = null;
+            exit = null;
             audio = null;
             history = null;
             tutorials = null;
