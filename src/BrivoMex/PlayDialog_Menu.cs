@@ -82,11 +82,16 @@ namespace BrivoMex
 		// Events
 		protected override void Events_Set()
 		{
-			base.Events_Set();
 			buttonClose.__released += Event_Button_Close;
 			buttonMainMenu.__released += Event_Button_MainMenu;
 			buttonReload.__released += Event_Button_Reload;
 			buttonSettings.__released += Event_Button_Settings;
+		}
+
+		// The release of Esc that opens the menu would close it at once: its keys wait until it is open.
+		protected override void Events_SetOnOpened()
+		{
+			base.Events_Set();
 		}
 
 		protected override void Events_Clear()

@@ -15,16 +15,20 @@ using Xunit;
 // level to its end.
 public class PlayFlowTests : StandInTest
 {
-	// The level's row at y = 1 over a floor at y = 0, one string per z: J jelly, P pastry, F dish, E exit,
-	// T a trigger that makes the camera look at the exit, . nothing.
+	// The level's row at y = 1 over a floor at y = 0, one string per z: J jelly, B block, P pastry, F dish, E exit,
+	// T a trigger that makes the camera look at the level's root, . nothing.
 	static string[] layout = { "JFE" };
 	static int chapter;
+	static bool jellySpace;
+	static Quaternion turn;
 	static readonly List<string> loads = new List<string>();
 
 	public PlayFlowTests()
 	{
 		layout = new[] { "JFE" };
 		chapter = 0;
+		jellySpace = false;
+		turn = Quaternion.identity;
 		loads.Clear();
 		errors.GetStringBuilder().Clear();
 		Console.SetError(errors);
@@ -119,7 +123,7 @@ public class PlayFlowTests : StandInTest
 		var d = g.AddComponent<DataManager>();
 		d.jellies = new DataJellies { jellies = new[] { new DataJelly { type = Jelly.Type.Brain, canPush = true } } };
 		d.kitchen = new DataKitchen { food = new List<DataFood> { new DataFood { type = DataFood.Type.ProtonPie } } };
-		d.levels = new DataLevels { levels = new List<DataLevel> { new DataLevel("Play_Level_1") { name = "L1", undos = 1 }, new DataLevel("Play_Level_2") { name = "L2", index = 1, chapter = chapter, undos = 1 } } };
+		d.levels = new DataLevels { levels = new List<DataLevel> { new DataLevel("Play_Level_1") { name = "L1", undos = 1 }, new DataLevel("Play_Level_2") { name = "L2", index = 1, chapter = chapter, undos = 1, jellySpace = jellySpace } } };
 		g.AddComponent<PlatformServices>();
 		g.AddComponent<AnalyticsManager>();
 		g.AddComponent<Localizer>();
@@ -225,8 +229,12 @@ public class PlayFlowTests : StandInTest
 				var p = new Vector3(x, 1, z);
 				switch (layout[z][x])
 				{
+					case 'B':
+						Child(r, "Block", p).AddComponent<Block>();
+						break;
 					case 'J':
 						var j = Child(r, "Jelly", p);
+						j.transform.rotation = turn;
 						j.AddComponent<GridObject>().dynamic = true;
 						var b = j.AddComponent<Jelly_Brain>();
 						b.assetBrain = Child(j, "Brain");
@@ -279,17 +287,28 @@ public class PlayFlowTests : StandInTest
 	// Loads the level and plays its intro through.
 	static void Load(string pScene = "Play_Level_2", bool pIntro = true)
 	{
-		Splash();
+		if (GlobalReference.data == null) Splash();
 		StandIn.Frame();
 		SceneManager.LoadScene(pScene);
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) != null));
 		if (pIntro) Assert.True(Until(() => PlayGlobal.level.state == PlayLevel.State.Play && Dialog(PlayGlobal.DIALOGS_INTRO) == null));
 	}
 
+	// Loads the level again and skips its intro with the select key.
+	static void Replay()
+	{
+		SceneManager.LoadScene("Play_Level_2");
+		Assert.True(Until(() => PlayGlobal.level != null && PlayGlobal.level.state == PlayLevel.State.Intro));
+		Tap(KeyCode.Space);
+		Assert.Equal(PlayLevel.State.Play, PlayGlobal.level.state);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) == null));
+	}
+
 	static Dialog Dialog(string pUid) => PlayGlobal.dialogs == null ? null : PlayGlobal.dialogs.GetActiveFromName(pUid);
 
 	static void Press(InputColliderTouchButton pButton)
 	{
+		StandIn.Frame();
 		pButton.Input_Pressed();
 		pButton.Input_Released();
 	}
@@ -316,6 +335,14 @@ public class PlayFlowTests : StandInTest
 	{
 		System.IO.File.AppendAllText("/tmp/pf_err.txt", errors.ToString());
 		Assert.DoesNotContain("Exception", errors.ToString());
+	}
+
+	// Walks the jelly right onto the exit and waits for the results.
+	static PlayDialog_Results Win(int pSteps = 2, float pDelta = 1f / 60f)
+	{
+		for (var i = 0; i < pSteps; i++) Step(KeyCode.RightArrow);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_RESULTS) != null, 5f, pDelta));
+		return (PlayDialog_Results)Dialog(PlayGlobal.DIALOGS_RESULTS);
 	}
 
 	// ---- jobs ----
@@ -371,10 +398,409 @@ public class PlayFlowTests : StandInTest
 		Assert.Equal(PlayLevel.State.Play, PlayGlobal.level.state);
 		Assert.Equal(PlayCamera.Mode.Follow, PlayGlobal.camera.mode);
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) == null));
-		SceneManager.LoadScene("Play_Level_2");
-		Assert.True(Until(() => PlayGlobal.level != null && PlayGlobal.level.state == PlayLevel.State.Intro));
-		Tap(KeyCode.Space);
+		Replay();
+		Clean();
+	}
+
+	[Fact]
+	public void Keys_move_and_switch_the_jellies_and_follow_a_rebinding()
+	{
+		layout = new[] { "J..E", "J..." };
+		Load();
+		var o = jelly;
+		Step(KeyCode.RightArrow);
+		Assert.Equal(new Vector3(1, 1, 0), o.transform.position);
+		Assert.Equal(1, PlayGlobal.level.statistics.moves);
+		Tap(KeyCode.Tab);
+		Assert.NotSame(o, jelly);
+		Assert.Equal(new Vector3(0, 1, 1), jelly.transform.position);
+		GlobalReference.data.player.input.keyRight.key = KeyCode.L;
+		EventManager.Call(GlobalReference.EVENT_INPUT_CHANGED);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(0.5f);
+		Assert.Equal(new Vector3(0, 1, 1), jelly.transform.position);
+		Step(KeyCode.L);
+		Assert.Equal(new Vector3(1, 1, 1), jelly.transform.position);
+		Clean();
+	}
+
+	[Fact]
+	public void Camera_follows_zooms_and_flips_when_dragged_past_its_yaw_range()
+	{
+		Load();
+		Tap(KeyCode.Minus);
+		Tap(KeyCode.Minus);
+		Assert.Equal(13f, PlayGlobal.camera.radius, 3);
+		Step(KeyCode.RightArrow);
+		StandIn.Run(3f);
+		Assert.Equal(13f, Vector3.Distance(PlayGlobal.camera.transform.position, jelly.transform.position), 1);
+		for (var i = 0; i < 3; i++) Tap(KeyCode.Equals);
+		Assert.Equal(10f, PlayGlobal.camera.radius, 3);
+		var r = PlayGlobal.camera.transform.rotation;
+		StandIn.Mouse(new Vector3(640, 360), true);
+		for (var i = 1; i < 60 && !PlayGlobal.camera.flipped; i++)
+		{
+			StandIn.Mouse(new Vector3(640 + i * 20, 360), true);
+			StandIn.Frame();
+		}
+		StandIn.Mouse(new Vector3(640, 360), false);
+		StandIn.Frame();
+		Assert.True(PlayGlobal.camera.flipped);
+		Assert.True(PlayGlobal.environment.back.activeSelf);
+		Assert.NotEqual(r, PlayGlobal.camera.transform.rotation);
+		Clean();
+	}
+
+	[Fact]
+	public void Rotation_key_turns_gravity_a_quarter_and_switches_the_exit_off()
+	{
+		layout = new[] { "BJ.E" };
+		Load();
+		var n = PlayGlobal.history.snapshots.Count;
+		var turns = new List<object>();
+		EventManager.AddListener(PlayGlobal.EVENT_ROTATE_CHANGE, o => turns.Add(o));
+		Hold(KeyCode.Space, true);
+		Assert.Equal(PlayLevel.State.Rotating, PlayGlobal.level.state);
+		Assert.True(PlayGlobal.camera.GetComponent<PostProcessVolume>().profile.GetSetting<ChromaticAberration>().enabled.value);
+		Assert.Equal("˒ ˓ TURN, Space DONE", ((PlayUIViewRotate)PlayGlobal.ui.views[2]).textRotateMessage.text);
+		Tap(KeyCode.LeftArrow);
+		StandIn.Run(1f);
+		Assert.Equal(new Vector3(-1, 0, 0), ((Orientation)turns[turns.Count - 1]).down);
+		Hold(KeyCode.Space, false);
 		Assert.Equal(PlayLevel.State.Play, PlayGlobal.level.state);
+		Assert.Equal(new Vector3(-1, 0, 0), PlayGlobal.level.orientation.down);
+		Assert.Equal(n + 1, PlayGlobal.history.snapshots.Count);
+		Assert.False(PlayGlobal.camera.GetComponent<PostProcessVolume>().profile.GetSetting<ChromaticAberration>().enabled.value);
+		Assert.False(PlayGlobal.exit.GetComponent<TriggerExit>().active);
+		Assert.True(PlayGlobal.exit.GetComponent<Animation>()["Exit Rays Deactivate"].enabled);
+		StandIn.Run(1f);
+		Assert.Equal(new Vector3(1, 1, 0), jelly.transform.position);
+		Clean();
+	}
+
+	[Fact]
+	public void View_mode_looks_from_the_roof_cycles_the_jellies_and_the_exit_and_returns()
+	{
+		Load();
+		var u = PlayGlobal.ui;
+		var swipes = 0;
+		EventManager.AddListener(PlayGlobal.EVENT_UI_VIEW_SWIPE, o => swipes++);
+		Press(u.buttonView);
+		Assert.Equal(PlayCamera.Mode.View, PlayGlobal.camera.mode);
+		Assert.Equal(PlayGlobal.camera.intro.transform, PlayGlobal.camera.target);
+		Assert.Equal(new Vector3(1, 0.5f, 0), PlayGlobal.camera.target.position);
+		Assert.True(Until(() => u.views[1].content.activeSelf && !u.views[0].content.activeSelf));
+		Press(u.buttonViewSwitch);
+		Assert.Equal(jelly.transform, PlayGlobal.camera.target);
+		Assert.Equal(4, jelly.GetComponentsInChildren<FallArrow>().Length);
+		Press(u.buttonViewSwitch);
+		Assert.Equal(PlayGlobal.exit.transform, PlayGlobal.camera.target);
+		Press(u.buttonViewSwitch);
+		Assert.Equal(PlayGlobal.camera.intro.transform, PlayGlobal.camera.target);
+		StandIn.Mouse(new Vector3(640, 360), true);
+		StandIn.Frame();
+		StandIn.Mouse(new Vector3(700, 360), false);
+		StandIn.Frame();
+		Assert.Equal(1, swipes);
+		Press(u.buttonPlay);
+		Assert.Equal(PlayCamera.Mode.Follow, PlayGlobal.camera.mode);
+		Assert.Equal(jelly.transform, PlayGlobal.camera.target);
+		Assert.True(Until(() => u.views[0].content.activeSelf));
+		Clean();
+	}
+
+	[Fact]
+	public void Trigger_turns_the_camera_to_its_target_for_a_while()
+	{
+		layout = new[] { "JT.E" };
+		Load();
+		Step(KeyCode.RightArrow);
+		Assert.True(Until(() => PlayGlobal.camera.mode == PlayCamera.Mode.Target, 1f));
+		Assert.Equal("Level", PlayGlobal.camera.target.name);
+		Assert.True(Until(() => PlayGlobal.camera.mode == PlayCamera.Mode.Follow, 1.2f));
+		Assert.Equal(jelly.transform, PlayGlobal.camera.target);
+		Clean();
+	}
+
+	[Fact]
+	public void Falling_to_death_splats_takes_a_life_and_rewinds_to_safety()
+	{
+		layout = new[] { "J..E" };
+		Load();
+		GlobalReference.data.player.lives = 3;
+		var saved = 0;
+		EventManager.AddListener(PlayGlobal.EVENT_JELLY_SAVED, o => saved++);
+		Step(KeyCode.RightArrow);
+		Hold(KeyCode.Space, true);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(1f);
+		Hold(KeyCode.Space, false);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_SAVE) != null, 5f));
+		var d = (PlayDialog_Save)Dialog(PlayGlobal.DIALOGS_SAVE);
+		Assert.True(jelly.dead);
+		Assert.NotNull(PlayGlobal.camera.GetComponentInChildren<ParticleSystem>());
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_SAVE) == null));
+		Assert.Equal(2, GlobalReference.data.player.lives);
+		Assert.Equal("2", d.textCount.text);
+		Assert.False(jelly.dead);
+		Assert.True(jelly.gameObject.activeSelf);
+		Assert.Equal(new Vector3(1, 1, 0), jelly.transform.position);
+		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+		Assert.Equal(1, saved);
+		StandIn.Frame();
+		Assert.Null(PlayGlobal.camera.GetComponentInChildren<ParticleSystem>());
+		Clean();
+	}
+
+	[Fact]
+	public void Undo_rewinds_moves_and_gravity_for_a_time_cookie_each()
+	{
+		layout = new[] { "BJ.E" };
+		Splash();
+		GlobalReference.data.player.undos = 2;
+		Load();
+		var u = PlayGlobal.ui.buttonUndo;
+		Assert.Equal(3, PlayGlobal.level.undos);
+		Assert.False(u.gameObject.activeSelf);
+		Step(KeyCode.RightArrow);
+		Hold(KeyCode.Space, true);
+		Tap(KeyCode.LeftArrow);
+		StandIn.Run(1f);
+		Hold(KeyCode.Space, false);
+		Assert.True(Until(() => jelly.transform.position == new Vector3(1, 1, 0) && !jelly.busy));
+		Assert.True(u.gameObject.activeSelf);
+		Assert.Equal("2", u.history.text);
+		Press(u);
+		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+		Assert.Equal(new Vector3(2, 1, 0), jelly.transform.position);
+		Assert.Equal("2", u.count.text);
+		Tap(KeyCode.Backspace);
+		Assert.Equal(new Vector3(1, 1, 0), jelly.transform.position);
+		Assert.Equal(1, PlayGlobal.level.undos);
+		Assert.Equal(2, PlayGlobal.level.statistics.undos);
+		Assert.False(u.gameObject.activeSelf);
+		Tap(KeyCode.Backspace);
+		Assert.Equal(1, PlayGlobal.level.undos);
+		Clean();
+	}
+
+	[Fact]
+	public void Exit_rays_follow_gravity_and_a_win_flies_the_exit_to_the_camera_for_a_second()
+	{
+		layout = new[] { "J.E" };
+		Load();
+		var e = PlayGlobal.exit;
+		Assert.True(e.GetComponent<TriggerExit>().active);
+		Step(KeyCode.RightArrow);
+		Tap(KeyCode.RightArrow);
+		Assert.True(Until(() => PlayGlobal.level.state == PlayLevel.State.Completed, 1f, 1f / 144f));
+		var t = Time.time;
+		Assert.True(Until(() => e.model.transform.position != new Vector3(2, 1, 0), 1f, 1f / 144f));
+		Assert.Null(Dialog(PlayGlobal.DIALOGS_RESULTS));
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_RESULTS) != null, 3f, 1f / 144f));
+		Assert.InRange(Time.time - t, 1.2f, 1.3f);
+		Assert.True(Vector3.Distance(e.model.transform.position, PlayGlobal.camera.transform.position) < 3.5f);
+		Clean();
+	}
+
+	[Fact]
+	public void Results_save_the_progress_show_the_best_and_lead_to_the_map_or_a_replay()
+	{
+		layout = new[] { "J.E" };
+		Splash();
+		GlobalReference.data.player.undos = 2;
+		Load();
+		for (var i = 0; i < 2; i++)
+		{
+			Step(KeyCode.RightArrow);
+			Tap(KeyCode.Backspace);
+		}
+		var r = Win();
+		var p = GlobalReference.data.player.Progression_FromName("L2");
+		Assert.Equal(3, p.stars);
+		Assert.Equal(PlayGlobal.level.statistics.moves, p.moves);
+		Assert.Equal(2, p.undos);
+		Assert.Equal(1, GlobalReference.data.player.undos);
+		Assert.True(PlayerPrefs.HasKey(DataManager.PLAYERPREFS_NAME));
+		Assert.True(r.best.activeSelf);
+		Assert.Equal(p.moves.ToString(), r.textMoves.text);
+		Assert.True(r.buttonSkip.gameObject.activeSelf);
+		Assert.True(Until(() => r.buttonContinue.gameObject.activeSelf, 5f));
+		Assert.True(r.stars[2].gameObject.activeSelf);
+		Assert.Equal(Color.white, r.stars[2].color);
+		Press(r.buttonContinue);
+		Assert.Equal(new[] { "Map" }, loads);
+		Replay();
+		Step(KeyCode.RightArrow);
+		r = Win(1);
+		Assert.False(r.best.activeSelf);
+		Tap(KeyCode.Space);
+		Assert.True(r.buttonReplay.gameObject.activeSelf);
+		Press(r.buttonReplay);
+		Assert.Equal("Play_Level_2", loads[1]);
+		Clean();
+	}
+
+	[Fact]
+	public void Found_dish_is_kept_and_its_popup_leads_to_the_cafe_once_or_lets_the_results_go_on()
+	{
+		Load();
+		var r = Win();
+		Assert.Contains(DataFood.Type.ProtonPie, GlobalReference.data.player.food);
+		Assert.True(Until(() => Dialog("FOOD") != null, 5f));
+		var f = (PlayDialog_Food)Dialog("FOOD");
+		Assert.Equal("Proton Pie", f.textName.text);
+		Assert.Equal("PROTON PIE", r.textIngredients.text);
+		Assert.True(Until(() => PlayGlobal.dialogs.active == f));
+		Press(f.buttonLater);
+		Assert.True(Until(() => r.buttonContinue.gameObject.activeSelf, 3f));
+		Assert.Null(Dialog("FOOD"));
+		GlobalReference.data.player.food.Clear();
+		Replay();
+		Win();
+		Assert.True(Until(() => Dialog("FOOD") != null, 5f));
+		Press(((PlayDialog_Food)Dialog("FOOD")).buttonCafe);
+		Assert.Equal(new[] { "Kitchen" }, loads);
+		Clean();
+	}
+
+	[Fact]
+	public void Menu_shows_the_level_and_its_best_and_reloads_it()
+	{
+		Splash();
+		GlobalReference.data.player.Progression_Set("L2", 75f, 2, 0, 9, 0);
+		Load();
+		Tap(KeyCode.Escape);
+		var m = (PlayDialog_Menu)Dialog(PlayGlobal.DIALOGS_MENU);
+		Assert.Equal("2", m.textLevel.text);
+		Assert.Equal("Jelly Bay", m.textLevelTitle.text);
+		Assert.Equal("1:15", m.textTime.text);
+		Assert.Equal("9", m.textMoves.text);
+		Assert.Equal(new[] { true, true, false }, Array.ConvertAll(m.stars, o => o.activeSelf));
+		Press(m.buttonReload);
+		Assert.Empty(loads);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_MENU) == null));
+		Assert.Equal(new[] { "Play_Level_2" }, loads);
+		Clean();
+	}
+
+	[Fact]
+	public void Hud_counts_pastries_and_stars_and_offers_a_button_per_jelly_out()
+	{
+		layout = new[] { "JPE", "J..." };
+		Load();
+		var u = PlayGlobal.ui;
+		Assert.Equal("0/1", u.textCollects.text);
+		Assert.Equal("\uF006\uF006\uF006", u.textStars.text);
+		Assert.False(u.collectsTick.activeSelf);
+		var b = u.jellyContainer.GetComponentsInChildren<PlayUIJelly>();
+		Assert.Equal(2, b.Length);
+		Assert.Equal(Vector3.one, b[0].content.localScale);
+		Assert.NotEqual(Vector3.one, b[1].content.localScale);
+		var o = jelly;
+		Step(KeyCode.RightArrow);
+		Assert.Equal("1/1", u.textCollects.text);
+		Assert.Equal("\uF005\uF005\uF005", u.textStars.text);
+		Assert.True(u.collectsTick.activeSelf);
+		Assert.True(u.particleCollects.isPlaying);
+		Press(b[1]);
+		Assert.Same(b[1].jelly, jelly);
+		Assert.Equal(Vector3.one, b[1].content.localScale);
+		Press(b[0]);
+		Step(KeyCode.RightArrow);
+		Assert.True(Until(() => o.home, 1f));
+		Assert.Empty(u.jellyContainer.GetComponentsInChildren<PlayUIJelly>());
+		Assert.Same(b[1].jelly, jelly);
+		Clean();
+	}
+
+	[Fact]
+	public void Panels_tween_open_anchored_to_the_screen_and_swap_at_once_while_rotating()
+	{
+		Load(pIntro: false);
+		var v = PlayGlobal.ui.views;
+		Assert.All(v, o => Assert.False(o.content.activeSelf));
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) == null && v[0].content.activeSelf));
+		var a = v[0].content.GetComponentInChildren<UIScreenAnchor>();
+		var p = PlayGlobal.ui.cameraUI.WorldToScreenPoint(a.transform.position);
+		Assert.Equal(0f, p.x, 3);
+		Assert.Equal(720f, p.y, 3);
+		Hold(KeyCode.Space, true);
+		Assert.False(v[0].content.activeSelf);
+		Assert.True(v[2].content.activeSelf);
+		Hold(KeyCode.Space, false);
+		Assert.True(v[0].content.activeSelf);
+		Assert.False(v[2].content.activeSelf);
+		Clean();
+	}
+
+	[Fact]
+	public void Exit_refuses_a_jelly_short_of_stars_with_a_speech_bubble_that_closes_as_it_leaves()
+	{
+		layout = new[] { "J.E", "..P" };
+		Load();
+		Step(KeyCode.RightArrow);
+		Step(KeyCode.RightArrow);
+		PlayUISpeech s = null;
+		Assert.True(Until(() => (s = PlayGlobal.ui.GetComponentInChildren<PlayUISpeech>()) != null, 1f));
+		Assert.False(jelly.home);
+		Assert.Equal("MORE", s.text.text);
+		Assert.Equal(new Vector2(s.text.renderedWidth + 160f, s.text.renderedHeight + 115f), s.background.dimensions);
+		StandIn.Run(0.5f);
+		Assert.Equal(PlayUISpeech.State.Open, s.GetType().GetField("state", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s));
+		Step(KeyCode.LeftArrow);
+		Assert.True(Until(() => s == null, 1f));
+		Clean();
+	}
+
+	[Fact]
+	public void Level_audio_takes_over_the_music_follows_the_volume_and_hands_it_back_on_leaving()
+	{
+		Load();
+		var m = PlayGlobal.audio.music;
+		Assert.Equal(0.5f, m.volume);
+		Assert.Equal(0.8f, PlayGlobal.audio.sfx.volume);
+		Assert.Contains(m.players, o => o.playing);
+		Assert.True(Until(() => !Array.Exists(GlobalReference.audio.channelMusic.players, o => o.playing), 3f));
+		EventManager.Call(GlobalReference.EVENT_VOLUME_MUSIC, 0.2f);
+		Assert.Equal(0.2f, m.volume);
+		Assert.Equal(0.2f, GlobalReference.audio.channelMusic.volume);
+		GlobalReference.game.Load("Map");
+		Assert.Contains(GlobalReference.audio.channelMusic.players, o => o.playing);
+		Assert.True(Until(() => !Array.Exists(m.players, o => o.playing), 1f));
+		Clean();
+	}
+
+	[Fact]
+	public void Open_dialog_holds_the_game_keys_and_cancel_closes_the_menu()
+	{
+		layout = new[] { "J..E" };
+		Load();
+		Tap(KeyCode.Escape);
+		Assert.NotNull(Dialog(PlayGlobal.DIALOGS_MENU));
+		Assert.Equal(InputKey.InputLayer.Layer2, InputManager.keyLayerMask);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(0.5f);
+		Assert.Equal(new Vector3(0, 1, 0), jelly.transform.position);
+		StandIn.Run(0.3f);
+		Tap(KeyCode.Escape);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_MENU) == null, 1f));
+		Assert.Equal(InputKey.InputLayer.All, InputManager.keyLayerMask);
+		Step(KeyCode.RightArrow);
+		Assert.Equal(new Vector3(1, 1, 0), jelly.transform.position);
+		Clean();
+	}
+
+	[Fact]
+	public void Jelly_space_level_lets_each_jelly_fall_along_the_frame_it_was_placed_in()
+	{
+		layout = new[] { "J..B" };
+		jellySpace = true;
+		turn = Quaternion.AngleAxis(90f, Vector3.forward);
+		Load();
+		Assert.Equal(Vector3.right, jelly.orientation.down);
+		Assert.True(Until(() => jelly.transform.position == new Vector3(2, 1, 0) && !jelly.falling, 3f));
+		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
 		Clean();
 	}
 }
