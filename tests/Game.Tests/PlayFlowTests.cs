@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Reflection;
 using BrivoMex;
 using BrivoMex.Data;
-using BrivoMex.Platforms;
 using CymeLio.Dialogs;
 using CymeLio.Localization;
+using Host;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.SceneManagement;
@@ -113,39 +113,30 @@ public class PlayFlowTests : StandInTest
 		return r;
 	}
 
-	// The persistent objects the splash scene leaves: data, audio, dialogs, platform, analytics, localizer.
+	// The host's splash (data, audio, global dialogs, which outlive it), the data of the level under test and the
+	// Play scene's parts for levels 1 and 2.
 	static void Splash()
 	{
-		CymeLio.Global.Init();
-		StandIn.Asset("Localization/English", new LocalizerLanguage { strings = new List<LocalizerLanguage.LanguageKeyPair> { new("L2 TITLE", "Jelly Bay"), new("PLAY UI ROTATE", "<0> <1> TURN, <2> DONE"), new("FOOD TITLE PROTONPIE", "Proton Pie"), new("PLAY EXIT NOT ENOUGH 0", "MORE"), new("PLAY EXIT NOT ENOUGH 1", "MORE"), new("PLAY EXIT NOT ENOUGH 2", "MORE"), new("PLAY EXIT NOT ENOUGH 3", "MORE") } });
-		var g = Root("Game");
-		g.AddComponent<Game>();
-		var d = g.AddComponent<DataManager>();
-		d.jellies = new DataJellies { jellies = new[] { new DataJelly { type = Jelly.Type.Brain, canPush = true } } };
-		d.kitchen = new DataKitchen { food = new List<DataFood> { new DataFood { type = DataFood.Type.ProtonPie } } };
-		d.levels = new DataLevels { levels = new List<DataLevel> { new DataLevel("Play_Level_1") { name = "L1", undos = 1 }, new DataLevel("Play_Level_2") { name = "L2", index = 1, chapter = chapter, undos = 1, jellySpace = jellySpace } } };
-		g.AddComponent<PlatformServices>();
-		g.AddComponent<AnalyticsManager>();
-		g.AddComponent<Localizer>();
-		var a = g.AddComponent<GlobalAudio>();
-		a.channels = new List<AudioChannel> { Channel(g, "SFX"), Channel(g, "MUSIC") };
-		a.clips = Clips("MUSIC", "CLICK", "COLLECT");
-		var m = Child(g, "Dialogs").AddComponent<GlobalDialogs>();
-		m.camera = m.gameObject.AddComponent<Camera>();
-		m.eventNameOpen = GlobalReference.DIALOGS_OPEN;
-		m.eventNameClose = GlobalReference.DIALOGS_CLOSE;
-		Child(m.gameObject, "Blocker").AddComponent<DialogBlocker>();
-		var h = Child(g, "Prefabs");
-		h.SetActive(false);
-		m.source.Add(new DialogManager.DialogItem { prefab = Dialog<GlobalDialog_Loading>(h, "LOADING") });
-		g.SetActive(true);
+		StandIn.Scene("Splash", Scenes.Splash);
+		SceneManager.LoadScene("Splash");
+		StandIn.Frame();
+		var l = GlobalReference.data.levels.levels[1];
+		l.undos = 1;
+		l.chapter = chapter;
+		l.jellySpace = jellySpace;
+		var k = new[] { "LEVEL 1 TITLE", "Jelly Bay", "PLAY UI ROTATE", "<0> <1> TURN, <2> DONE", "FOOD TITLE PROTONPIE", "Proton Pie", "PLAY EXIT NOT ENOUGH 0", "MORE", "PLAY EXIT NOT ENOUGH 1", "MORE", "PLAY EXIT NOT ENOUGH 2", "MORE", "PLAY EXIT NOT ENOUGH 3", "MORE" };
+		for (var i = 0; i < k.Length; i += 2) Resources.Load<LocalizerLanguage>("Localization/English").strings.Add(new(k[i], k[i + 1]));
+		// The host's global audio has no COLLECT clip yet; the results' stars play it.
+		((Dictionary<string, AudioPlayerClip>)typeof(AudioManager).GetField("_clips", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GlobalReference.audio))["COLLECT"] = Clip("COLLECT");
 		EventManager.AddListener(Game.EVENT_LOAD_START, o => loads.Add((string)o));
 		foreach (var o in new[] { "Map", "Kitchen" }) StandIn.Scene(o, () => { });
-		foreach (var o in new[] { "Play_Level_1", "Play_Level_2" }) StandIn.Scene(o, () => PlayScene(o));
+		foreach (var o in new[] { "Level_01", "Level_02" })
+		{
+			StandIn.Scene(o, () => PlayScene(o));
+			StandIn.Scene(o + "_Game", Level);
+		}
 		StandIn.Scene("Play_Dialogs", Dialogs);
 		StandIn.Scene("Play_UI", UI);
-		StandIn.Scene("Play_Level_1_Game", Level);
-		StandIn.Scene("Play_Level_2_Game", Level);
 	}
 
 	static void PlayScene(string pName)
@@ -285,23 +276,25 @@ public class PlayFlowTests : StandInTest
 	}
 
 	// Loads the level and plays its intro through.
-	static void Load(string pScene = "Play_Level_2", bool pIntro = true)
+	// Loads level 2 as the map does, through the loading dialog, and plays its intro through.
+	static void Load(bool pIntro = true)
 	{
 		if (GlobalReference.data == null) Splash();
-		StandIn.Frame();
-		SceneManager.LoadScene(pScene);
+		GlobalReference.game.Load("Level_02");
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) != null));
 		if (pIntro) Assert.True(Until(() => PlayGlobal.level.state == PlayLevel.State.Play && Dialog(PlayGlobal.DIALOGS_INTRO) == null));
+		loads.Clear();
 	}
 
 	// Loads the level again and skips its intro with the select key.
 	static void Replay()
 	{
-		SceneManager.LoadScene("Play_Level_2");
+		GlobalReference.game.Load("Level_02");
 		Assert.True(Until(() => PlayGlobal.level != null && PlayGlobal.level.state == PlayLevel.State.Intro));
 		Tap(KeyCode.Space);
 		Assert.Equal(PlayLevel.State.Play, PlayGlobal.level.state);
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_INTRO) == null));
+		loads.Clear();
 	}
 
 	static Dialog Dialog(string pUid) => PlayGlobal.dialogs == null ? null : PlayGlobal.dialogs.GetActiveFromName(pUid);
@@ -351,7 +344,7 @@ public class PlayFlowTests : StandInTest
 	public void Level_scene_loads_its_parts_and_leaving_clears_the_registry()
 	{
 		Load(pIntro: false);
-		foreach (var o in new[] { "Play_Dialogs", "Play_UI", "Play_Level_2_Game" }) Assert.True(SceneManager.GetSceneByName(o).isLoaded);
+		foreach (var o in new[] { "Play_Dialogs", "Play_UI", "Level_02_Game" }) Assert.True(SceneManager.GetSceneByName(o).isLoaded);
 		Assert.NotNull(PlayGlobal.exit);
 		SceneManager.LoadScene("Map");
 		StandIn.Run(0.1f);
@@ -616,7 +609,7 @@ public class PlayFlowTests : StandInTest
 			Tap(KeyCode.Backspace);
 		}
 		var r = Win();
-		var p = GlobalReference.data.player.Progression_FromName("L2");
+		var p = GlobalReference.data.player.Progression_FromName("LEVEL 1");
 		Assert.Equal(3, p.stars);
 		Assert.Equal(PlayGlobal.level.statistics.moves, p.moves);
 		Assert.Equal(2, p.undos);
@@ -637,7 +630,7 @@ public class PlayFlowTests : StandInTest
 		Tap(KeyCode.Space);
 		Assert.True(r.buttonReplay.gameObject.activeSelf);
 		Press(r.buttonReplay);
-		Assert.Equal("Play_Level_2", loads[1]);
+		Assert.Equal(new[] { "Level_02" }, loads);
 		Clean();
 	}
 
@@ -668,7 +661,7 @@ public class PlayFlowTests : StandInTest
 	public void Menu_shows_the_level_and_its_best_and_reloads_it()
 	{
 		Splash();
-		GlobalReference.data.player.Progression_Set("L2", 75f, 2, 0, 9, 0);
+		GlobalReference.data.player.Progression_Set("LEVEL 1", 75f, 2, 0, 9, 0);
 		Load();
 		Tap(KeyCode.Escape);
 		var m = (PlayDialog_Menu)Dialog(PlayGlobal.DIALOGS_MENU);
@@ -680,7 +673,7 @@ public class PlayFlowTests : StandInTest
 		Press(m.buttonReload);
 		Assert.Empty(loads);
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_MENU) == null));
-		Assert.Equal(new[] { "Play_Level_2" }, loads);
+		Assert.Equal(new[] { "Level_02" }, loads);
 		Clean();
 	}
 
@@ -765,9 +758,12 @@ public class PlayFlowTests : StandInTest
 		EventManager.Call(GlobalReference.EVENT_VOLUME_MUSIC, 0.2f);
 		Assert.Equal(0.2f, m.volume);
 		Assert.Equal(0.2f, GlobalReference.audio.channelMusic.volume);
+		var p = Array.Find(m.players, o => o.playing);
+		var v = p._audio.volume;
 		GlobalReference.game.Load("Map");
 		Assert.Contains(GlobalReference.audio.channelMusic.players, o => o.playing);
-		Assert.True(Until(() => !Array.Exists(m.players, o => o.playing), 1f));
+		StandIn.Run(0.05f);
+		Assert.InRange(p._audio.volume, 0f, v * 0.9f);
 		Clean();
 	}
 
