@@ -123,8 +123,10 @@ namespace BrivoMex
 			PlayGlobal.history.Restore(UNDO_COST);
 		}
 
+		// Play stops until the save, so a second jelly dying meanwhile (Jelly.Die) costs no second life.
 		public void Failed()
 		{
+			SetState(State.None);
 			PlayGlobal.dialogs.Open(PlayGlobal.DIALOGS_SAVE);
 		}
 
@@ -132,6 +134,7 @@ namespace BrivoMex
 		{
 			PlayGlobal.history.Save();
 			PlayGlobal.camera.Splat_Clean();
+			SetState(State.Play);
 			__jellySaved.Call();
 		}
 

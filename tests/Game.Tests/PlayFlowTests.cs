@@ -799,4 +799,27 @@ public class PlayFlowTests : StandInTest
 		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
 		Clean();
 	}
+
+	[Fact]
+	public void Two_jellies_falling_to_death_at_once_cost_one_life()
+	{
+		layout = new[] { "J..E", "J..." };
+		Load();
+		GlobalReference.data.player.lives = 3;
+		var saved = 0;
+		EventManager.AddListener(PlayGlobal.EVENT_JELLY_SAVED, o => saved++);
+		Hold(KeyCode.Space, true);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(1f);
+		Hold(KeyCode.Space, false);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_SAVE) != null, 5f));
+		StandIn.Run(2f);
+		Assert.Null(Dialog(PlayGlobal.DIALOGS_SAVE));
+		Assert.Equal(2, GlobalReference.data.player.lives);
+		Assert.Equal(1, saved);
+		Assert.All(PlayGlobal.level.jellies.stack, o => Assert.Equal(1f, o.transform.position.y));
+		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+		Assert.Null(PlayGlobal.camera.GetComponentInChildren<ParticleSystem>());
+		Clean();
+	}
 }
