@@ -563,8 +563,10 @@ public class PlayFlowTests : StandInTest
 		Assert.True(Until(() => jelly.transform.position == new Vector3(1, 1, 0) && !jelly.busy));
 		Assert.True(u.gameObject.activeSelf);
 		Assert.Equal("2", u.history.text);
+		Assert.False(PlayGlobal.exit.GetComponent<TriggerExit>().active);
 		Press(u);
 		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+		Assert.True(PlayGlobal.exit.GetComponent<TriggerExit>().active);
 		Assert.Equal(new Vector3(2, 1, 0), jelly.transform.position);
 		Assert.Equal("2", u.count.text);
 		Tap(KeyCode.Backspace);
@@ -820,6 +822,68 @@ public class PlayFlowTests : StandInTest
 		Assert.All(PlayGlobal.level.jellies.stack, o => Assert.Equal(1f, o.transform.position.y));
 		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
 		Assert.Null(PlayGlobal.camera.GetComponentInChildren<ParticleSystem>());
+		Clean();
+	}
+
+	[Fact]
+	public void Rotation_released_without_a_turn_changes_nothing_and_keeps_no_history()
+	{
+		Load();
+		var n = PlayGlobal.history.snapshots.Count;
+		var flips = 0;
+		EventManager.AddListener(PlayGlobal.EVENT_FLIP_COMPLETE, o => flips++);
+		Hold(KeyCode.Space, true);
+		Tap(KeyCode.LeftArrow);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(1f);
+		Hold(KeyCode.Space, false);
+		Assert.Equal(PlayLevel.State.Play, PlayGlobal.level.state);
+		Assert.Equal(Vector3.down, PlayGlobal.level.orientation.down);
+		Assert.Equal(n, PlayGlobal.history.snapshots.Count);
+		Assert.Equal(0, flips);
+		Step(KeyCode.RightArrow);
+		Clean();
+	}
+
+	[Fact]
+	public void Results_skip_jumps_to_the_buttons_unless_a_dish_waits()
+	{
+		layout = new[] { "J.E" };
+		Load();
+		var r = Win();
+		StandIn.Run(0.3f);
+		Press(r.buttonSkip);
+		Assert.True(r.buttonContinue.gameObject.activeSelf);
+		Assert.False(r.buttonSkip.gameObject.activeSelf);
+		Assert.Equal(Color.white, r.stars[2].color);
+		layout = new[] { "JFE" };
+		Replay();
+		r = Win();
+		StandIn.Run(0.3f);
+		Press(r.buttonSkip);
+		Assert.False(r.buttonContinue.gameObject.activeSelf);
+		Assert.True(Until(() => Dialog("FOOD") != null, 5f));
+		Clean();
+	}
+
+	[Fact]
+	public void Settings_over_the_menu_take_the_cancel_key_first()
+	{
+		layout = new[] { "J..E" };
+		Load();
+		Tap(KeyCode.Escape);
+		var m = (PlayDialog_Menu)Dialog(PlayGlobal.DIALOGS_MENU);
+		StandIn.Run(0.3f);
+		Press(m.buttonSettings);
+		Assert.NotNull(GlobalReference.dialogs.GetActiveFromName(GlobalReference.DIALOGS_SETTINGS));
+		StandIn.Run(0.3f);
+		Tap(KeyCode.Escape);
+		Assert.True(Until(() => GlobalReference.dialogs.GetActiveFromName(GlobalReference.DIALOGS_SETTINGS) == null, 1f));
+		Assert.NotNull(Dialog(PlayGlobal.DIALOGS_MENU));
+		StandIn.Run(0.3f);
+		Tap(KeyCode.Escape);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_MENU) == null, 1f));
+		Step(KeyCode.RightArrow);
 		Clean();
 	}
 }
