@@ -34,7 +34,9 @@ public class PlayFlowTests : StandInTest
 		Console.SetError(errors);
 	}
 
+	// The log's errors of the test (the stand-in logs what a frame's messages throw).
 	static readonly System.IO.StringWriter errors = new System.IO.StringWriter();
+	static readonly System.IO.TextWriter stderr = Console.Error;
 
 	// ---- building ----
 
@@ -113,8 +115,8 @@ public class PlayFlowTests : StandInTest
 		return r;
 	}
 
-	// The host's splash (data, audio, global dialogs, which outlive it), the data of the level under test and the
-	// Play scene's parts for levels 1 and 2.
+	// The host's splash (data, audio, global dialogs, which outlive it), the data of the level under test (level 2)
+	// and its Play scene's parts.
 	static void Splash()
 	{
 		StandIn.Scene("Splash", Scenes.Splash);
@@ -130,18 +132,15 @@ public class PlayFlowTests : StandInTest
 		((Dictionary<string, AudioPlayerClip>)typeof(AudioManager).GetField("_clips", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GlobalReference.audio))["COLLECT"] = Clip("COLLECT");
 		EventManager.AddListener(Game.EVENT_LOAD_START, o => loads.Add((string)o));
 		foreach (var o in new[] { "Map", "Kitchen" }) StandIn.Scene(o, () => { });
-		foreach (var o in new[] { "Level_01", "Level_02" })
-		{
-			StandIn.Scene(o, () => PlayScene(o));
-			StandIn.Scene(o + "_Game", Level);
-		}
+		StandIn.Scene("Level_02", PlayScene);
+		StandIn.Scene("Level_02_Game", Level);
 		StandIn.Scene("Play_Dialogs", Dialogs);
 		StandIn.Scene("Play_UI", UI);
 	}
 
-	static void PlayScene(string pName)
+	static void PlayScene()
 	{
-		var r = Root(pName);
+		var r = Root("Play");
 		r.AddComponent<Play>();
 		var a = r.AddComponent<PlayAudio>();
 		a.channels = new List<AudioChannel> { Channel(r, "SFX"), Channel(r, "MUSIC") };
@@ -191,17 +190,19 @@ public class PlayFlowTests : StandInTest
 	static void Level()
 	{
 		var r = Root("Level");
-		var g = r.AddComponent<PlayGame>();
+		r.AddComponent<PlayGame>();
 		r.AddComponent<PlayLevel>();
 		var jm = r.AddComponent<JellyManager>();
 		r.AddComponent<BlockManager>();
 		r.AddComponent<TriggerManager>();
 		r.AddComponent<InteractableManager>();
 		r.AddComponent<CollectManager>();
+		r.AddComponent<TutorialManager>();
 		var h = Root("Prefabs");
 		var arrow = Part<FallArrow>(h, "Arrow").gameObject;
 		var splat = Child(h, "Splat");
 		splat.AddComponent<ParticleSystem>();
+		// The intro wakes before the camera, whose Awake reads the intro's yaw.
 		var intro = Child(r, "Intro").AddComponent<PlayIntro>();
 		var c = Child(r, "Camera", new Vector3(0, 4, -10));
 		c.tag = "MainCamera";
@@ -275,7 +276,6 @@ public class PlayFlowTests : StandInTest
 		return pDone();
 	}
 
-	// Loads the level and plays its intro through.
 	// Loads level 2 as the map does, through the loading dialog, and plays its intro through.
 	static void Load(bool pIntro = true)
 	{
@@ -326,15 +326,15 @@ public class PlayFlowTests : StandInTest
 	// Nothing the frames ran threw.
 	static void Clean()
 	{
-		System.IO.File.AppendAllText("/tmp/pf_err.txt", errors.ToString());
+		Console.SetError(stderr);
 		Assert.DoesNotContain("Exception", errors.ToString());
 	}
 
 	// Walks the jelly right onto the exit and waits for the results.
-	static PlayDialog_Results Win(int pSteps = 2, float pDelta = 1f / 60f)
+	static PlayDialog_Results Win(int pSteps = 2)
 	{
 		for (var i = 0; i < pSteps; i++) Step(KeyCode.RightArrow);
-		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_RESULTS) != null, 5f, pDelta));
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_RESULTS) != null, 5f));
 		return (PlayDialog_Results)Dialog(PlayGlobal.DIALOGS_RESULTS);
 	}
 
@@ -346,10 +346,23 @@ public class PlayFlowTests : StandInTest
 		Load(pIntro: false);
 		foreach (var o in new[] { "Play_Dialogs", "Play_UI", "Level_02_Game" }) Assert.True(SceneManager.GetSceneByName(o).isLoaded);
 		Assert.NotNull(PlayGlobal.exit);
-		SceneManager.LoadScene("Map");
-		StandIn.Run(0.1f);
+		GlobalReference.game.Load("Map");
+		Assert.True(Until(() => SceneManager.GetSceneByName("Map").isLoaded, 1f));
 		Assert.Null(PlayGlobal.level);
 		Assert.Null(PlayGlobal.exit);
+		Clean();
+	}
+
+	[Fact]
+	public void Registry_holds_each_part_and_the_level_finds_its_data_by_its_scene()
+	{
+		Splash();
+		GlobalReference.data.player.undos = 2;
+		Load(pIntro: false);
+		foreach (var f in typeof(PlayGlobal).GetFields()) if (!f.IsLiteral) Assert.NotNull(f.GetValue(null));
+		Assert.Same(GlobalReference.data.levels.levels[1], PlayGlobal.level.data);
+		Assert.Equal(1, GlobalReference.data.levels.index);
+		Assert.Equal(3, PlayGlobal.level.undos);
 		Clean();
 	}
 
