@@ -118,9 +118,10 @@ namespace BrivoMex
 			__flipComplete.Call(true);
 		}
 
+		// Only in play, as the rewind key: the undo button stays on screen through the win's outro.
 		public void Undo()
 		{
-			PlayGlobal.history.Restore(UNDO_COST);
+			if (state == State.Play) PlayGlobal.history.Restore(UNDO_COST);
 		}
 
 		// Play stops until the save, so a second jelly dying meanwhile (Jelly.Die) costs no second life.

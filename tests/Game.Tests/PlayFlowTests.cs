@@ -899,4 +899,21 @@ public class PlayFlowTests : StandInTest
 		Step(KeyCode.RightArrow);
 		Clean();
 	}
+
+	[Fact]
+	public void Undo_button_during_the_win_outro_leaves_the_jelly_home()
+	{
+		layout = new[] { "J.E" };
+		Load();
+		var o = jelly;
+		Step(KeyCode.RightArrow);
+		Step(KeyCode.RightArrow);
+		Assert.True(Until(() => PlayGlobal.level.state == PlayLevel.State.Completed, 1f));
+		var n = PlayGlobal.history.snapshots.Count;
+		Press(PlayGlobal.ui.buttonUndo);
+		Assert.True(o.home);
+		Assert.Equal(n, PlayGlobal.history.snapshots.Count);
+		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_RESULTS) != null, 3f));
+		Clean();
+	}
 }
