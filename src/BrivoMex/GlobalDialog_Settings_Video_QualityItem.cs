@@ -24,9 +24,9 @@ namespace BrivoMex
 		public void Set(string pName, int pIndex)
 		{
 			index = pIndex;
-			// Shows the name without its four-character prefix; a name no longer than that is
-			// shown whole.
-			textName.text = pName.Length > 4 ? pName.Substring(4) : pName;
+			// Shows the name without its first four characters; names must be at least four
+			// characters long or Substring throws.
+			textName.text = pName.Substring(4);
 			Render();
 		}
 

@@ -374,8 +374,8 @@ public class FrameworkTests : StandInTest
 		Global.instance.settings.Variables_Set(GlobalBuildSettings.BUILDVARIABLE_PLATFORMTAG, "PC");
 		StandIn.Asset("Loadables/Manifest", new TextAsset("4\nui,7:extras,2\nlogo:0:1:menu:g1:png\nicon:1:0:menu:g2:png:ui\nstar:1:0::g3:png:extras"));
 		var medium = new Texture2D(2, 2);
-		StandIn.Asset("Loadables/logo.Medium", medium);
-		StandIn.Asset("Loadables/logo.High", new Texture2D(4, 4));
+		StandIn.Asset("Loadables/logo.Q02 Medium", medium);
+		StandIn.Asset("Loadables/logo.Q03 High", new Texture2D(4, 4));
 		var icon = new Texture2D(1, 1);
 		StandIn.Asset("icon", icon);
 		StandIn.Asset("Bundles/ui", new TextAsset("assets/ui/icon.png"));
