@@ -114,7 +114,7 @@ namespace Host
 		{
 			GlobalAudio audio = Part<GlobalAudio>(pParent.gameObject, "Audio");
 			audio.channels = new List<AudioChannel> { Channel(audio, GlobalAudio.CHANNEL_MUSIC, 1), Channel(audio, GlobalAudio.CHANNEL_SFX, 4) };
-			audio.clips = new List<AudioPlayerClip> { Clip("MUSIC", 120f, true), Clip("CLICK", 0.2f), Clip("PANEL", 0.5f), Clip("PANEL CLOSE", 0.5f), Clip("LEVEL", 1f) };
+			audio.clips = new List<AudioPlayerClip> { Clip("MUSIC", 120f, true), Clip("CLICK", 0.2f), Clip("PANEL", 0.5f), Clip("PANEL CLOSE", 0.5f), Clip("LEVEL", 1f), Clip("COLLECT", 0.5f), Clip("COLLECT SPECIAL", 0.5f), Clip("GET 0", 0.5f) };
 		}
 
 		static AudioChannel Channel(Component pParent, string pName, int pCount)

@@ -102,7 +102,6 @@ public class PlayFlowTests : StandInTest
 		return r;
 	}
 
-	static AudioPlayerClip Clip(string pName) => new AudioPlayerClip { name = pName, clip = AudioClip.Create(pName, 44100, 1, 44100, false) };
 
 	static List<AudioPlayerClip> Clips(params string[] pNames) => new List<string>(pNames).ConvertAll(Clip);
 
@@ -128,8 +127,6 @@ public class PlayFlowTests : StandInTest
 		l.jellySpace = jellySpace;
 		var k = new[] { "LEVEL 1 TITLE", "Jelly Bay", "PLAY UI ROTATE", "<0> <1> TURN, <2> DONE", "FOOD TITLE PROTONPIE", "Proton Pie", "PLAY EXIT NOT ENOUGH 0", "MORE", "PLAY EXIT NOT ENOUGH 1", "MORE", "PLAY EXIT NOT ENOUGH 2", "MORE", "PLAY EXIT NOT ENOUGH 3", "MORE" };
 		for (var i = 0; i < k.Length; i += 2) Resources.Load<LocalizerLanguage>("Localization/English").strings.Add(new(k[i], k[i + 1]));
-		// The host's global audio has no COLLECT clip yet; the results' stars play it.
-		((Dictionary<string, AudioPlayerClip>)typeof(AudioManager).GetField("_clips", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GlobalReference.audio))["COLLECT"] = Clip("COLLECT");
 		EventManager.AddListener(Game.EVENT_LOAD_START, o => loads.Add((string)o));
 		foreach (var o in new[] { "Map", "Kitchen" }) StandIn.Scene(o, () => { });
 		StandIn.Scene("Level_02", PlayScene);
