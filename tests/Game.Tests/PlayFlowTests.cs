@@ -102,8 +102,9 @@ public class PlayFlowTests : StandInTest
 		return r;
 	}
 
-
 	static List<AudioPlayerClip> Clips(params string[] pNames) => new List<string>(pNames).ConvertAll(Clip);
+
+	static AudioPlayerClip Clip(string pName) => new AudioPlayerClip { name = pName, clip = AudioClip.Create(pName, 44100, 1, 44100, false) };
 
 	static T Dialog<T>(GameObject pHolder, string pUid) where T : Dialog
 	{
