@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using CymeLio.Input;
 using TMPro;
 using UnityEngine;
@@ -129,23 +128,13 @@ public class ControlsTests : StandInTest
 		var axis = cursor.AddComponent<InputCursorAxis>();
 		axis.speed = 2;
 		cam.gameObject.AddComponent<InputCursorManager>().cursors = new InputCursor[] { axis };
-		try
-		{
-			cam.gameObject.SetActive(true);
-			int n = 0;
-			Add<InputColliderTouchButton>(cam, 2, 0, null, B2).__released += o => n++;
-			Hold(KeyCode.RightArrow, 1);
-			Tap(KeyCode.Joystick1Button14);
-			StandIn.Frame();
-			Assert.Equal(1, n);
-		}
-		finally
-		{
-			// nothing in the game leaves cursor mode
-			typeof(InputManager).GetField("useCursors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-			InputManager.fingersSupported = 5;
-			InputManager.cursors = null;
-		}
+		cam.gameObject.SetActive(true);
+		int n = 0;
+		Add<InputColliderTouchButton>(cam, 2, 0, null, B2).__released += o => n++;
+		Hold(KeyCode.RightArrow, 1);
+		Tap(KeyCode.Joystick1Button14);
+		StandIn.Frame();
+		Assert.Equal(1, n);
 	}
 
 	// J5

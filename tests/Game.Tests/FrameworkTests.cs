@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CymeLio;
 using CymeLio.Animations;
 using CymeLio.Bundles;
@@ -417,26 +416,17 @@ public class FrameworkTests : StandInTest
 		button.transform.position = new Vector3(2, 0, 0);
 		var presses = 0;
 		InputManager.Collider_Add(button.AddComponent<BoxCollider>(), null, view, () => presses++, null);
-		try
-		{
-			StandIn.Key(KeyCode.RightArrow, true);
-			StandIn.Run(1f);
-			StandIn.Key(KeyCode.RightArrow, false);
-			StandIn.Key(KeyCode.Joystick1Button14, true);
-			StandIn.Frame();
-			StandIn.Frame();
+		StandIn.Key(KeyCode.RightArrow, true);
+		StandIn.Run(1f);
+		StandIn.Key(KeyCode.RightArrow, false);
+		StandIn.Key(KeyCode.Joystick1Button14, true);
+		StandIn.Frame();
+		StandIn.Frame();
 
-			Assert.Equal(2f, cursor.position.x, 2);
-			Assert.Equal(2f, cursor.transform.position.x, 2);
-			Assert.Equal(1, cursor.GetComponent<Animator>().GetInteger("State"));
-			Assert.Equal(1, presses);
-		}
-		finally
-		{
-			// InputManager keeps its cursors once set (nothing unsets them): later tests read touches again.
-			foreach (var (o, v) in new (string, object)[] { ("useCursors", false), ("cursors", null), ("fingersSupported", 5) })
-				typeof(InputManager).GetField(o, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, v);
-		}
+		Assert.Equal(2f, cursor.position.x, 2);
+		Assert.Equal(2f, cursor.transform.position.x, 2);
+		Assert.Equal(1, cursor.GetComponent<Animator>().GetInteger("State"));
+		Assert.Equal(1, presses);
 	}
 
 	// A trigger as the game's would subclass it: it keeps whether it runs.
