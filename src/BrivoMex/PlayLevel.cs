@@ -118,13 +118,16 @@ namespace BrivoMex
 			__flipComplete.Call(true);
 		}
 
+		// Only in play, as the rewind key: the undo button stays on screen through the win's outro.
 		public void Undo()
 		{
-			PlayGlobal.history.Restore(UNDO_COST);
+			if (state == State.Play) PlayGlobal.history.Restore(UNDO_COST);
 		}
 
+		// Play stops until the save, so a second jelly dying meanwhile (Jelly.Die) costs no second life.
 		public void Failed()
 		{
+			SetState(State.None);
 			PlayGlobal.dialogs.Open(PlayGlobal.DIALOGS_SAVE);
 		}
 
@@ -132,6 +135,7 @@ namespace BrivoMex
 		{
 			PlayGlobal.history.Save();
 			PlayGlobal.camera.Splat_Clean();
+			SetState(State.Play);
 			__jellySaved.Call();
 		}
 
