@@ -542,11 +542,11 @@ public class MapKitchenTests : StandInTest
 	}
 
 	// A turn of the world by the keys: hold the rotate key, a quarter turn, let go.
-	static void Turn()
+	static void Turn(KeyCode pWay)
 	{
 		StandIn.Key(KeyCode.Space, true);
 		StandIn.Run(0.1f);
-		Key(KeyCode.LeftArrow, 1);
+		Key(pWay, 1);
 		StandIn.Key(KeyCode.Space, false);
 		StandIn.Run(1);
 	}
@@ -558,6 +558,8 @@ public class MapKitchenTests : StandInTest
 		play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
 		play.Block<BlockComputer>(-3, 1, 0).name = "Computer";
 		play.Trigger<TriggerExit>(3, 1, 0);
+		play.Blocks(-4, 1, 0, -4, 3, 0);
+		play.Blocks(4, 1, 0, 4, 3, 0);
 		Begin();
 		var left = true;
 		Action move = () => Key((left = !left) ? KeyCode.RightArrow : KeyCode.LeftArrow);
@@ -569,8 +571,8 @@ public class MapKitchenTests : StandInTest
 			(Tutorial<Tutorial_SwipeZ>("SWIPE Z"), null, move),
 			(Tutorial<Tutorial_SwipeZ_PC>("SWIPE Z PC"), null, move),
 			(Tutorial<Tutorial_MoveKeys>("MOVE KEYS"), null, move),
-			(Tutorial<Tutorial_Rotate>("ROTATE"), null, Turn),
-			(Tutorial<Tutorial_Rotate_PC>("ROTATE PC"), null, Turn),
+			(Tutorial<Tutorial_Rotate>("ROTATE"), null, () => Turn(KeyCode.LeftArrow)),
+			(Tutorial<Tutorial_Rotate_PC>("ROTATE PC"), null, () => Turn(KeyCode.RightArrow)),
 			(Tutorial<Tutorial_Switching>("SWITCHING"), select, () => Key(KeyCode.Tab)),
 			(Tutorial<Tutorial_Bianca>("BIANCA"), null, () => Key(KeyCode.Return)),
 			(Tutorial<Tutorial_Computers>("COMPUTERS"), null, () => Key(KeyCode.Return)),
