@@ -4,9 +4,10 @@ namespace BrivoMex
 {
 	public class MapDialogKeyInput : Dialog
 	{
-		protected override void Events_Set ()
+		// The Select release that opens a dialog on the map would also close it: its keys wait until it is open.
+		protected override void Events_SetOnOpened ()
 		{
-			base.Events_Set ();
+			base.Events_SetOnOpened ();
 
 			var oKeys = GlobalReference.data.player.input;
 

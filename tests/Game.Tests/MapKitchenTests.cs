@@ -4,10 +4,10 @@ using System.Linq;
 using System.Reflection;
 using BrivoMex;
 using BrivoMex.Data;
-using CymeLio;
 using CymeLio.Dialogs;
-using CymeLio.Localization;
+using Host;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 public class MapKitchenTests : StandInTest
 {
 	const KeyCode SELECT = KeyCode.Space;
-	readonly List<string> loaded = new List<string>(), opened = new List<string>();
+	readonly List<string> loaded = new List<string>();
 	Transform templates;
 
 	// ---- builder: objects are made inactive, wired as the scene would, then activated so Awake sees them
@@ -48,12 +48,13 @@ public class MapKitchenTests : StandInTest
 
 	static GameObject[] Kids(Transform pParent, int pCount) => Enumerable.Range(0, pCount).Select(i => Go("kid" + i, pParent)).ToArray();
 
-	// A dialog prefab under the inactive template root, with no open or close animation; opening raises
-	// "DIALOG OPEN" with its uid.
+	// A dialog prefab under the inactive template root; it opens and closes by its "In" and "Out" clips.
 	T Dialog<T>(string pUid, Action<T> pSet = null) where T : Dialog => Add<T>(Go(pUid, templates), o =>
 	{
 		o.uid = pUid;
-		o.events.open = new EventObjectData { name = "DIALOG OPEN", data = pUid };
+		var a = o.gameObject.AddComponent<Animation>();
+		a.AddClip(Clip(0.2f, "Event_Opened"), "In");
+		a.AddClip(Clip(0.2f, "Event_Closed"), "Out");
 		pSet?.Invoke(o);
 	});
 
@@ -72,59 +73,31 @@ public class MapKitchenTests : StandInTest
 		foreach (var i in pSources) o.source.Add(new DialogManager.DialogItem { prefab = i });
 	});
 
-	// The persistent objects: Global, Game with its data (levels "L<i>" in scenes "Level_<i>" with these star
-	// locks; three dishes), audio, global dialogs, localizer and analytics. Loading any other scene is recorded.
+	// The persistent objects as the host's Splash scene makes them, its five levels given these star locks; loading
+	// a level's scene or the café is recorded.
 	void Persist(params int[] pStarLocks)
 	{
-		Global.Init();
-		EventManager.RegisterEvent("DIALOG OPEN").scope = EventManager.EventScope.Global;
-		EventManager.AddListener("DIALOG OPEN", o => opened.Add((string)o));
+		StandIn.Scene("Splash", Scenes.Splash);
+		SceneManager.LoadScene("Splash");
+		StandIn.Frame();
 		templates = Go("Templates").transform;
 		templates.gameObject.SetActive(false);
 		Object.DontDestroyOnLoad(templates);
-		var o = Go("Game");
-		o.SetActive(false);
-		Object.DontDestroyOnLoad(o);
-		for (var i = 0; i < pStarLocks.Length; i++)
+		var levels = GlobalReference.data.levels.levels;
+		for (var i = 0; i < levels.Count; i++)
 		{
-			var n = "Level_" + i;
+			var n = levels[i].scene;
+			levels[i].starLock = i < pStarLocks.Length ? pStarLocks[i] : 0;
 			StandIn.Scene(n, () => loaded.Add(n));
 		}
 		StandIn.Scene("Kitchen", () => loaded.Add("Kitchen"));
-		var language = new LocalizerLanguage();
-		language.strings.Add(new LocalizerLanguage.LanguageKeyPair("KITCHEN EARNED", "EARNED"));
-		language.strings.Add(new LocalizerLanguage.LanguageKeyPair("REWARD UNDOS", "TIME COOKIES"));
-		StandIn.Asset("Localization/English", language);
-		Add<Game>(o);
-		Add<DataManager>(o, d =>
-		{
-			d.levels = new DataLevels { levels = pStarLocks.Select((s, i) => new DataLevel("Level_" + i) { name = "L" + i, index = i, starLock = s }).ToList() };
-			d.kitchen = new DataKitchen { food = new List<DataFood>
-			{
-				new DataFood { type = DataFood.Type.ProtonPie, reward = new DataReward { type = DataReward.Type.Lives, value = 2 } },
-				new DataFood { type = DataFood.Type.CometCupcake, reward = new DataReward { type = DataReward.Type.Undos, value = 3 } },
-				new DataFood { type = DataFood.Type.WormholeWaffles, reward = new DataReward { type = DataReward.Type.Lives, value = 1 } },
-			} };
-		});
-		Add<Localizer>(o);
-		Add<AnalyticsManager>(o);
-		Add<GlobalAudio>(o, a =>
-		{
-			foreach (var c in new[] { "SFX", "MUSIC" })
-				a.channels.Add(new AudioChannel { name = c, players = Kids(o.transform, 3).Select(k => k.AddComponent<AudioPlayer>()).ToArray() });
-			foreach (var c in new[] { "MUSIC", "CLICK", "PANEL", "PANEL CLOSE", "LEVEL", "COLLECT", "COLLECT SPECIAL", "GET 0", "GET 1" })
-				a.clips.Add(new AudioPlayerClip { name = c, clip = AudioClip.Create(c, 44100, 1, 44100, false) });
-		});
-		Dialogs<GlobalDialogs>(o, Dialog<GlobalDialog_Loading>("LOADING"), Dialog<Dialog>("SETTINGS"), Dialog<Dialog>("SHARE"),
-			Dialog<GlobalDialog_Confirm>("CONFIRM"), Dialog<GlobalDialog_Message>("MESSAGE"));
-		o.SetActive(true);
 	}
 
 	static DataPlayer Player => GlobalReference.data.player;
 
 	static void Played(params int[] pStars)
 	{
-		for (var i = 0; i < pStars.Length; i++) Player.Progression_Set("L" + i, 75 + i, pStars[i], 0, 10 + i, 0);
+		for (var i = 0; i < pStars.Length; i++) Player.Progression_Set(GlobalReference.data.levels.levels[i].name, 75 + i, pStars[i], 0, 10 + i, 0);
 	}
 
 	// ---- the Map scene: its UI and dialogs come as a part, so Scene_Loaded follows MapUI.Start as in the game
@@ -172,7 +145,7 @@ public class MapKitchenTests : StandInTest
 			});
 			o.SetActive(true);
 		});
-		UnityEngine.SceneManagement.SceneManager.LoadScene("Map");
+		SceneManager.LoadScene("Map");
 		StandIn.Run(0.2f);
 	}
 
@@ -246,18 +219,21 @@ public class MapKitchenTests : StandInTest
 		Press(b[3]);
 		Assert.Equal("STAR LOCK", Active(MapGlobal.dialogs));
 		Assert.Equal("4 MORE", ((MapDialog_Lock)MapGlobal.dialogs.active).textCount.text);
+		StandIn.Run(0.2f);
 		Tap(KeyCode.Escape);
+		StandIn.Run(0.2f);
 		Assert.Null(Active(MapGlobal.dialogs));
 
 		Press(b[0]);
 		var level = (MapDialog_Level)MapGlobal.dialogs.active;
 		Assert.Equal(new[] { "1", "1:15", "10", "3" }, new[] { level.textChapter.text, level.textTime.text, level.textMoves.text, level.stars.Count(o => o.gameObject.activeSelf).ToString() });
 		Press(level.buttonClose);
+		StandIn.Run(0.2f);
 		Assert.Null(Active(MapGlobal.dialogs));
 
 		Press(b[2]);
 		StandIn.Run(0.3f);
-		Assert.Equal(new[] { "Level_2" }, loaded);
+		Assert.Equal(new[] { "Level_03" }, loaded);
 	}
 
 	[Fact]
@@ -269,15 +245,16 @@ public class MapKitchenTests : StandInTest
 		Map();
 		StandIn.Run(0.5f);
 		Press(Buttons[0]);
+		StandIn.Run(0.2f);
 		Tap(SELECT);
 		StandIn.Run(0.3f);
-		Assert.Equal(new[] { "Level_0" }, loaded);
+		Assert.Equal(new[] { "Level_01" }, loaded);
 
 		Map();
 		StandIn.Run(0.5f);
 		Tap(SELECT);
 		StandIn.Run(0.3f);
-		Assert.Equal(new[] { "Level_0", "Level_2" }, loaded);
+		Assert.Equal(new[] { "Level_01", "Level_03" }, loaded);
 
 		Played(3, 2, 1);
 		Player.Progression_SetPrevious();
@@ -285,7 +262,7 @@ public class MapKitchenTests : StandInTest
 		StandIn.Run(0.5f);
 		Tap(SELECT);
 		StandIn.Run(0.3f);
-		Assert.Equal("STAR LOCK", opened.Last());
+		Assert.Equal("STAR LOCK", Active(MapGlobal.dialogs));
 		Assert.Equal(2, loaded.Count);
 	}
 
@@ -295,10 +272,12 @@ public class MapKitchenTests : StandInTest
 		Persist(0, 0);
 		Map();
 		Press(map.buttonSettings);
+		Assert.Equal("SETTINGS", Active(GlobalReference.dialogs));
 		Press(map.buttonShareTheLove);
-		Assert.Equal(new[] { "SETTINGS", "SHARE" }, opened);
+		Assert.Equal("SHARE", Active(GlobalReference.dialogs));
 		Press(map.buttonComingSoon);
 		Assert.Equal("THANK YOU", Active(MapGlobal.dialogs));
+		StandIn.Run(0.2f);
 		GlobalReference.data.Load();
 		Assert.True(Player.seenThankYou);
 
@@ -340,27 +319,32 @@ public class MapKitchenTests : StandInTest
 
 	KitchenFoodItem[] Kitchen(params DataFood.Type[] pShelf)
 	{
-		var o = Go("Kitchen");
-		o.SetActive(false);
-		Add<Kitchen>(o);
-		Dialogs<KitchenDialogs>(Go("Dialogs", o.transform), Dialog<KitchenDialog_Item>("ITEM"), Dialog<KitchenDialog_Lives_Claim>(DataReward.DIALOG_LIVES), Dialog<KitchenDialog_Undos_Claim>(DataReward.DIALOG_UNDOS));
-		Add<KitchenMain>(Go("Main", o.transform), m => m.lockedColor = LOCKED);
-		var r = pShelf.Select(t => Add<KitchenFoodItem>(Go(t.ToString(), o.transform), f => { f.type = t; f.gameObject.AddComponent<SpriteRenderer>(); })).ToArray();
-		o.SetActive(true);
-		StandIn.Frame();
+		KitchenFoodItem[] r = null;
+		StandIn.Scene("Kitchen", () =>
+		{
+			var o = Go("Kitchen");
+			o.SetActive(false);
+			Add<Kitchen>(o);
+			Dialogs<KitchenDialogs>(Go("Dialogs", o.transform), Dialog<KitchenDialog_Item>("ITEM"), Dialog<KitchenDialog_Lives_Claim>(DataReward.DIALOG_LIVES), Dialog<KitchenDialog_Undos_Claim>(DataReward.DIALOG_UNDOS));
+			Add<KitchenMain>(Go("Main", o.transform), m => m.lockedColor = LOCKED);
+			r = pShelf.Select(t => Add<KitchenFoodItem>(Go(t.ToString(), o.transform), f => { f.type = t; f.gameObject.AddComponent<SpriteRenderer>(); })).ToArray();
+			o.SetActive(true);
+		});
+		SceneManager.LoadScene("Kitchen");
+		StandIn.Run(0.05f);
 		return r;
 	}
 
 	static readonly Color LOCKED = new Color(0.5f, 0.5f, 0.5f, 1);
-	const DataFood.Type PIE = DataFood.Type.ProtonPie, CUPCAKE = DataFood.Type.CometCupcake, WAFFLES = DataFood.Type.WormholeWaffles;
+	const DataFood.Type PIE = DataFood.Type.ProtonPie, PRETZEL = DataFood.Type.PlanetaryPretzel, WAFFLES = DataFood.Type.WormholeWaffles;
 
 	[Fact]
 	public void Kitchen_ShelfShowsClaimedDishes_UnlocksNewlyFoundOnes_KeepsTheRestLocked()
 	{
 		Persist(0);
-		Player.food.AddRange(new[] { PIE, CUPCAKE });
+		Player.food.AddRange(new[] { PIE, PRETZEL });
 		Player.foodPrevious.Add(PIE);
-		var shelf = Kitchen(PIE, CUPCAKE, WAFFLES);
+		var shelf = Kitchen(PIE, PRETZEL, WAFFLES);
 		Assert.Equal(new[] { Color.white, LOCKED, LOCKED }, shelf.Select(o => o.GetComponent<SpriteRenderer>().color));
 		Assert.Equal(new[] { false, true, false }, shelf.Select(o => o.unlock));
 
@@ -378,38 +362,43 @@ public class MapKitchenTests : StandInTest
 	public void Kitchen_DishCardClaimsItsRewardOnce_ThePopUpGrantsSavesAndClosesByKeyOrTap()
 	{
 		Persist(0);
-		Player.food.AddRange(new[] { PIE, CUPCAKE });
-		var shelf = Kitchen(PIE, CUPCAKE);
+		Player.food.AddRange(new[] { PIE, PRETZEL });
+		var shelf = Kitchen(PIE, PRETZEL);
 		Press(shelf[1].button);
 		var card = (KitchenDialog_Item)KitchenGlobal.dialogs.active;
-		Assert.Equal("EARNED <size=+10>+3 TIME COOKIES!</size>", card.textClaimed.text);
+		Assert.Contains("<size=+10>+1 ", card.textClaimed.text);
 		Assert.True(card.buttonClaim.gameObject.activeSelf);
 
 		Press(card.buttonClaim);
 		var cookies = (KitchenDialog_Undos_Claim)KitchenGlobal.dialogs.active;
-		Assert.Equal("+3 TIME COOKIES!", cookies.textCount.text);
+		Assert.Equal("+1 TIME COOKIES!", cookies.textCount.text);
 		Assert.True(cookies.particlesBurst.isPlaying);
 		GlobalReference.data.Load();
-		Assert.Equal((3, 0), (Player.undos, Player.lives));
-		Assert.Contains(CUPCAKE, Player.foodPrevious);
+		Assert.Equal((1, 0), (Player.undos, Player.lives));
+		Assert.Contains(PRETZEL, Player.foodPrevious);
 
+		StandIn.Run(0.2f);
 		Tap(SELECT);
+		StandIn.Run(0.2f);
 		Assert.Same(card, KitchenGlobal.dialogs.active);
 		Assert.False(card.buttonClaim.gameObject.activeSelf);
 		Assert.True(card.textClaimed.gameObject.activeSelf);
 		Tap(SELECT);
 		Assert.Same(card, KitchenGlobal.dialogs.active);
-		Assert.Equal(3, Player.undos);
+		Assert.Equal(1, Player.undos);
 		Tap(KeyCode.Escape);
+		StandIn.Run(0.2f);
 
 		Press(shelf[0].button);
 		Press(((KitchenDialog_Item)KitchenGlobal.dialogs.active).buttonClaim);
 		var lives = (KitchenDialog_Lives_Claim)KitchenGlobal.dialogs.active;
-		Assert.Equal("+2", lives.textCount.text);
+		Assert.Equal("+1", lives.textCount.text);
+		StandIn.Run(0.2f);
 		Press(lives.buttonHit);
+		StandIn.Run(0.2f);
 		Assert.Equal("ITEM", Active(KitchenGlobal.dialogs));
 		GlobalReference.data.Load();
-		Assert.Equal((3, 2), (Player.undos, Player.lives));
+		Assert.Equal((1, 1), (Player.undos, Player.lives));
 	}
 
 	// ---- tutorials in a Play scene (Level.cs): a floor, a jelly, the dialogs' blocker; prefabs open and close by clips
