@@ -341,4 +341,103 @@ public class GameplayTests : StandInTest
 		Assert.Equal(PlayLevel.State.Completed, l.level.state);
 		Assert.Equal(3, l.data.player.Progression_GetTotalStars());
 	}
+
+	[Fact]
+	public void APortalSendsAJellyAfterItsMoveAndACrateToItsMarkerIfFree()
+	{
+		var l = Floor();
+		l.Blocks(0, 3, 0, 0, 3, 0);
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, -2, 1, 0);
+		j.specialAlwaysOn = true;
+		l.Crate(-1, 1, 0);
+		var p = l.Trigger<TriggerPortal>(1, 1, 0);
+		p.marker.transform.position = V(0, 5, 0);
+		l.Load();
+		Swipe(j, RIGHT);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(0, 4, 0), l.level.grid.At(0, 4, 0)._transform.position);
+		Assert.NotNull(l.level.grid.At(0, 4, 0).GetComponent<Interactable>());
+		Swipe(j, RIGHT, 2);
+		Assert.Equal(V(0, 5, 0), j.position);
+	}
+
+	[Fact]
+	public void SpikesKillAJellyImpaleACrateWithAnImpaledModelAndBreakOneWithout()
+	{
+		var l = Floor(-3, 4);
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, -3, 1, 0);
+		j.specialAlwaysOn = true;
+		var a = l.Crate(-2, 1, 0, false, true);
+		var b = l.Crate(2, 1, 0);
+		l.Trigger<TriggerSpikes>(-1, 1, 0);
+		l.Trigger<TriggerSpikes>(3, 1, 0);
+		l.Load();
+		Swipe(j, RIGHT);
+		Assert.Equal(Interactable.State.Impailed, a.state);
+		Assert.True(a.grid.ground && !a.moveable);
+		Swipes(j, RIGHT, RIGHT, RIGHT, RIGHT);
+		Assert.Equal(Interactable.State.Dead, b.state);
+		Assert.False(b.grid.active);
+		Swipe(j, RIGHT);
+		Assert.True(j.dead);
+	}
+
+	[Fact]
+	public void ASawSpinsAndBreaksACrateAndKillsAJelly()
+	{
+		var l = Floor();
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, -1, 1, 0);
+		j.specialAlwaysOn = true;
+		var c = l.Crate(0, 1, 0);
+		var s = l.Trigger<TriggerSaw>(1, 1, 0);
+		l.Load();
+		var blade = s.blade.rotation;
+		Swipe(j, RIGHT);
+		Assert.NotEqual(blade, s.blade.rotation);
+		Assert.Equal(Interactable.State.Dead, c.state);
+		Swipe(j, RIGHT);
+		Assert.True(j.dead);
+	}
+
+	[Fact]
+	public void JelliesCollectPastriesAndNewFoodCratesDoNotAndOwnedFoodIsGone()
+	{
+		var l = Floor();
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, -2, 1, 0);
+		j.specialAlwaysOn = true;
+		l.Crate(-1, 1, 0);
+		var a = l.Trigger<TriggerCollect>(0, 1, 0).GetComponent<Collect>();
+		var b = l.Trigger<TriggerCollect>(2, 1, 0).GetComponent<Collect>();
+		var owned = l.Trigger<TriggerCollect>(3, 1, 0).GetComponent<Collect>();
+		b.type = owned.type = BrivoMex.Data.DataCollect.Type.Food;
+		b.food = BrivoMex.Data.DataFood.Type.ProtonPie;
+		owned.food = BrivoMex.Data.DataFood.Type.PlanetaryPretzel;
+		l.data.player.food.Add(owned.food);
+		l.Load();
+		Assert.False(owned.gameObject.activeSelf);
+		Assert.Equal("0/1", l.ui.textCollects.text);
+		Swipe(j, RIGHT);
+		Assert.False(a.collected);
+		Swipes(j, RIGHT, RIGHT, RIGHT);
+		Assert.True(a.collected && b.collected);
+		Assert.Equal("1/1", l.ui.textCollects.text);
+		Assert.Equal(new[] { b.food }, l.level.collects.foodCollected);
+	}
+
+	[Fact]
+	public void ATutorialTriggerOpensItsTutorialOnceAfterItsDelay()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Trigger<TriggerTutorial>(1, 1, 0).showDelay = 1;
+		l.Load();
+		Swipe(j, RIGHT);
+		Assert.Empty(Object.FindObjectsOfType<Tutorial>());
+		StandIn.Run(1);
+		var t = Assert.Single(Object.FindObjectsOfType<Tutorial>());
+		Assert.Same(t, PlayGlobal.dialogs.active);
+		Swipes(j, RIGHT, LEFT);
+		StandIn.Run(2);
+		Assert.Single(Object.FindObjectsOfType<Tutorial>());
+	}
 }

@@ -55,6 +55,7 @@ public class Level
 		dialogs.camera = ui.cameraUI;
 		dialogs.eventNameOpen = "DIALOGS_OPEN";
 		dialogs.eventNameClose = "DIALOGS_CLOSE";
+		Part<CymeLio.Dialogs.DialogBlocker>(dialogs.gameObject, "Blocker");
 		Part<TutorialManager>(root, "Tutorials");
 		jellies = Part<JellyManager>(root, "Jellies");
 		Part<BlockManager>(root, "Blocks");
@@ -215,11 +216,20 @@ public class Level
 		}
 		if (r is TriggerTutorial t)
 		{
-			var d = Part<Tutorial>(prefabs, "Tutorial");
-			d.gameObject.AddComponent<Animation>();
-			t.tutorial = new TutorialDialogSource { uid = "TUTORIAL", source = d };
+			t.tutorial = new TutorialDialogSource { uid = "TUTORIAL", source = Dialog<Tutorial>("TUTORIAL") };
 			t.showCount = 1;
 		}
+		return r;
+	}
+
+	// A dialog source (kept asleep) with its In and Out animations, whose ends tell it it has opened or closed.
+	public T Dialog<T>(string pUid) where T : CymeLio.Dialogs.Dialog
+	{
+		var r = Part<T>(prefabs, pUid);
+		r.uid = pUid;
+		var a = r.gameObject.AddComponent<Animation>();
+		foreach (var (n, e) in new[] { ("In", "Event_Opened"), ("Out", "Event_Closed") })
+			a.AddClip(new AnimationClip { length = 0.2f, events = new[] { new AnimationEvent { time = 0.2f, functionName = e } } }, n);
 		return r;
 	}
 
