@@ -440,4 +440,53 @@ public class GameplayTests : StandInTest
 		StandIn.Run(2);
 		Assert.Single(Object.FindObjectsOfType<Tutorial>());
 	}
+
+	[Fact]
+	public void AHiddenBlockOpeningOnAJellyKillsIt()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		var b = l.Trigger<TriggerButton>(1, 1, 0);
+		var door = l.Block<BlockHideable>(2, 1, 0);
+		door.state = BlockHideable.State.Closed;
+		b.data.actionsExit = new TriggerAction[] { door.gameObject.AddComponent<TriggerAction_ToggleHideable>() };
+		l.Load();
+		Assert.False(door.grid.active);
+		Swipe(j, RIGHT, 1.5f);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(2, 1, 0), j.position);
+		Assert.False(j.dead);
+		StandIn.Run(2);
+		Assert.True(door.grid.active);
+		Assert.True(j.dead);
+	}
+
+	[Fact]
+	public void MovingBlocksFollowTheirMarkersOnActionsCarryingWhatIsOnTopAndCrushingWhatIsInTheWay()
+	{
+		var l = Floor(-3, 0);
+		var lift = l.Block<BlockMovable>(1, 0, 0);
+		lift.data.markers = new[] { l.Marker(3, 0, 0, 2, 1), l.Marker(1, 0, 0, 2, 0.5f) };
+		var press = l.Block<BlockMovable>(0, 3, 0);
+		press.data.markers = new[] { l.Marker(0, 1, 0) };
+		lift.data.playOnAwake = press.data.playOnAwake = lift.data.automatic = press.data.automatic = false;
+		var b = l.Trigger<TriggerButton>(-2, 1, 0);
+		b.data.actionsEnter = new TriggerAction[] { lift.gameObject.AddComponent<TriggerAction_ToggleMovable>(), press.gameObject.AddComponent<TriggerAction_ToggleMovable>() };
+		b.data.actionsExit = new TriggerAction[] { lift.gameObject.AddComponent<TriggerAction_ToggleMovable_Automatic>() };
+		var j = l.Jelly(Type.Brute, -3, 1, 0);
+		var rider = l.Jelly(Type.Bloat, 1, 1, 0);
+		var victim = l.Jelly(Type.Brain, 0, 1, 0);
+		l.Load();
+		Swipe(j, RIGHT, 2);
+		Assert.Equal(V(3, 0, 0), lift.transform.position);
+		Assert.Equal(V(3, 1, 0), rider.position);
+		Assert.True(victim.dead);
+		StandIn.Run(1);
+		Assert.Equal(V(3, 1, 0), rider.position);
+		Swipe(j, LEFT, 1.5f);
+		Assert.Equal(V(1, 1, 0), rider.position);
+		StandIn.Run(1.75f);
+		Assert.Equal(V(3, 1, 0), rider.position);
+		Assert.False(rider.dead);
+	}
 }
