@@ -489,4 +489,49 @@ public class GameplayTests : StandInTest
 		Assert.Equal(V(3, 1, 0), rider.position);
 		Assert.False(rider.dead);
 	}
+
+	[Fact]
+	public void ALaserReflectsToItsTriggerWhoseActionsRunOnAndOffAndKillsAJellyThatStaysInIt()
+	{
+		var l = new Level();
+		l.Blocks(-3, 0, 0, 3, 0, 3);
+		l.Emitter(-3, 1, 0, Vector3.right);
+		l.Reflector(1, 1, 0, V(-1, 0, 1));
+		var t = l.Block<Block>(1, 1, 3).gameObject.AddComponent<LaserTrigger>();
+		var door = l.Block<BlockHideable>(3, 1, 3);
+		t.actions = new TriggerAction[] { door.gameObject.AddComponent<TriggerAction_ToggleHideable>() };
+		var j = l.Jelly(Type.Brute, 0, 1, 1);
+		l.Load();
+		StandIn.Run(1.5f);
+		Assert.Equal(BlockHideable.State.Closed, door.state);
+		var beam = System.Array.ConvertAll(Object.FindObjectsOfType<Laser>(), o => Mathf.Round(o.content.transform.localScale.z));
+		Assert.Equal(new[] { 4f, 3f }, beam);
+		Swipe(j, RIGHT, 0.3f);
+		Assert.Equal(BlockHideable.State.Opening, door.state);
+		Assert.False(j.dead);
+		StandIn.Run(0.5f);
+		Assert.True(j.dead);
+		StandIn.Run(1.5f);
+		Assert.Equal(BlockHideable.State.Closed, door.state);
+	}
+
+	[Fact]
+	public void AFilterTurningToAnotherJellysColourSetsItsDiscoBallOnThatJellyUntilSaved()
+	{
+		var l = Floor(-3, 0);
+		var f = l.Filter(1, 0, 0, 1, 4, 0, 1, Type.Brute, Type.Bloat);
+		var laser = f.discoball.GetComponentInChildren<LaserEmitter>(true);
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		Swipe(j, RIGHT, 0.3f);
+		Assert.Equal(LaserEmitter.State.Off, laser.state);
+		StandIn.Run(0.6f);
+		Assert.Equal(LaserEmitter.State.Charging, laser.state);
+		Assert.Equal(l.data.jellies.FromType(Type.Bloat).color.r, f.planes.GetComponent<MeshFilter>().mesh.colors[0].r, 1);
+		StandIn.Run(1.2f);
+		Assert.True(j.dead);
+		l.level.Save();
+		Assert.False(j.dead);
+		Assert.Equal(LaserEmitter.State.Off, laser.state);
+	}
 }
