@@ -534,4 +534,76 @@ public class GameplayTests : StandInTest
 		Assert.False(j.dead);
 		Assert.Equal(LaserEmitter.State.Off, laser.state);
 	}
+
+	[Fact]
+	public void ARobotLasersAJellyThatComesWithinItsRadius()
+	{
+		var l = Floor();
+		var r = l.Robot(3, 1, 0, LEFT);
+		r.detectionRadius = 3;
+		var j = l.Jelly(Type.Brute, -1, 1, 0);
+		l.Load();
+		StandIn.Run(1);
+		Assert.Equal(LaserEmitter.State.Off, r.laser.state);
+		Swipe(j, RIGHT, 0.3f);
+		Assert.Equal(LaserEmitter.State.Charging, r.laser.state);
+		StandIn.Run(1.5f);
+		Assert.True(j.dead);
+	}
+
+	[Fact]
+	public void ARobotRetargetsTheClosestJellyAndGoesBackToItsPatrolWhenAllAreGone()
+	{
+		var l = new Level();
+		l.Blocks(-3, 0, 0, 3, 0, 1);
+		var m = new[] { l.Marker(3, 1, 2, 0.5f), l.Marker(3, 1, 0, 0.5f) };
+		foreach (var o in m) o.marker.transform.rotation = Quaternion.LookRotation(LEFT);
+		var r = l.Robot(3, 1, 0, LEFT, m);
+		r.detectionRadius = 3;
+		r.laser.killTimeTotal = 10;
+		var a = l.Jelly(Type.Brute, 1, 1, 0);
+		var b = l.Jelly(Type.Bloat, 1, 1, 1);
+		l.Load();
+		Assert.Equal(LaserEmitter.State.Charging, r.laser.state);
+		var z = r.transform.position.z;
+		Swipe(b, RIGHT, 1);
+		Assert.Equal(z, r.transform.position.z);
+		Swipes(a, LEFT, LEFT);
+		Swipes(b, LEFT, LEFT);
+		StandIn.Run(1);
+		Assert.True(r.transform.position.z > z);
+		Assert.False(a.dead || b.dead);
+	}
+
+	[Fact]
+	public void RotatingTheWorldShowsWhereAJellyWouldFallThenTurnsGravity()
+	{
+		var l = Floor();
+		l.Blocks(3, 1, 0, 3, 1, 0);
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		var arrows = j.GetComponentsInChildren<FallArrow>(true);
+		l.jellies.View_Start();
+		Assert.Equal(new[] { false, true, false, false }, System.Array.ConvertAll(arrows, o => o.assetGood.activeSelf));
+		l.jellies.View_Stop();
+		StandIn.Key(KeyCode.Space, true);
+		StandIn.Frame();
+		Assert.Equal(PlayLevel.State.Rotating, l.level.state);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(1);
+		Assert.True(arrows[0].gameObject.activeSelf && arrows[0].assetGood.activeSelf);
+		Tap(KeyCode.LeftArrow);
+		Tap(KeyCode.LeftArrow);
+		StandIn.Run(1);
+		Assert.True(arrows[0].assetBad.activeSelf);
+		Tap(KeyCode.RightArrow);
+		Tap(KeyCode.RightArrow);
+		StandIn.Run(1);
+		StandIn.Key(KeyCode.Space, false);
+		StandIn.Frame();
+		Assert.False(arrows[0].gameObject.activeSelf);
+		Assert.Equal(Vector3.right, l.level.orientation.down);
+		StandIn.Run(1);
+		Assert.Equal(V(2, 1, 0), j.position);
+	}
 }
