@@ -606,4 +606,95 @@ public class GameplayTests : StandInTest
 		StandIn.Run(1);
 		Assert.Equal(V(2, 1, 0), j.position);
 	}
+
+	[Fact]
+	public void TheUndoKeyTakesBackHomeButtonDoorAndPushWhileTimeCookiesLast()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, -2, 1, 0);
+		var c = l.Crate(-1, 1, 0);
+		var b = l.Trigger<TriggerButton>(1, 1, 0);
+		var door = l.Block<BlockHideable>(-3, 1, 0);
+		b.data.actionsEnter = new TriggerAction[] { door.gameObject.AddComponent<TriggerAction_ToggleHideable>() };
+		var k = l.Jelly(Type.Bloat, 2, 1, 0);
+		l.Trigger<TriggerExit>(3, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		Swipes(j, RIGHT, RIGHT);
+		StandIn.Run(1.5f);
+		Assert.True(b.on && door.state == BlockHideable.State.Closed);
+		Swipe(k, RIGHT);
+		Assert.True(k.home);
+		Tap(KeyCode.Backspace);
+		Assert.True(!k.home && k.gameObject.activeSelf && k.position == V(2, 1, 0));
+		Assert.Contains(k, l.jellies.stack);
+		Tap(KeyCode.Backspace);
+		Assert.True(!b.on && door.state == BlockHideable.State.Open && door.grid.active);
+		Assert.Equal((V(-1, 1, 0), V(0, 1, 0)), (j.position, c.position));
+		Tap(KeyCode.Backspace);
+		Assert.Equal((V(-2, 1, 0), V(-1, 1, 0)), (j.position, c.position));
+		Assert.Equal(0, l.level.undos);
+		Tap(KeyCode.Backspace);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(0, 1, 0), c.position);
+		Assert.Equal(3, l.level.statistics.undos);
+	}
+
+	[Fact]
+	public void UndoTakesBackEachSpecial()
+	{
+		var l = new Level();
+		l.Blocks(-3, 0, 0, 3, 0, 0);
+		l.Blocks(-3, 4, 0, 3, 4, 0);
+		var a = (Jelly_Bianca)l.Jelly(Type.Bianca, -3, 1, 0);
+		var b = (Jelly_Bloat)l.Jelly(Type.Bloat, -1, 1, 0);
+		var c = (Jelly_Bubbles)l.Jelly(Type.Bubbles, 1, 1, 0);
+		l.Load();
+		foreach (var o in new Jelly[] { a, b, c }) o.Special();
+		StandIn.Run(3);
+		Assert.True(a.sticking && b.bloated && c.floating && c.position.y > 2);
+		l.level.Undo();
+		l.level.Undo();
+		StandIn.Run(2);
+		Assert.True(a.sticking && !b.bloated && !c.floating);
+		Assert.Equal(V(1, 1, 0), c.position);
+		l.level.Undo();
+		Assert.False(a.sticking);
+	}
+
+	[Fact]
+	public void AToggledPushBelongsToItsJellyNotToTheSharedJellyData()
+	{
+		var l = Floor();
+		var a = l.Jelly(Type.Brute, -3, 1, 0);
+		var b = l.Jelly(Type.Brute, 1, 1, 0);
+		l.Crate(2, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		Assert.True(a.data.canPush);
+		Swipe(b, RIGHT);
+		Assert.Equal(V(2, 2, 0), b.position);
+		Assert.False(l.data.jellies.FromType(Type.Brute).canPush);
+	}
+
+	// Seconds until a jelly's corners rest after the wobble of a move, at the frame time given.
+	static float Wobble(Jelly j, Vector3 d, float pFrame)
+	{
+		j.Event_Touch_Swipe(d);
+		StandIn.Run(0.3f, pFrame);
+		var r = 0f;
+		for (; j.corners.active && r < 20; r += pFrame) StandIn.Frame(pFrame);
+		return r;
+	}
+
+	[Fact]
+	public void TheWobbleLastsAsLongAtAnyFrameRate()
+	{
+		var l = Floor();
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		var fast = Wobble(j, RIGHT, 1 / 120f);
+		var slow = Wobble(j, LEFT, 1 / 30f);
+		Assert.InRange(slow / fast, 0.4f, 2.5f);
+	}
 }
