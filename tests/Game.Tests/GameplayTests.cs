@@ -241,6 +241,8 @@ public class GameplayTests : StandInTest
 		l.level.Undo();
 		Assert.Equal(V(0, 1, 0), j.position);
 		Assert.Equal(V(1, 1, 0), c.position);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 2, 0), c.position);
 	}
 
 	[Fact]
@@ -696,5 +698,20 @@ public class GameplayTests : StandInTest
 		var fast = Wobble(j, RIGHT, 1 / 120f);
 		var slow = Wobble(j, LEFT, 1 / 30f);
 		Assert.InRange(slow / fast, 0.4f, 2.5f);
+	}
+
+	[Fact]
+	public void InAJellySpaceLevelEachJellyFallsAlongItsOwnDown()
+	{
+		var l = Floor();
+		l.data.levels.level.jellySpace = true;
+		l.Blocks(3, 1, 0, 3, 1, 0);
+		var j = l.Jelly(Type.Brute, 0, 1, 0);
+		j.transform.rotation = Quaternion.AngleAxis(90, Vector3.forward);
+		var k = l.Jelly(Type.Bloat, -2, 1, 0);
+		l.Load();
+		StandIn.Run(1.5f);
+		Assert.Equal(V(2, 1, 0), j.position);
+		Assert.Equal(V(-2, 1, 0), k.position);
 	}
 }
