@@ -714,4 +714,45 @@ public class GameplayTests : StandInTest
 		Assert.Equal(V(2, 1, 0), j.position);
 		Assert.Equal(V(-2, 1, 0), k.position);
 	}
+
+	[Fact]
+	public void TheExitTakesAJellyOnlyWhileGravityPressesIntoIt()
+	{
+		var l = Floor();
+		l.Blocks(4, 1, 0, 4, 1, 0);
+		var e = l.Trigger<TriggerExit>(3, 1, 0);
+		var j = l.Jelly(Type.Brute, 1, 1, 0);
+		l.Load();
+		l.level.Orientation_Flip_Manual(1);
+		StandIn.Run(1);
+		Assert.Equal(V(3, 1, 0), j.position);
+		Assert.False(e.active || j.home);
+		l.level.Orientation_Flip_Manual(-1);
+		StandIn.Run(0.5f);
+		Assert.True(e.active && j.home);
+		Assert.Equal(PlayLevel.State.Completed, l.level.state);
+	}
+
+	[Fact]
+	public void CratesFallAndLandOnlyInLevelsWhereThingsCanFall()
+	{
+		var l = Floor(-3, 1);
+		l.Block<Block>(2, -3, 0);
+		l.Block<Block>(-4, -3, 0);
+		var j = (Jelly_Brute)l.Jelly(Type.Brute, -1, 1, 0);
+		j.specialAlwaysOn = true;
+		var a = l.Crate(0, 1, 0);
+		var b = l.Crate(-2, 1, 0);
+		l.Load();
+		Swipes(j, RIGHT, RIGHT);
+		StandIn.Run(2);
+		Assert.Equal(V(1, 1, 0), j.position);
+		Assert.Equal(V(2, -2, 0), a.position);
+		l.data.levels.level.thingsCanFall = false;
+		Swipes(j, LEFT, LEFT, LEFT);
+		Assert.Equal(V(-3, 1, 0), b.position);
+		Swipe(j, LEFT);
+		StandIn.Run(2);
+		Assert.Equal(V(-4, 1, 0), b.position);
+	}
 }
