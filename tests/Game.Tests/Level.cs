@@ -81,8 +81,7 @@ public class Level
 		laser = l.gameObject;
 	}
 
-	// Wakes the scene as loading it does, raises Scene_Loaded, lets PlayGame begin (0.1 s later), then starts play as
-	// the end of the intro does (PlayLevel.Begin).
+	// Wakes the scene as loading does, raises Scene_Loaded, lets PlayGame begin, then starts play as the intro's end does.
 	public void Load()
 	{
 		root.SetActive(true);
@@ -181,8 +180,7 @@ public class Level
 		return r;
 	}
 
-	// A trigger of type T watching its own cell, with the parts its type needs (button animations and data, the
-	// level's exit (PlayExit), a portal's marker (at its own cell until moved), a saw blade, a pastry, a tutorial).
+	// A trigger of type T watching its own cell, with what its type needs (exit: PlayExit; portal: a marker to move...).
 	public T Trigger<T>(int x, int y, int z) where T : Trigger
 	{
 		var r = At<T>(x, y, z);
@@ -262,8 +260,7 @@ public class Level
 		return r;
 	}
 
-	// A colour filter at the cell cycling through the jelly types, each for pInterval s, with its disco ball (a laser
-	// that is off until a jelly of another type stands on the filter) at the cell (dx, dy, dz).
+	// A filter at the cell cycling through the types, pInterval s each, with its disco ball (laser off) at (dx, dy, dz).
 	public Filter Filter(int x, int y, int z, int dx, int dy, int dz, float pInterval, params Jelly.Type[] pTypes)
 	{
 		var r = At<Filter>(x, y, z);
