@@ -477,12 +477,12 @@ public class GameplayTests : StandInTest
 		b.data.actionsExit = new TriggerAction[] { lift.gameObject.AddComponent<TriggerAction_ToggleMovable_Automatic>() };
 		var j = l.Jelly(Type.Brute, -3, 1, 0);
 		var rider = l.Jelly(Type.Bloat, 1, 1, 0);
-		var victim = l.Jelly(Type.Brain, 0, 1, 0);
+		var victim = l.Crate(0, 1, 0);
 		l.Load();
 		Swipe(j, RIGHT, 2);
 		Assert.Equal(V(3, 0, 0), lift.transform.position);
 		Assert.Equal(V(3, 1, 0), rider.position);
-		Assert.True(victim.dead);
+		Assert.Equal(Interactable.State.Dead, victim.state);
 		StandIn.Run(1);
 		Assert.Equal(V(3, 1, 0), rider.position);
 		Swipe(j, LEFT, 1.5f);
