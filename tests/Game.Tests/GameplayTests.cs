@@ -138,11 +138,7 @@ public class GameplayTests : StandInTest
 		var c = l.Jelly(Type.Brain, 2, 1, 0);
 		l.Load();
 		Assert.Same(a, l.jellies.jelly);
-		var p = l.camera.GetComponent<Camera>().WorldToScreenPoint(c.position);
-		StandIn.Mouse(p, true);
-		StandIn.Frame();
-		StandIn.Mouse(p, false);
-		StandIn.Frame();
+		Click(l, c.position);
 		Assert.Same(c, l.jellies.jelly);
 		Tap(KeyCode.Tab);
 		Assert.Same(a, l.jellies.jelly);
