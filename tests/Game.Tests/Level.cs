@@ -55,6 +55,7 @@ public class Level
 		dialogs.camera = ui.cameraUI;
 		dialogs.eventNameOpen = "DIALOGS_OPEN";
 		dialogs.eventNameClose = "DIALOGS_CLOSE";
+		Part<CymeLio.Dialogs.DialogBlocker>(dialogs.gameObject, "Blocker");
 		Part<TutorialManager>(root, "Tutorials");
 		jellies = Part<JellyManager>(root, "Jellies");
 		Part<BlockManager>(root, "Blocks");
@@ -80,8 +81,7 @@ public class Level
 		laser = l.gameObject;
 	}
 
-	// Wakes the scene as loading it does, raises Scene_Loaded, lets PlayGame begin (0.1 s later), then starts play as
-	// the end of the intro does (PlayLevel.Begin).
+	// Wakes the scene as loading does, raises Scene_Loaded, lets PlayGame begin, then starts play as the intro's end does.
 	public void Load()
 	{
 		root.SetActive(true);
@@ -180,8 +180,7 @@ public class Level
 		return r;
 	}
 
-	// A trigger of type T watching its own cell, with the parts its type needs (button animations and data, the
-	// level's exit (PlayExit), a portal's marker (at its own cell until moved), a saw blade, a pastry, a tutorial).
+	// A trigger of type T watching its own cell, with what its type needs (exit: PlayExit; portal: a marker to move...).
 	public T Trigger<T>(int x, int y, int z) where T : Trigger
 	{
 		var r = At<T>(x, y, z);
@@ -215,11 +214,20 @@ public class Level
 		}
 		if (r is TriggerTutorial t)
 		{
-			var d = Part<Tutorial>(prefabs, "Tutorial");
-			d.gameObject.AddComponent<Animation>();
-			t.tutorial = new TutorialDialogSource { uid = "TUTORIAL", source = d };
+			t.tutorial = new TutorialDialogSource { uid = "TUTORIAL", source = Dialog<Tutorial>("TUTORIAL") };
 			t.showCount = 1;
 		}
+		return r;
+	}
+
+	// A dialog source (kept asleep) with its In and Out animations, whose ends tell it it has opened or closed.
+	public T Dialog<T>(string pUid) where T : CymeLio.Dialogs.Dialog
+	{
+		var r = Part<T>(prefabs, pUid);
+		r.uid = pUid;
+		var a = r.gameObject.AddComponent<Animation>();
+		foreach (var (n, e) in new[] { ("In", "Event_Opened"), ("Out", "Event_Closed") })
+			a.AddClip(new AnimationClip { length = 0.2f, events = new[] { new AnimationEvent { time = 0.2f, functionName = e } } }, n);
 		return r;
 	}
 
@@ -252,8 +260,7 @@ public class Level
 		return r;
 	}
 
-	// A colour filter at the cell cycling through the jelly types, each for pInterval s, with its disco ball (a laser
-	// that is off until a jelly of another type stands on the filter) at the cell (dx, dy, dz).
+	// A filter at the cell cycling through the types, pInterval s each, with its disco ball (laser off) at (dx, dy, dz).
 	public Filter Filter(int x, int y, int z, int dx, int dy, int dz, float pInterval, params Jelly.Type[] pTypes)
 	{
 		var r = At<Filter>(x, y, z);
