@@ -131,8 +131,10 @@ namespace BrivoMex
 			PlayGlobal.dialogs.Open(PlayGlobal.DIALOGS_SAVE);
 		}
 
+		// The SAVE dialog has spent a life: the player's data is written as every other change to it is.
 		public void Save()
 		{
+			GlobalReference.data.Save();
 			PlayGlobal.history.Save();
 			PlayGlobal.camera.Splat_Clean();
 			SetState(State.Play);

@@ -544,6 +544,7 @@ public class PlayFlowTests : StandInTest
 		Assert.True(jelly.dead);
 		Assert.NotNull(PlayGlobal.camera.GetComponentInChildren<ParticleSystem>());
 		Assert.True(Until(() => Dialog(PlayGlobal.DIALOGS_SAVE) == null));
+		GlobalReference.data.Load();
 		Assert.Equal(2, GlobalReference.data.player.lives);
 		Assert.Equal("2", d.textCount.text);
 		Assert.False(jelly.dead);
