@@ -35,7 +35,7 @@ public class QualityPixelCount
 
     public static int Sort(QualityPixelCount pA, QualityPixelCount pB)
     {
-        return pA.pixels.to.CompareTo(pB.pixels.to);
+        return pA.pixels.max.CompareTo(pB.pixels.max);
     }
 }
 

@@ -11,6 +11,11 @@ public class Range
 		get { return to - from; }
 	}
 
+	public float max
+	{
+		get { return Mathf.Max(from, to); }
+	}
+
 	public Range()
 	{
 	}

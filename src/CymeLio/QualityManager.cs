@@ -38,7 +38,7 @@ namespace CymeLio
 			int oPixels = Screen.width * Screen.height;
 
 			profiles.Sort(QualityPixelCount.Sort);
-			profile = profiles.Find(oFind => oPixels <= oFind.pixels.to);
+			profile = profiles.Find(oFind => oPixels <= oFind.pixels.max);
 			if (profile == null && profiles.Count > 0)
 			{
 				profile = profiles[profiles.Count - 1];

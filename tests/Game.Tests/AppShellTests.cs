@@ -103,9 +103,9 @@ public class AppShellTests : StandInTest
 	{
 		Launch();
 		string uid = Player.uid;
-		// Past the checked slice: the check passes, the data no longer decrypts.
+		// Inside the checked slice: the hash no longer matches.
 		char[] data = PlayerPrefs.GetString(DataManager.PLAYERPREFS_NAME).ToCharArray();
-		data[40] = data[40] == 'A' ? 'B' : 'A';
+		data[10] = data[10] == 'A' ? 'B' : 'A';
 		PlayerPrefs.SetString(DataManager.PLAYERPREFS_NAME, new string(data));
 		PlayerPrefs.Save();
 

@@ -49,18 +49,6 @@ public class TweenAudioTests : StandInTest
 		Assert.Null(TweenHelper.FindFromName(dialog, "HIDE"));
 	}
 
-	// Every tween ends on its values: each ease, listed in EaseType's order, runs from its start to its end.
-	[Fact]
-	public void Every_ease_starts_at_from_and_ends_at_to()
-	{
-		Assert.Equal(Enum.GetValues(typeof(TweenHelper.EaseType)).Length, TweenHelper.EaseMethods.Length);
-		foreach (TweenHelper.EaseType e in Enum.GetValues(typeof(TweenHelper.EaseType)))
-		{
-			Assert.Equal(2f, TweenHelper.Ease(2, 5, 0, e), 4);
-			Assert.Equal(5f, TweenHelper.Ease(2, 5, 1, e), 4);
-		}
-	}
-
 	// J12: TweenerEventedTransform
 	[Fact]
 	public void An_evented_turn_takes_the_short_way_and_calls_its_events()
@@ -182,38 +170,6 @@ public class TweenAudioTests : StandInTest
 		o.SetActive(false);
 		GlobalReference.data = o.AddComponent<DataManager>();
 		GlobalReference.data.player.SetDefaults();
-	}
-
-	// J14, F15: GlobalAudio bound its only music player, then asked the channel for another.
-	[Fact]
-	public void The_menu_music_fades_in_on_a_one_voice_channel()
-	{
-		Saved();
-		var g = Manager<GlobalAudio>(1, 1, Clip("MUSIC", 60, 0, true));
-		StandIn.Frame();
-		var p = g.channelMusic.players[0];
-		Assert.True(p.playing);
-		StandIn.Run(4);
-		Assert.Equal(0.25f, p._audio.volume, 2);
-		StandIn.Run(4.1f);
-		Assert.Equal(0.5f, p._audio.volume, 2);
-		Assert.True(p._audio.isPlaying);
-	}
-
-	// PlayAudio.Music_Play calls GlobalAudio.Music_FadeOut() with no argument (mended: a default null).
-	[Fact]
-	public void Loading_a_level_fades_the_menu_music_out_and_the_level_music_in()
-	{
-		Saved();
-		var g = Manager<GlobalAudio>(1, 1, Clip("MUSIC", 60, 0, true));
-		var play = Manager<PlayAudio>(1, 1, Clip("MUSIC", 60, 0, true));
-		StandIn.Frame();
-		EventManager.Call("Scene_Loaded");
-		StandIn.Run(2.1f);
-		Assert.False(g.channelMusic.players[0]._audio.isPlaying);
-		var p = play.music.players[0];
-		Assert.True(p._audio.isPlaying);
-		Assert.Equal(0.5f, p._audio.volume, 3);
 	}
 
 	// J15

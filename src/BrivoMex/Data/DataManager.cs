@@ -86,29 +86,21 @@ namespace BrivoMex.Data
 			DataPlayer oPlayer = null;
 			if (sData != null && sDataHash != null)
 			{
-				// Data too short to check, or edited outside the checked slice so that it no longer
-				// decrypts or parses, counts as invalid too.
-				try
-				{
-					// Validate whether the data was touched
-					string sDataHashCheck = sData.Substring (HASH_START, HASH_LENGTH);
-					sDataHashCheck = sDataHashCheck.Length < HASH_LENGTH ? sDataHashCheck.PadRight (HASH_LENGTH - sDataHashCheck.Length, '*') : sDataHashCheck;
-					sDataHashCheck = SecurityHelper.Md5Sum (sDataHashCheck + HASH_ADD); //Secondary hash with a small modification
+				// Validate whether the data was touched
+				string sDataHashCheck = sData.Substring (HASH_START, HASH_LENGTH);
+				sDataHashCheck = sDataHashCheck.Length < HASH_LENGTH ? sDataHashCheck.PadRight (HASH_LENGTH - sDataHashCheck.Length, '*') : sDataHashCheck;
+				sDataHashCheck = SecurityHelper.Md5Sum (sDataHashCheck + HASH_ADD); //Secondary hash with a small modification
 
-					// Decrypts only when the stored check value equals the recomputed one; otherwise
-					// oPlayer stays null.
-					if (sDataHashCheck == sDataHash)
-					{
-						sData = SecurityHelper.AES_Decrypt (sData, AES_KEY, 128, PaddingMode.PKCS7);
-						oPlayer = JsonUtility.FromJson<DataPlayer> (sData);
-
-					} else
-					{
-						Debug.Log ("DATA: Hash not matched");
-					}
-				} catch (System.Exception)
+				// Decrypts only when the stored check value equals the recomputed one; otherwise
+				// oPlayer stays null.
+				if (sDataHashCheck == sDataHash)
 				{
-					Debug.Log ("DATA: Values not readable");
+					sData = SecurityHelper.AES_Decrypt (sData, AES_KEY, 128, PaddingMode.PKCS7);
+					oPlayer = JsonUtility.FromJson<DataPlayer> (sData);
+
+				} else
+				{
+					Debug.Log ("DATA: Hash not matched");
 				}
 			} else
 			{
