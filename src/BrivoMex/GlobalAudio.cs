@@ -75,7 +75,7 @@ namespace BrivoMex
         {
             if( musicPlayer != null && musicPlayer.playing )
             {
-                musicPlayer.Fade(2, new Range(musicPlayer.volume, 0), (a) =>
+                musicPlayer.Fade(2, new Range(1, 0), (a) =>
                 {
                     musicPlayer.Stop(); 
                     if (pCallback != null)

@@ -143,7 +143,7 @@ namespace BrivoMex
 
 		public void Event_Lift_Complete()
 		{
-			if (Fall_CheckIfCan()) Fall();
+			Event_Move_Complete();
 		}
 
 		public void History_Get(ref HistoryItem_JellyBrawn oItem)

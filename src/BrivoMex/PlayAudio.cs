@@ -81,12 +81,12 @@ namespace BrivoMex {
 
         // Loaded the game screen
         public void Music_Switch() {
-            playerMusic.Fade(0.3f, new Range(playerMusic.volume, 0), (AudioPlayer pPlayer) => pPlayer.Stop());
+            playerMusic.Fade(0.3f, new Range(1, 0), (AudioPlayer pPlayer) => pPlayer.Stop());
             GlobalReference.audio.Music_FadeIn(1);
         }
 
         public void Music_FadeOut() {
-            playerMusic.Fade(0.3f, new Range(playerMusic.volume, 0), (AudioPlayer pPlayer) => pPlayer.Stop());
+            playerMusic.Fade(0.3f, new Range(1, 0), (AudioPlayer pPlayer) => pPlayer.Stop());
         }
 
         public void Music_FadeIn() {

@@ -425,6 +425,8 @@ public class AppShellTests : StandInTest
 
 		bool done = false;
 		GlobalReference.audio.Music_FadeOut(() => done = true);
+		StandIn.Frame();
+		Assert.InRange(music._audio.volume, 0.45f, 0.5f);
 		StandIn.Run(2.1f);
 		Assert.True(done);
 		Assert.False(music.playing);

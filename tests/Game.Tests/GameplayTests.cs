@@ -262,6 +262,20 @@ public class GameplayTests : StandInTest
 	}
 
 	[Fact]
+	public void BrawnsLiftEndsAsAMoveEndsSoAFilterOfAnotherColourStrikesHim()
+	{
+		var l = Floor(-3, 0);
+		var f = l.Filter(1, 0, 0, 1, 4, 0, 1, Type.Bloat);
+		var j = (Jelly_Brawn)l.Jelly(Type.Brawn, 0, 1, 0);
+		l.Crate(1, 1, 0);
+		l.Load();
+		Tap(KeyCode.Return);
+		Swipe(j, RIGHT);
+		Assert.Equal(V(1, 1, 0), j.position);
+		Assert.Equal(LaserEmitter.State.Charging, f.discoball.GetComponentInChildren<LaserEmitter>(true).state);
+	}
+
+	[Fact]
 	public void BubblesFloatsUpToTheCeilingAndFallsBackWhenToggledOff()
 	{
 		var l = Floor();

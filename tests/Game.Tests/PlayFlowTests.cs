@@ -777,7 +777,7 @@ public class PlayFlowTests : StandInTest
 		GlobalReference.game.Load("Map");
 		Assert.Contains(GlobalReference.audio.channelMusic.players, o => o.playing);
 		StandIn.Run(0.05f);
-		Assert.InRange(p._audio.volume, 0f, v * 0.9f);
+		Assert.InRange(p._audio.volume, v * 0.7f, v * 0.9f);
 		Clean();
 	}
 
