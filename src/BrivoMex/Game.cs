@@ -19,6 +19,13 @@ namespace BrivoMex
 
 		private void Awake()
 		{
+			// Splash loaded again (a reset) holds another Game: the kept one stays.
+			if (GlobalReference.game != null)
+			{
+				DestroyImmediate(gameObject);
+				return;
+			}
+
 			// Kept across scene loads so its registered event stays available.
 			DontDestroyOnLoad(this);
 			GlobalReference.Init(this);
@@ -30,7 +37,10 @@ namespace BrivoMex
 
 		private void OnDestroy()
 		{
-			EventManager.Remove(EVENT_LOAD_START);
+			if (GlobalReference.game == this)
+			{
+				EventManager.Remove(EVENT_LOAD_START);
+			}
 		}
 
 		public void Load (string pScene)

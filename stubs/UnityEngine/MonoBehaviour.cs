@@ -34,6 +34,7 @@ namespace UnityEngine
 		// Awake once, then OnEnable if enabled; called while the object is active in the hierarchy.
 		internal static void Wake(MonoBehaviour p)
 		{
+			if (p._destroyed) return;
 			if (!p._awake)
 			{
 				p._awake = true;

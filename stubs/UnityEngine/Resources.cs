@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's Resources, ResourceRequest and TextAsset (engine not available here): assets registered
-// by path, and text assets read from files under ./Resources/.
+// by path, and text assets read from files under ./Resources/ or the program's own Resources/ folder (the build's).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,11 +30,12 @@ namespace UnityEngine
 			if (registered.TryGetValue(path, out Object asset) && asset != null && type.IsInstanceOfType(asset)) return asset;
 			if (!type.IsAssignableFrom(typeof(TextAsset))) return null;
 			if (files.TryGetValue(path, out TextAsset text)) return text;
-			foreach (string ext in new[] { ".txt", ".bytes", ".json", "" })
-			{
-				string file = Path.Combine("Resources", path + ext);
-				if (File.Exists(file)) return files[path] = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-			}
+			foreach (string dir in new[] { "Resources", Path.Combine(AppContext.BaseDirectory, "Resources") })
+				foreach (string ext in new[] { ".txt", ".bytes", ".json", "" })
+				{
+					string file = Path.Combine(dir, path + ext);
+					if (File.Exists(file)) return files[path] = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+				}
 			return null;
 		}
 

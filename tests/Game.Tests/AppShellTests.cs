@@ -237,8 +237,12 @@ public class AppShellTests : StandInTest
 		StandIn.Run(0.2f);
 
 		Assert.True(SceneManager.GetSceneByName("Splash").isLoaded);
+		Assert.Single(Object.FindObjectsOfType<Game>());
+		GlobalReference.data.Load();
 		Assert.Empty(Player.progression);
-		Assert.Equal(1, Player.launchCount);
+		Assert.Equal(0, Player.launchCount);
+		StandIn.Run(3f);
+		Assert.True(SceneManager.GetSceneByName("MainMenu").isLoaded);
 	}
 
 	[Fact]
@@ -490,6 +494,14 @@ public class AppShellTests : StandInTest
 		level.SetActive(false);
 		level.AddComponent<SolsaVoQualityResourceManager>().maps = new[] { new SolsaVoQualityResourceMap { name = "Walls", map = new List<SolsaVoQualityResource> { Tier(1, "Walls/Medium") } } };
 		Assert.Equal("", Console_(() => level.SetActive(true), true));
+	}
+
+	[Fact]
+	public void TheShippedBuildSettingsGiveTheVersionAndThePlatformTag()
+	{
+		Launch();
+		Assert.Equal("1.0.0", Show<GlobalDialog_Settings>("SETTINGS").version.text);
+		Assert.Equal("Steam", CymeLio.Global.instance.settings.Variables_Get("PLATFORM TAG"));
 	}
 
 	[Fact]
