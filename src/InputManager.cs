@@ -549,8 +549,8 @@ public class InputManager
     public static void Cursors_Set(InputCursorManager pManager)
     {
         cursors = pManager;
-        fingersSupported = cursors.cursors.Length;
-        useCursors = true;
+        useCursors = cursors != null;
+        if (useCursors) fingersSupported = cursors.cursors.Length;
     }
     #endregion
 

@@ -119,7 +119,7 @@ public class ControlsTests : StandInTest
 
 	// J4
 	[Fact]
-	public void A_pad_cursor_moves_by_the_stick_and_taps_the_button_under_it()
+	public void A_pad_cursor_moves_by_the_stick_and_taps_the_button_under_it_until_its_scene_is_left()
 	{
 		var cam = Cam();
 		cam.gameObject.SetActive(false);
@@ -135,6 +135,11 @@ public class ControlsTests : StandInTest
 		Tap(KeyCode.Joystick1Button14);
 		StandIn.Frame();
 		Assert.Equal(1, n);
+		StandIn.Scene("Menu", () => Add<InputColliderTouchButton>(Cam(), 0, 0, null, B2).__released += o => n++);
+		UnityEngine.SceneManagement.SceneManager.LoadScene("Menu");
+		StandIn.Frame();
+		Click(Px(0, 0));
+		Assert.Equal(2, n);
 	}
 
 	// J5

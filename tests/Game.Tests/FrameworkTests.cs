@@ -126,16 +126,23 @@ public class FrameworkTests : StandInTest
 	}
 
 	[Fact]
-	public void RevisitedSceneTakesItsKeptBundleAndReloadsTheFlushedOne()
+	public void RevisitedSceneTakesItsKeptBundleAndReloadsTheFlushedOneBothAutoLoadingIntoItsContainer()
 	{
+		StandIn.Asset("crate", Prefab("crate"));
+		UnityEngine.Object.DontDestroyOnLoad(assets);
 		StandIn.Asset("Bundles/props", new TextAsset("assets/props/crate.prefab"));
-		StandIn.Asset("Bundles/ui", new TextAsset("assets/ui/title.prefab"));
+		StandIn.Asset("Bundles/ui", new TextAsset("assets/ui/title.prefab\nassets/ui/crate.prefab"));
 		var loaded = Listen(Scene.EVENT_SCENE_LOADED);
+		Transform container = null;
 		StandIn.Scene("Map", () => Build<Scene>("Map", o =>
 		{
+			container = new GameObject("Props").transform;
 			var ui = MakeBundle("ui", Bundle.LoadPathway.Resource, "Bundles/ui");
 			ui.scope = BundleManager.Scope.Scene;
-			o.bundles = new[] { Load(MakeBundle("props", Bundle.LoadPathway.Resource, "Bundles/props"), 0.5f), Load(ui, 0.5f) };
+			var props = MakeBundle("props", Bundle.LoadPathway.Resource, "Bundles/props");
+			ui.autoLoad.Add(new BundleAutoLoadItem { name = "crate", container = container });
+			props.autoLoad.Add(ui.autoLoad[0]);
+			o.bundles = new[] { Load(props, 0.5f), Load(ui, 0.5f) };
 		}));
 		StandIn.Scene("Play", () => Build<Scene>("Play"));
 
@@ -155,6 +162,7 @@ public class FrameworkTests : StandInTest
 		Assert.False(Global.scene.paused);
 		Assert.Equal(Bundle.State.Loaded, BundleManager.Get("ui").state);
 		Assert.Equal(Bundle.State.Loaded, BundleManager.Get("props").state);
+		Assert.Equal(2, container.childCount);
 	}
 
 	[Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,9 +27,6 @@ public abstract class StandInTest : IDisposable
 		InputManager.Flush(InputManager.InputScope.Global);
 		InputManager.Flush(InputManager.InputScope.Scene);
 		InputManager.keyLayerMask = InputKey.InputLayer.All;
-		// Nothing in the game leaves cursor mode once a cursor manager set it: later tests read touches again.
-		typeof(InputManager).GetField("useCursors", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		InputManager.cursors = null;
 		InputManager.fingersSupported = 5;
 		Screen.SetResolution(1280, 720, false);
 		QualitySettings.SetQualityLevel(2);

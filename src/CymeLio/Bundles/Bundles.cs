@@ -97,7 +97,7 @@ namespace CymeLio.Bundles
 		/// <summary>
 		/// Entries missing from the bundle or not GameObjects are logged and skipped.
 		/// </summary>
-		protected void AutoLoad()
+		public void AutoLoad()
 		{
 			if (autoLoad != null)
 			{

@@ -23,7 +23,7 @@ namespace CymeLio.Input
 
         protected virtual void OnDestroy()
         {
-            
+            InputManager.Cursors_Set(null);
         }
 
         void Update()

@@ -123,8 +123,9 @@ namespace CymeLio.Scenes
                         Bundle buffer = BundleManager.Get(bundles[loadingIndex].bundle.name);
                         if (buffer != null)
                         {
+                            buffer.autoLoad = bundles[loadingIndex].bundle.autoLoad;
                             bundles[loadingIndex].bundle = buffer;
-                            if (buffer.bundle != null) { Load_Bundle_Complete(); return; }
+                            if (buffer.bundle != null) { buffer.AutoLoad(); Load_Bundle_Complete(); return; }
                         }
                         else
                         {
