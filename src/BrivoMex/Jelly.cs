@@ -639,6 +639,7 @@ public class Jelly : Base3D {
 
 	// set jelly to end of move - or instant move
 	public void Move_Stop() {
+		if(!moving) return;
 		Move_Interpolate(1f);
 		moving                      = false;
 

@@ -300,11 +300,11 @@ namespace BrivoMex {
             // Close off the dialogs
             EventManager.Get("DIALOGS_CLOSE").Call("INTRO");
 
-            // Start the level
-            PlayGlobal.level.Begin();
-
             // View
             PlayGlobal.ui.View(PlayUIView.Type.Play);
+
+            // Start the level
+            PlayGlobal.level.Begin();
 
             // Start
             mode = Mode.Follow;

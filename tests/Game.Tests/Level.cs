@@ -81,14 +81,15 @@ public class Level
 		laser = l.gameObject;
 	}
 
-	// Wakes the scene as loading does, raises Scene_Loaded, lets PlayGame begin, then starts play as the intro's end does.
-	public void Load()
+	// Wakes the scene as loading does, raises Scene_Loaded, lets PlayGame begin, then starts play as the intro's end does
+	// (unless pIntro: the scene's INTRO dialog plays, and its end or skip begins the level).
+	public void Load(bool pIntro = false)
 	{
 		root.SetActive(true);
 		StandIn.Frame();
 		EventManager.Call("Scene_Loaded");
 		StandIn.Run(0.2f);
-		level.Begin();
+		if (!pIntro) level.Begin();
 		StandIn.Frame();
 	}
 

@@ -401,7 +401,7 @@ public class MapKitchenTests : StandInTest
 		Assert.Equal((1, 1), (Player.undos, Player.lives));
 	}
 
-	// ---- tutorials in a Play scene (Level.cs): a floor, a jelly, the dialogs' blocker; prefabs open and close by clips
+	// ---- tutorials in a Play scene (Level.cs): a floor, a jelly, the dialogs' blocker, an intro; prefabs open and close by clips
 
 	Level play;
 	TutorialManager Tutorials => play.root.GetComponentInChildren<TutorialManager>(true);
@@ -409,17 +409,20 @@ public class MapKitchenTests : StandInTest
 	Level Play()
 	{
 		play = new Level();
+		templates = play.prefabs.transform;
 		play.Blocks(-3, 0, 0, 3, 0, 0);
 		play.Jelly(Jelly.Type.Brute, 0, 1, 0);
-		play.Part<DialogBlocker>(play.root.GetComponentInChildren<PlayDialogs>(true).gameObject, "Blocker");
+		var d = play.root.GetComponentInChildren<PlayDialogs>(true);
+		play.Part<DialogBlocker>(d.gameObject, "Blocker");
+		d.source.Add(new DialogManager.DialogItem { prefab = Dialog<PlayDialog_Intro>("INTRO") });
 		return play;
 	}
 
-	// Loads the level; its start (LEVEL_BEGIN) is followed by the Play view, as at the intro's end.
+	// Loads the level and plays its intro, whose end begins the level (LEVEL_BEGIN).
 	void Begin()
 	{
-		play.Load();
-		PlayGlobal.ui.View(PlayUIView.Type.Play);
+		play.Load(true);
+		StandIn.Run(0.5f);
 	}
 
 	// A tutorial prefab; prompts neither block nor forbid, so the player can act.
@@ -484,15 +487,25 @@ public class MapKitchenTests : StandInTest
 		Assert.True(Player.Tutorials_Contains("TEST", "HELLO"));
 	}
 
+	// The player leaves the level (the game's load, through the LOADING dialog) while the speech waits to show its next
+	// bubble: once gone, it runs nothing (the stand-in logs what a frame's messages throw).
 	[Fact]
-	public void Tutorials_SpeechClosedWhileABubbleWaitsLeavesNoBubbleBehind()
+	public void Tutorials_SpeechLeftWhileABubbleWaitsRunsNothingOnceGone()
 	{
-		Speech(null, Bubble("hello"), Bubble("look", 0.5f));
+		Speech(null, Bubble("hello"), Bubble("look", 1));
 		Tap(SELECT);
-		EventManager.Call("DIALOGS_CLOSE");
-		StandIn.Run(1f);
-		Assert.Null(Open);
-		Assert.Equal(new[] { "HELLO" }, Bubbles.Select(o => o.text.text));
+		var g = Go("Global");
+		g.SetActive(false);
+		g.AddComponent<AnalyticsManager>();
+		Dialogs<GlobalDialogs>(g, Dialog<GlobalDialog_Loading>("LOADING"));
+		g.SetActive(true);
+		GlobalReference.game.Load("Map");
+		var (stderr, errors) = (Console.Error, new System.IO.StringWriter());
+		Console.SetError(errors);
+		StandIn.Run(1.5f);
+		Console.SetError(stderr);
+		Assert.Empty(Object.FindObjectsOfType<Tutorial_Speech>());
+		Assert.Equal("", errors.ToString());
 	}
 
 	[Fact]
@@ -540,34 +553,70 @@ public class MapKitchenTests : StandInTest
 		StandIn.Run(1);
 	}
 
+	// Brute (selected) at (0, 1, 0) and Bianca at (2, 1, 0), between walls that keep them through the turns.
+	Jelly Prompts()
+	{
+		Play();
+		play.Blocks(-4, 1, 0, -4, 3, 0);
+		play.Blocks(4, 1, 0, 4, 3, 0);
+		return play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
+	}
+
+	// A tap on the jelly where the screen shows it.
+	static void Tap(Jelly pJelly)
+	{
+		var p = PlayGlobal.camera.localCamera.WorldToScreenPoint(pJelly.transform.position);
+		StandIn.Mouse(p, true);
+		StandIn.Frame();
+		StandIn.Mouse(p, false);
+		StandIn.Run(0.6f);
+	}
+
+	// Each prompt as the level's start: the intro's end opens it with the jellies where the level put them and no move
+	// counted; another prompt's action leaves it open, its own closes it and it is recorded.
+	[Theory]
+	[InlineData("SWIPE"), InlineData("SWIPE Z"), InlineData("SWIPE Z PC"), InlineData("MOVE KEYS"), InlineData("ROTATE"), InlineData("ROTATE PC"), InlineData("SWITCHING")]
+	public void Tutorials_APromptAtTheLevelStartOpensAtTheIntrosEnd_LeavesTheJellies_ClosesOnlyOnItsAction(string pUid)
+	{
+		var bianca = Prompts();
+		var brute = play.jellies.jelly;
+		Action move = () => Key(KeyCode.RightArrow), turn = () => Turn(KeyCode.LeftArrow), swap = () => Key(KeyCode.Tab);
+		var (tutorial, wrong, act) = new (TutorialDialogSource tutorial, Action wrong, Action act)[]
+		{
+			(Tutorial<Tutorial_Swipe>("SWIPE"), swap, move),
+			(Tutorial<Tutorial_SwipeZ>("SWIPE Z"), swap, move),
+			(Tutorial<Tutorial_SwipeZ_PC>("SWIPE Z PC"), swap, move),
+			(Tutorial<Tutorial_MoveKeys>("MOVE KEYS"), swap, move),
+			(Tutorial<Tutorial_Rotate>("ROTATE"), move, turn),
+			(Tutorial<Tutorial_Rotate_PC>("ROTATE PC"), swap, turn),
+			(Tutorial<Tutorial_Switching>("SWITCHING"), move, swap),
+		}.Single(o => o.tutorial.uid == pUid);
+		Tutorials.levelStart = tutorial;
+		Begin();
+		Assert.IsType(tutorial.source.GetType(), Open);
+		Assert.Equal((new Vector3(0, 1, 0), new Vector3(2, 1, 0), 0), (brute.transform.position, bianca.transform.position, play.level.statistics.moves));
+		wrong();
+		Assert.NotNull(Open);
+		act();
+		StandIn.Run(0.3f);
+		Assert.True(Open == null && Player.Tutorials_Contains("TEST", pUid));
+	}
+
 	[Fact]
 	public void Tutorials_EachPromptClosesOnTheActionItAsksFor()
 	{
-		Play();
-		play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
+		var bianca = Prompts();
+		var bloat = play.Jelly(Jelly.Type.Bloat, -2, 1, 0);
 		play.Block<BlockComputer>(-3, 1, 0).name = "Computer";
 		play.Trigger<TriggerExit>(3, 1, 0);
-		play.Blocks(-4, 1, 0, -4, 3, 0);
-		play.Blocks(4, 1, 0, 4, 3, 0);
 		Begin();
-		var left = true;
-		Action move = () => Key((left = !left) ? KeyCode.RightArrow : KeyCode.LeftArrow);
-		Action select = () => EventManager.Call("JELLY_SELECT");
-		Action undo = () => EventManager.Call("LEVEL_UNDO");
 		var cases = new (TutorialDialogSource tutorial, Action first, Action act)[]
 		{
-			(Tutorial<Tutorial_Swipe>("SWIPE"), null, move),
-			(Tutorial<Tutorial_SwipeZ>("SWIPE Z"), null, move),
-			(Tutorial<Tutorial_SwipeZ_PC>("SWIPE Z PC"), null, move),
-			(Tutorial<Tutorial_MoveKeys>("MOVE KEYS"), null, move),
-			(Tutorial<Tutorial_Rotate>("ROTATE"), null, () => Turn(KeyCode.LeftArrow)),
-			(Tutorial<Tutorial_Rotate_PC>("ROTATE PC"), null, () => Turn(KeyCode.RightArrow)),
-			(Tutorial<Tutorial_Switching>("SWITCHING"), select, () => Key(KeyCode.Tab)),
+			(Tutorial<Tutorial_Switching_UI>("SWITCHING UI"), () => Tap(bloat), () => Tap(bianca)),
 			(Tutorial<Tutorial_Bianca>("BIANCA"), null, () => Key(KeyCode.Return)),
 			(Tutorial<Tutorial_Computers>("COMPUTERS"), null, () => Key(KeyCode.Return)),
 			(Tutorial<Tutorial_Computers_PC>("COMPUTERS PC"), null, () => Key(KeyCode.Return)),
-			(Tutorial<Tutorial_Switching_UI>("SWITCHING UI"), select, () => Key(KeyCode.Tab)),
-			(Tutorial<Tutorial_TimeCookies>("TIME COOKIES"), undo, undo),
+			(Tutorial<Tutorial_TimeCookies>("TIME COOKIES"), () => Key(KeyCode.Backspace), () => Press(play.ui.buttonUndo)),
 		};
 		foreach (var (tutorial, first, act) in cases)
 		{
@@ -607,7 +656,7 @@ public class MapKitchenTests : StandInTest
 		Assert.True(Player.Tutorials_Contains("TEST", "HELLO"));
 		Assert.False(Player.Tutorials_Contains("TEST", "MOVE"));
 
-		play.level.Begin();
+		Tutorials.Open(Tutorials.levelStart);
 		StandIn.Run(0.3f);
 		Assert.Empty(Object.FindObjectsOfType<Tutorial_Speech>());
 	}
