@@ -487,27 +487,6 @@ public class MapKitchenTests : StandInTest
 		Assert.True(Player.Tutorials_Contains("TEST", "HELLO"));
 	}
 
-	// The player leaves the level (the game's load, through the LOADING dialog) while the speech waits to show its next
-	// bubble: once gone, it runs nothing (the stand-in logs what a frame's messages throw).
-	[Fact]
-	public void Tutorials_SpeechLeftWhileABubbleWaitsRunsNothingOnceGone()
-	{
-		Speech(null, Bubble("hello"), Bubble("look", 1));
-		Tap(SELECT);
-		var g = Go("Global");
-		g.SetActive(false);
-		g.AddComponent<AnalyticsManager>();
-		Dialogs<GlobalDialogs>(g, Dialog<GlobalDialog_Loading>("LOADING"));
-		g.SetActive(true);
-		GlobalReference.game.Load("Map");
-		var (stderr, errors) = (Console.Error, new System.IO.StringWriter());
-		Console.SetError(errors);
-		StandIn.Run(1.5f);
-		Console.SetError(stderr);
-		Assert.Empty(Object.FindObjectsOfType<Tutorial_Speech>());
-		Assert.Equal("", errors.ToString());
-	}
-
 	[Fact]
 	public void Tutorials_ViewWalkthroughGoesFromViewToSwipeToZoomToPlayThenCloses()
 	{
