@@ -138,23 +138,13 @@ public class GameplayTests : StandInTest
 		var c = l.Jelly(Type.Brain, 2, 1, 0);
 		l.Load();
 		Assert.Same(a, l.jellies.jelly);
-		Click(l, c.position);
+		l.Click(c.position);
 		Assert.Same(c, l.jellies.jelly);
 		Tap(KeyCode.Tab);
 		Assert.Same(a, l.jellies.jelly);
 		System.Array.Find(Object.FindObjectsOfType<PlayUIJelly>(), o => o.jelly == b).Input_Released();
 		Assert.Same(b, l.jellies.jelly);
 		Assert.Same(b.transform, l.camera.target);
-	}
-
-	// A press and release of the mouse on the screen point of a world position.
-	static void Click(Level l, Vector3 pWorld)
-	{
-		var p = l.camera.GetComponent<Camera>().WorldToScreenPoint(pWorld);
-		StandIn.Mouse(p, true);
-		StandIn.Frame();
-		StandIn.Mouse(p, false);
-		StandIn.Frame();
 	}
 
 	[Fact]
@@ -209,7 +199,7 @@ public class GameplayTests : StandInTest
 		Assert.False(computer.activityLights.isPlaying);
 		Swipe(j, RIGHT);
 		Assert.True(computer.activityLights.isPlaying);
-		Click(l, computer.transform.position);
+		l.Click(computer.transform.position);
 		StandIn.Run(1.5f);
 		Assert.Equal(BlockHideable.State.Closed, door.state);
 		Tap(KeyCode.Return);

@@ -93,6 +93,16 @@ public class Level
 		StandIn.Frame();
 	}
 
+	// A press and release of the mouse on the screen point of a world position.
+	public void Click(Vector3 pWorld)
+	{
+		var p = camera.GetComponent<Camera>().WorldToScreenPoint(pWorld);
+		StandIn.Mouse(p, true);
+		StandIn.Frame();
+		StandIn.Mouse(p, false);
+		StandIn.Frame();
+	}
+
 	// A new object named pName under pParent (the scene root when null) at the local position, active unless told.
 	public GameObject Go(string pName, Transform pParent = null, Vector3 pPosition = default, bool pActive = true)
 	{

@@ -541,16 +541,6 @@ public class MapKitchenTests : StandInTest
 		return play.Jelly(Jelly.Type.Bianca, 2, 1, 0);
 	}
 
-	// A tap on the jelly where the screen shows it.
-	static void Tap(Jelly pJelly)
-	{
-		var p = PlayGlobal.camera.localCamera.WorldToScreenPoint(pJelly.transform.position);
-		StandIn.Mouse(p, true);
-		StandIn.Frame();
-		StandIn.Mouse(p, false);
-		StandIn.Run(0.6f);
-	}
-
 	// Each prompt as the level's start: the intro's end opens it with the jellies where the level put them and no move
 	// counted; another prompt's action leaves it open, its own closes it and it is recorded.
 	[Theory]
@@ -591,7 +581,7 @@ public class MapKitchenTests : StandInTest
 		Begin();
 		var cases = new (TutorialDialogSource tutorial, Action first, Action act)[]
 		{
-			(Tutorial<Tutorial_Switching_UI>("SWITCHING UI"), () => Tap(bloat), () => Tap(bianca)),
+			(Tutorial<Tutorial_Switching_UI>("SWITCHING UI"), () => play.Click(bloat.transform.position), () => play.Click(bianca.transform.position)),
 			(Tutorial<Tutorial_Bianca>("BIANCA"), null, () => Key(KeyCode.Return)),
 			(Tutorial<Tutorial_Computers>("COMPUTERS"), null, () => Key(KeyCode.Return)),
 			(Tutorial<Tutorial_Computers_PC>("COMPUTERS PC"), null, () => Key(KeyCode.Return)),
