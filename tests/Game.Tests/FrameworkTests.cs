@@ -406,6 +406,26 @@ public class FrameworkTests : StandInTest
 		Assert.Equal(new[] { "https://cdn.example/pc/extras" }, extras.paths);
 		Assert.Equal(2, extras.version);
 		Assert.Equal(Bundle.State.Error, extras.state);
+
+		// A newer manifest from the server is kept in the save folder and wins over the shipped one at the next start.
+		loadables.OverWriteManifest("5\n\nlogo:0:0:menu:g1:png");
+		UnityEngine.Object.DestroyImmediate(loadables.gameObject);
+		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "loadables.dat")));
+		Assert.Equal(5, Build<LoadableManager>("Loadables", o => o.pathInResources = "Loadables").manifest.version);
+	}
+
+	[Fact]
+	public void InterpolatedPathRunsFromTheFirstPointToTheLast()
+	{
+		var points = new[] { new GameObject("A").transform, new GameObject("B").transform, new GameObject("C").transform };
+		points[1].position = new Vector3(4, 0, 0);
+		points[2].position = new Vector3(4, 4, 0);
+		var path = Build<CymeLio.Paths.PathObjectInterpolated>("Path", o => { o.points = points; o.resolution = 9; o.samplesPerCurve = 4; o.controlPointSize = 0.3f; });
+
+		path.Make();
+
+		Assert.Equal(Vector3.zero, path.path[0]);
+		Assert.Equal(0f, Vector3.Distance(points[2].position, path.Lerp(1)), 3);
 	}
 
 	[Fact]

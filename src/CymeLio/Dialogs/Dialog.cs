@@ -58,6 +58,11 @@ namespace CymeLio.Dialogs
 
 		protected virtual void OnDestroy()
 		{
+			if(ignoreTimeScale && Global.instance != null)
+			{
+				Global.instance.__update -= Event_ManualUpdate;
+			}
+
 			if(resourceAsset == true)
 			{
 				Resources.UnloadUnusedAssets();

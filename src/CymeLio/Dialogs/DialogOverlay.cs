@@ -82,7 +82,7 @@ namespace CymeLio.Dialogs
 			{
 				Global.instance.Wait(0.1f, delegate 
 				{ 
-					gameObject.SetActive(false);
+					if(state == VisualState.Closed) gameObject.SetActive(false);
 				}, true).scope = (manager.global ? Global.Scope.Global : Global.Scope.Scene);
 				
 			}

@@ -30,7 +30,7 @@ namespace CymeLio.Dialogs
 			{
 				_animationClip = animationOpen;
 				ok = _animation.Play(_animationClip);
-				_animation[animationOpen].time = 0;
+				if(ok) _animation[animationOpen].time = 0;
 				_animation.Sample();
 			}
 			else
@@ -51,7 +51,7 @@ namespace CymeLio.Dialogs
 				
 				_animationClip = animationClose;
 				ok = _animation.Play(_animationClip);
-				_animation[_animationClip].time = 0;
+				if(ok) _animation[_animationClip].time = 0;
 				_animation.Sample();
 			}
 			else

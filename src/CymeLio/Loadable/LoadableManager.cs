@@ -199,11 +199,12 @@ namespace CymeLio.Loadable
         {
 			string xPersistentManifestString = null;
 			string xManifestString = null;
+			string xPath = Path.Combine(Application.persistentDataPath, PERSISTANT_MANIFEST_PATH);
 
 			#if (!UNITY_WEBGL || UNITY_EDITOR)
-			if(File.Exists(PERSISTANT_MANIFEST_PATH)==true)
+			if(File.Exists(xPath)==true)
 			{
-				xPersistentManifestString = File.ReadAllText(PERSISTANT_MANIFEST_PATH);
+				xPersistentManifestString = File.ReadAllText(xPath);
 
 			}
 			#endif
@@ -243,17 +244,18 @@ namespace CymeLio.Loadable
 
 		private void Save()
 		{
+			string xPath = Path.Combine(Application.persistentDataPath, PERSISTANT_MANIFEST_PATH);
 			#if (!UNITY_WEBGL || UNITY_EDITOR)
-			if(File.Exists(PERSISTANT_MANIFEST_PATH)==true)
+			if(File.Exists(xPath)==true)
 			{
-				File.Delete(PERSISTANT_MANIFEST_PATH);
+				File.Delete(xPath);
 			}
 
 			var xManifestString = instance.manifest.ToString();
 			
 			if(!string.IsNullOrEmpty(xManifestString))
 			{
-				File.WriteAllText(PERSISTANT_MANIFEST_PATH,xManifestString);
+				File.WriteAllText(xPath,xManifestString);
 			}
 			#endif
 
@@ -268,6 +270,7 @@ namespace CymeLio.Loadable
 		        if (oManifest.version > manifest.version)
 		        {
 		            SetManifest(oManifest);
+		            Save();
 		        }
 		    }
 		}

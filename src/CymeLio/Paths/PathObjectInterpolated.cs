@@ -44,6 +44,8 @@ namespace CymeLio.Paths
                         buffer.Add(curveSample);
                     }
                 }
+
+                buffer.Add(points[points.Length - 1].position);
             }
 
             path = buffer.ToArray();

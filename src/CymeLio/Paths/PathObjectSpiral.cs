@@ -27,7 +27,7 @@ namespace CymeLio.Paths
             if (start != null && finish != null)
             {
                 buffer = new List<Vector3>();
-                for (Int32 i = 0; i < samples; i++)
+                for (Int32 i = 0; i <= samples; i++)
                 {
                     bufferDistribution = (Single)i / (Single)samples;
                     bufferRadius = radius.Evaluate(bufferDistribution);
