@@ -94,6 +94,8 @@ public class InputColliderTouchFormBinderDragger : InputColliderTouchFormBinder 
 	/// </summary>
 	/// <param name="pBinder">P binder.</param>
 	public void Binders_Remove (InputColliderTouchFormBinder pBinder) {
+		int oIndex = binders.IndexOf(pBinder);
+		if (oIndex >= 0 && oIndex <= index && index > 0) { index--; }
 		if (binders.Contains(pBinder)) { binders.Remove(pBinder); }
 	}
 }

@@ -196,7 +196,7 @@ public class InputColliderTouchKeyboardBinder : MonoBehaviour {
 			focusPosition = form.localCamera.ScreenToWorldPoint(focusPosition);
 			focusOffset.y = focusPosition.y - focusOrigin.y;
 
-			form.focusContainer.position = form.focusContainerOrigin + focusOffset;
+			if (form.focusContainer != null) { form.focusContainer.position = form.focusContainerOrigin + focusOffset; }
 
 			SetState(State.Open);
 			if (__focus != null) { __focus(gameObject, true); }

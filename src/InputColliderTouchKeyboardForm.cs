@@ -44,7 +44,7 @@ public class InputColliderTouchKeyboardForm : MonoBehaviour {
 	 void Start () {
 		// Takes the container's current depth so that placing it at origin plus offset keeps that
 		// depth.
-		focusContainerOrigin.z = focusContainer.position.z;
+		if (focusContainer != null) { focusContainerOrigin.z = focusContainer.position.z; }
 
 		//blocker
 		if (blocker != null) {

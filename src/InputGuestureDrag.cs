@@ -73,9 +73,9 @@ public class InputGuestureDrag : InputGuesture
     //-------------------------------------------------------------------------
     protected override void Start()
     {
-        base.Start();
         ProcessPosition();
         positionPrevious = position;
+        base.Start();
     }
 
     //-------------------------------------------------------------------------

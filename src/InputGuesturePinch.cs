@@ -72,10 +72,10 @@ public class InputGuesturePinch : InputGuesture
     //-------------------------------------------------------------------------
     protected override void Start()
     {
-        base.Start();
         ProcessLength();
         lengthPrevious = length;
         delta = 0;
+        base.Start();
     }
 
     //-------------------------------------------------------------------------

@@ -113,8 +113,10 @@ public class InputGuestureRotate : InputGuesture
     //-------------------------------------------------------------------------
     protected override void Start()
     {
-        base.Start();
         ProcessAngle();
+        anglePrevious = angleCurrent;
+        angleDelta = 0;
+        base.Start();
     }
 
     //-------------------------------------------------------------------------

@@ -538,7 +538,7 @@ public class InputManager
         }
 
         // 3d collider
-        if (pCollider != null)
+        if (pCollider != null && !ret)
         {
             ret = pCollider.Raycast(ray, out hit, float.MaxValue);
         }

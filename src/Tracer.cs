@@ -15,7 +15,7 @@ public class Tracer : MonoBehaviour
 
         foreach(Transform t in children)
         {
-            Destroy(t.gameObject);
+            if (t != transform) Destroy(t.gameObject);
         }
     }
 }

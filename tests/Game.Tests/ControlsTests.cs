@@ -142,13 +142,13 @@ public class ControlsTests : StandInTest
 		Assert.Equal(2, n);
 	}
 
-	// J5
+	// J5: the start was reported before the spread was measured.
 	[Fact]
 	public void A_pinch_reports_the_spread_of_two_fingers()
 	{
 		var pinch = new InputGuesturePinch(new[] { 0, 1 }) { active = true };
 		string log = "";
-		pinch.__start += o => log += "s";
+		pinch.__start += o => log += "s" + pinch.length + "/" + pinch.delta;
 		pinch.__update += o => log += "u" + pinch.delta;
 		pinch.__stop += o => log += "e";
 		InputManager.Guestures_Add(pinch);
@@ -157,7 +157,7 @@ public class ControlsTests : StandInTest
 			Touches(TouchPhase.Began, 600, 680);
 			Touches(TouchPhase.Moved, 560, 720);
 			Touches(TouchPhase.Ended, 560, 720);
-			Assert.Equal("su40e", log);
+			Assert.Equal("s40/0u40e", log);
 		}
 		finally
 		{
@@ -165,9 +165,33 @@ public class ControlsTests : StandInTest
 		}
 	}
 
-	static void Touches(TouchPhase pPhase, float pX0, float pX1)
+	// The start was reported before the angle was measured, and a turn's first delta counted from the last turn's angle.
+	[Fact]
+	public void Each_turn_of_two_fingers_starts_from_its_own_angle()
 	{
-		Input.StandIn_Touches(new Touch { fingerId = 0, position = new Vector2(pX0, 360), phase = pPhase }, new Touch { fingerId = 1, position = new Vector2(pX1, 360), phase = pPhase });
+		var turn = new InputGuestureRotate(new[] { 0, 1 }, 0.1f) { active = true };
+		string log = "";
+		turn.__start += o => log += "s" + Mathf.Round(turn.angleCurrent) + "/" + Mathf.Round(turn.angleDelta) + " ";
+		turn.__update += o => log += "u" + Mathf.Round(turn.angleDelta) + " ";
+		turn.__stop += o => log += "e ";
+		InputManager.Guestures_Add(turn);
+		try
+		{
+			Touches(TouchPhase.Began, 600, 680);
+			Touches(TouchPhase.Moved, 600, 680, 440);
+			Touches(TouchPhase.Ended, 600, 680, 440);
+			Touches(TouchPhase.Began, 600, 680);
+			Assert.Equal("s180/0 u45 e s180/0 ", log);
+		}
+		finally
+		{
+			InputManager.Guestures_Remove(turn);
+		}
+	}
+
+	static void Touches(TouchPhase pPhase, float pX0, float pX1, float pY1 = 360)
+	{
+		Input.StandIn_Touches(new Touch { fingerId = 0, position = new Vector2(pX0, 360), phase = pPhase }, new Touch { fingerId = 1, position = new Vector2(pX1, pY1), phase = pPhase });
 		StandIn.Frame();
 	}
 
@@ -225,7 +249,8 @@ public class ControlsTests : StandInTest
 		Assert.Equal(0f, slider.ratio);
 	}
 
-	// F3, F4: the dragger binder stepped every frame the stick was held, and its listed items were never initialised.
+	// F3, F4: the dragger binder stepped every frame the stick was held, and its listed items were never initialised; removing
+	// its selected last item left its index past the end.
 	[Fact]
 	public void The_stick_steps_a_dragger_one_item_a_push()
 	{
@@ -246,6 +271,11 @@ public class ControlsTests : StandInTest
 		Tap(KeyCode.RightArrow);
 		StandIn.Run(0.6f);
 		Assert.Equal(-4f, content.transform.localPosition.x, 3);
+		Tap(KeyCode.RightArrow);
+		d.Binders_Remove(d.binders[3]);
+		Tap(KeyCode.LeftArrow);
+		StandIn.Run(0.6f);
+		Assert.Equal(-2f, content.transform.localPosition.x, 3);
 	}
 
 	// InputColliderTouchDragger
@@ -388,6 +418,14 @@ public class ControlsTests : StandInTest
 		Assert.True(v.x > 0);
 	}
 
+	// A 3D miss overwrote the 2D hit.
+	[Fact]
+	public void A_point_in_the_2D_collider_is_in_though_the_3D_one_misses()
+	{
+		var cam = Cam();
+		Assert.True(InputManager.Collider_In(cam, Px(0, 0), Add<BoxCollider>(cam, 3, 0), Add<BoxCollider2D>(cam, 0, 0)));
+	}
+
 	// F8: sub-steps were counted from a squared distance and never reached the stroke's end.
 	[Fact]
 	public void A_fast_swipe_finds_a_target_it_jumps_over_or_lands_on()
@@ -420,13 +458,13 @@ public class ControlsTests : StandInTest
 	}
 
 	// A text field at x with its form; the form's blocker is the form's first child.
-	static InputColliderTouchKeyboardBinder Field(Component pParent, float x)
+	static InputColliderTouchKeyboardBinder Field(Component pParent, float x, bool pContainer = true)
 	{
 		var r = Add<InputColliderTouchKeyboardBinder>(pParent, x, 0, o => o.defaultText = "Name", B2);
 		Add<InputColliderTouchKeyboardForm>(pParent, 0, -4, o =>
 		{
 			o.fields = new List<InputColliderTouchKeyboardBinder> { r };
-			o.focusContainer = o.transform;
+			o.focusContainer = pContainer ? o.transform : null;
 			o.blocker = new GameObject("Blocker");
 			o.blocker.transform.parent = o.transform;
 		});
@@ -453,6 +491,18 @@ public class ControlsTests : StandInTest
 		Assert.Equal(KeyState.Closed, f.state);
 		Assert.False(blocker.activeSelf);
 		Assert.Equal("h", changed);
+	}
+
+	// A field opened by code threw when its form had no focus container.
+	[Fact]
+	public void A_field_focused_by_code_opens_in_a_form_with_no_focus_container()
+	{
+		var f = Field(Cam(), 0, false);
+		StandIn.Frame();
+		f.QuickFocus();
+		Tap(KeyCode.H);
+		Assert.Equal(KeyState.Open, f.state);
+		Assert.Equal("h", f.text);
 	}
 
 	// J11
@@ -502,6 +552,20 @@ public class ControlsTests : StandInTest
 		o.AddComponent<LayerSwitcher>().layer = 5;
 		StandIn.Frame();
 		Assert.Equal(5, o.transform.GetChild(0).gameObject.layer);
+	}
+
+	// A tracer hid itself but destroyed itself with its children.
+	[Fact]
+	public void A_tracer_wakes_hidden_and_without_its_children()
+	{
+		var o = new GameObject("Tracer");
+		var c = new GameObject("Mark");
+		c.transform.parent = o.transform;
+		o.AddComponent<Tracer>();
+		StandIn.Frame();
+		Assert.False(o == null);
+		Assert.False(o.activeSelf);
+		Assert.True(c == null);
 	}
 
 	// J24
