@@ -38,7 +38,7 @@ namespace BrivoMex
 
 			//------------------
 			// Star count progression
-			var oLevelData = GlobalReference.data.levels.FromIndex(0, GlobalReference.data.levels.level.index);
+			var oLevelData = GlobalReference.data.levels.FromIndex(GlobalReference.data.levels.level.chapter, GlobalReference.data.levels.level.index);
 			var oLevelProgression = GlobalReference.data.player.Progression_FromName(oLevelData.name);
 			int iIndex;
 			for (iIndex = 0; iIndex < stars.Length; iIndex++)

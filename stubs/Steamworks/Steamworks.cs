@@ -24,6 +24,11 @@ namespace Steamworks
 		}
 	}
 
+	public static class SteamUtils
+	{
+		public static AppId_t GetAppID() => new AppId_t(0);
+	}
+
 	public static class SteamFriends
 	{
 		public static void ActivateGameOverlay(string pchDialog) { }

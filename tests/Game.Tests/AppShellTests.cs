@@ -442,9 +442,11 @@ public class AppShellTests : StandInTest
 		Launch();
 		Assert.Equal("LEVEL 0", Player.Progression_Next().name);
 		Assert.True(Player.Progression_Set("LEVEL 0", 50f, 2, 0, 20, 1));
+		Player.Progression_SetPrevious();
 		Assert.False(Player.Progression_Set("LEVEL 0", 30f, 2, 0, 15, 0));
 		Assert.Equal(50f, Player.Progression_FromName("LEVEL 0").time);
 		Assert.True(Player.Progression_Set("LEVEL 0", 40f, 3, 0, 18, 0));
+		Assert.Equal(2, Player.progressionPrevious[0].stars);
 		Player.Progression_Set("LEVEL 1", 60f, 1, 0, 30, 2);
 		Assert.Equal(4, Player.Progression_GetTotalStars());
 		Assert.Equal("LEVEL 2", Player.Progression_Next().name);

@@ -674,6 +674,7 @@ public class PlayFlowTests : StandInTest
 	[Fact]
 	public void Menu_shows_the_level_and_its_best_and_reloads_it()
 	{
+		chapter = 1;
 		Splash();
 		GlobalReference.data.player.Progression_Set("LEVEL 1", 75f, 2, 0, 9, 0);
 		Load();

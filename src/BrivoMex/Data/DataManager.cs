@@ -137,13 +137,13 @@ namespace BrivoMex.Data
 
 		public void Video_Resolution_Set( Resolution pResolution )
         {
-            // Applies the saved resolution only when both sides exceed 100 pixels and it differs
+            // Applies the given resolution only when both sides exceed 100 pixels and it differs
             // from the screen size, so a zeroed Resolution is skipped.
-            if( player.videoResolution.width > 100  && player.videoResolution.height > 100 )
+            if( pResolution.width > 100  && pResolution.height > 100 )
             {
-                if ( Screen.width != player.videoResolution.width || Screen.height != player.videoResolution.height )
+                if ( Screen.width != pResolution.width || Screen.height != pResolution.height )
                 {
-                    Screen.SetResolution( player.videoResolution.width, player.videoResolution.height, player.videoFullScreen );
+                    Screen.SetResolution( pResolution.width, pResolution.height, player.videoFullScreen );
                 }
             }
         }

@@ -234,9 +234,8 @@ namespace BrivoMex.Data
 
 		public void Progression_SetPrevious()
 		{
-            // The new list holds the same DataPlayerProgression objects, so later in-place updates
-            // by Progression_Set show in both lists.
-            progressionPrevious = new List<DataPlayerProgression>(progression.ToArray());
+            // The new list holds copies, so later in-place updates by Progression_Set leave it as it was.
+            progressionPrevious = progression.ConvertAll( oData => oData.Clone() );
 		}
 
 		/// <summary>

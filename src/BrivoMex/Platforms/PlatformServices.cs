@@ -281,7 +281,7 @@ namespace BrivoMex.Platforms
 
 			// Only a successful reply for this game's ID is used; anything else leaves the
 			// achievements list unchanged.
-			if ( (((ulong)STEAM_APP_ID) == pCallback.m_nGameID ) && (( EResult.k_EResultOK == pCallback.m_eResult )) )
+			if ( (((ulong)SteamUtils.GetAppID().m_AppId) == pCallback.m_nGameID ) && (( EResult.k_EResultOK == pCallback.m_eResult )) )
 			{
 				//Set Achievements
 
@@ -326,7 +326,7 @@ namespace BrivoMex.Platforms
 		{
 			// Only logs: a zero m_nMaxProgress is reported as an unlock, otherwise current and
 			// maximum progress are printed.
-			if ((ulong)STEAM_APP_ID == pCallback.m_nGameID )
+			if ((ulong)SteamUtils.GetAppID().m_AppId == pCallback.m_nGameID )
 			{
 				if ( 0 == pCallback.m_nMaxProgress )
 				{
