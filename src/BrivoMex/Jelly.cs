@@ -298,7 +298,7 @@ public class Jelly : Base3D {
 
 	public void DoWhenDone(Action pAction, bool pIncludeFalling = true) {
 		if(moving) {
-			__moved += pAction;
+			__moved += () => DoWhenDone(pAction, pIncludeFalling);
 			return;
 		}
 		else if(falling && pIncludeFalling) {

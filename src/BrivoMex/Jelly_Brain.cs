@@ -52,11 +52,11 @@ namespace BrivoMex
 
             }
 
-			if(computer != null && computerPrevious == null)
+			if(computer != null && computer != computerPrevious)
             {
 				computer.Activate(this);
 			}
-			else if(computer == null && computerPrevious != null)
+			if(computerPrevious != null && computer != computerPrevious)
             {
 				computerPrevious.Deactivate();
 			}

@@ -55,6 +55,7 @@ namespace BrivoMex
 		
 		public void Dispose()
 		{
+			for(var i = 0; i < meshes.Length; i++) Destroy(meshes[i]);
 			Destroy(gameObject);
 		}
 	}

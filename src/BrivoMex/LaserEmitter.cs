@@ -124,9 +124,8 @@ namespace BrivoMex
 						break;
 					}
 					
-					if(r)
+					if(r && r.surface.Raycast(_ray, out _raycastHit, i * STEP_SIZE * 2))
 					{
-						r.surface.Raycast(_ray, out _raycastHit, i * STEP_SIZE * 2);
 						d = _raycastHit.distance;
 
 						Cast_CheckChange(ref c, f, _ray, d);

@@ -104,7 +104,7 @@ namespace BrivoMex {
             localCamera = GetComponent<Camera>();
 
             // Pitch
-            yaw = YAW + intro.yawOffset;
+            if (intro != null) yaw = YAW + intro.yawOffset;
 
             // History
             history = GetComponent<HistoryTarget_Camera>();
@@ -283,7 +283,8 @@ namespace BrivoMex {
 
         #region Intro
         public void Intro_Init(PlayIntro pIntro) {
-            intro = pIntro;            
+            intro = pIntro;
+            yaw = YAW + intro.yawOffset;
         }
 
         public void Intro_Start() {
@@ -563,6 +564,7 @@ namespace BrivoMex {
         }
 
         private void RotateAnim_Update() {
+            if (!rotateAnimActive) return;
             rotateAnimTime += Time.deltaTime;
 
             if (rotateAnimTime > rotateAnimTimeTotal) {

@@ -80,11 +80,6 @@ namespace BrivoMex
 					v_object.SetPosition(marker.transform.position);
 				}
 			}
-			
-			particlesAction.Play();
-			
-			
-			
 		}
 	}
 }

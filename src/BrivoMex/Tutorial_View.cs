@@ -10,6 +10,7 @@ namespace BrivoMex
 		public GameObject[] pages;
 		
 		private PlayUISpeech speech;
+		private CymeLio.Global.WaitItem wait;
 		
 		private int rewinds = 0;
 		
@@ -61,6 +62,11 @@ namespace BrivoMex
 		protected override void Events_Clear()
 		{
 			base.Events_Clear();
+			EventManager.RemoveListener("UI VIEW", Event_View);
+			EventManager.RemoveListener("UI SWIPE", Event_Swipe);
+			EventManager.RemoveListener("UI ZOOM", Event_Zoom);
+			EventManager.RemoveListener("UI PLAY", Event_Play);
+			CymeLio.Global.instance.Wait_Remove(wait);
 		}
 		
 		private void Event_View(object pData)
@@ -68,7 +74,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI VIEW", Event_View);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.instance.Wait(0.5f, ()=>
+			wait = CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI SWIPE", Event_Swipe);
 				Set(1);
@@ -89,7 +95,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI SWIPE", Event_Swipe);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.instance.Wait(0.5f, ()=>
+			wait = CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI ZOOM", Event_Zoom);
 				Set(2);
@@ -103,7 +109,7 @@ namespace BrivoMex
 			EventManager.RemoveListener("UI ZOOM", Event_Zoom);
 			speech.Close();
 			Set(-1);
-			CymeLio.Global.instance.Wait(0.5f, ()=>
+			wait = CymeLio.Global.instance.Wait(0.5f, ()=>
 			{
 				EventManager.AddListener("UI PLAY", Event_Play);
 				Set(0);

@@ -69,8 +69,12 @@ public class GameplayTests : StandInTest
 		l.Load();
 		Swipe(k, LEFT);
 		Assert.Equal(V(-1, 1, 0), k.position);
-		Swipe(j, RIGHT, 2);
+		j.Event_Touch_Swipe(RIGHT);
+		var done = V(0, 0, 0);
+		j.DoWhenDone(() => done = j.position);
+		StandIn.Run(2);
 		Assert.Equal(V(2, -2, 0), j.position);
+		Assert.Equal(j.position, done);
 		Assert.False(j.falling || j.dead);
 	}
 
@@ -607,6 +611,27 @@ public class GameplayTests : StandInTest
 		Assert.Equal(Vector3.right, l.level.orientation.down);
 		StandIn.Run(1);
 		Assert.Equal(V(2, 1, 0), j.position);
+	}
+
+	[Fact]
+	public void LettingGoOfTheRotateKeyMidTurnEndsTheTurnSoTheNextHoldStartsWhereItLeft()
+	{
+		var l = Floor();
+		l.Blocks(1, 1, 0, 1, 1, 0);
+		l.Jelly(Type.Brute, 0, 1, 0);
+		l.Load();
+		StandIn.Key(KeyCode.Space, true);
+		StandIn.Frame();
+		Tap(KeyCode.RightArrow);
+		StandIn.Key(KeyCode.Space, false);
+		StandIn.Frame();
+		Assert.Equal(Vector3.right, l.level.orientation.down);
+		StandIn.Key(KeyCode.Space, true);
+		StandIn.Run(0.1f);
+		Assert.Equal(90, l.camera.bank);
+		StandIn.Key(KeyCode.Space, false);
+		StandIn.Frame();
+		Assert.Equal(Vector3.right, l.level.orientation.down);
 	}
 
 	[Fact]

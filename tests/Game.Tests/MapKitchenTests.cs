@@ -516,6 +516,36 @@ public class MapKitchenTests : StandInTest
 		Assert.True(Player.Tutorials_Contains("TEST", "VIEW"));
 	}
 
+	[Fact]
+	public void Tutorials_AViewWalkthroughClosedEarlyHearsNoMoreOfTheView()
+	{
+		Play();
+		var view = Tutorial<Tutorial_View>("VIEW", o => o.pages = Kids(o.transform, 3));
+		Begin();
+		Tutorials.Open(view);
+		StandIn.Run(0.3f);
+		PlayGlobal.dialogs.Close(Open);
+		StandIn.Run(0.3f);
+		var n = Bubbles.Length;
+		Press(play.ui.buttonView);
+		StandIn.Run(0.6f);
+		Assert.Equal(n, Bubbles.Length);
+	}
+
+	// Moved to the end of the scene, the intro wakes after the camera that reads it.
+	[Fact]
+	public void Tutorials_TheIntroBeginsTheLevelWhenTheCameraWakesFirst()
+	{
+		Play();
+		var intro = play.root.GetComponentInChildren<PlayIntro>(true);
+		intro.transform.SetParent(play.prefabs.transform, false);
+		intro.transform.SetParent(play.root.transform, false);
+		Begin();
+		Assert.Equal(PlayLevel.State.Play, play.level.state);
+		Assert.Equal(PlayCamera.Mode.Follow, play.camera.mode);
+		Assert.Same(intro, play.camera.intro);
+	}
+
 	static void Key(KeyCode pKey, float pTime = 0.6f)
 	{
 		Tap(pKey);
