@@ -80,6 +80,11 @@ namespace BrivoMex
 					v_object.SetPosition(marker.transform.position);
 				}
 			}
+			
+			particlesAction.Play();
+			
+			
+			
 		}
 	}
 }
