@@ -50,10 +50,10 @@ namespace BrivoMex
 
         protected override void Awake()
         {
-            string _levelName = Application.loadedLevelName.Replace(LEVEL_SUFFIX, "");
-            if (_levelName.Contains(LEVEL_PREFIX))
+            string oLevelName = Application.loadedLevelName.Replace(LEVEL_SUFFIX, "");
+            if (oLevelName.Contains(LEVEL_PREFIX))
             {
-                sceneName = _levelName;
+                sceneName = oLevelName;
             }
             base.Awake();
 
