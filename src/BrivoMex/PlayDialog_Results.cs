@@ -281,13 +281,13 @@ namespace BrivoMex
 		private void Event_Tween_Results_ItemStarted(int pIndex)
 		{
 			AudioPlayer source = PlayGlobal.audio.PlayClip(audioSquish.Get(), PlayGlobal.audio.sfx);
-			source.pitch = 1f + ((float)pIndex * 0.333f);
+			source.pitch = 1f + (pIndex * 0.333f);
 		}
 
 		private void Event_Tween_Stars_ItemStarted(int pIndex)
 		{
 			AudioPlayer source = GlobalReference.audio.PlayClip("COLLECT", "SFX");
-			source.pitch = 1f + ((float)pIndex * 0.333f);
+			source.pitch = 1f + (pIndex * 0.333f);
 			
 			starBursts[pIndex].Play();
 		}
