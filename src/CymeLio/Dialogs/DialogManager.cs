@@ -285,10 +285,10 @@ namespace CymeLio.Dialogs
 			}
 		}
 
-		public void Close(Dialog oDialog)
+		public void Close(Dialog pDialog)
 		{
-			if(dialogs.Contains(oDialog))
-				oDialog.Close();
+			if(dialogs.Contains(pDialog))
+				pDialog.Close();
 		}
 
 		internal void OnOpened(Dialog pDialog)
