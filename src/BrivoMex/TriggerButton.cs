@@ -186,8 +186,8 @@ namespace BrivoMex
 			affectorScaleTo.z = Mathf.Abs(affectorScaleTo.z); 
 			affectorScaleTo = new Vector3(1.0f, 1.0f, 1.0f) - affectorScaleTo;
 			
-			float v_rr = TweenHelper.Ease(0.0f, 1.0f, pRatio, TweenHelper.EaseType.ElasticOut);
-			affector._transform.localScale = affectorScaleFrom + (affectorScaleTo - affectorScaleFrom) * v_rr;
+			float v_ease = TweenHelper.Ease(0.0f, 1.0f, pRatio, TweenHelper.EaseType.ElasticOut);
+			affector._transform.localScale = affectorScaleFrom + (affectorScaleTo - affectorScaleFrom) * v_ease;
 			affector._transform.position = Vector3.Lerp(affector._transform.position, affectorPositionTo, pRatio);
 		}
 		private void Affector_Captured()
@@ -209,8 +209,8 @@ namespace BrivoMex
 		}
 		private void Affector_Release_Lerp(float pRatio)
 		{
-			float v_rr = TweenHelper.Ease(0.0f, 1.0f, pRatio, TweenHelper.EaseType.ElasticOut);
-			affector._transform.localScale = affectorScaleFrom + (affectorScaleTo - affectorScaleFrom) * v_rr;
+			float v_ease = TweenHelper.Ease(0.0f, 1.0f, pRatio, TweenHelper.EaseType.ElasticOut);
+			affector._transform.localScale = affectorScaleFrom + (affectorScaleTo - affectorScaleFrom) * v_ease;
 		}
 		private void Affector_Released(TriggerAffector pAffector)
 		{
