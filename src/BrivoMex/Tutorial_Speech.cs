@@ -103,8 +103,8 @@ namespace BrivoMex
             if (text.Length > 0)
             {
                 conversationPitch = PITCH[(int) conversation[conversationIndex].type];
-                int num = Mathf.CeilToInt((text.Length / SPEECH_CHARS_PER_WORD) * conversationPitch.Lerp(0.5f));
-                PlayGlobal.audio.Speech(num, SPEECH_VOLUME, conversationPitch, 0f);
+                int words = Mathf.CeilToInt((text.Length / SPEECH_CHARS_PER_WORD) * conversationPitch.Lerp(0.5f));
+                PlayGlobal.audio.Speech(words, SPEECH_VOLUME, conversationPitch, 0f);
             }
             waitHandle = CymeLio.Global.instance.Wait(0.3f, () => conversationWaitForTap = true, true);
         }
