@@ -60,7 +60,7 @@ namespace BrivoMex
             base.Close();
 
             speech.Close();
-            PlayGlobal.camera.Set(cameraFocusOrigin, 10f);
+            PlayGlobal.camera.Set(cameraFocusOrigin, PlayCamera.ZOOM);
         }
 
         private void Conversation_Set(int pIndex)
@@ -88,7 +88,7 @@ namespace BrivoMex
                 TutorialDialogRefernce reference = source.references.Find((TutorialDialogRefernce oFind) => oFind.name == conversation[conversationIndex].focusReference);
                 if ((reference != null) && (reference.asset != null))
                 {
-                    PlayGlobal.camera.Set(reference.asset.transform, 10f - conversation[conversationIndex].zoom);
+                    PlayGlobal.camera.Set(reference.asset.transform, PlayCamera.ZOOM - conversation[conversationIndex].zoom);
                     focus = reference.asset;
                 }
             }
