@@ -21,7 +21,7 @@ namespace BrivoMex
 
             jelly = PlayGlobal.level.jellies.jelly;
             computer = PlayGlobal.level.blocks.Find("Computer");
-            PlayGlobal.camera.Set(computer.transform, 10f);
+            PlayGlobal.camera.Set(computer.transform, PlayCamera.ZOOM);
             hand.SetActive(false);
         }
         public override void Opened()
