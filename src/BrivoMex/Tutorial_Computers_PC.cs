@@ -24,7 +24,7 @@ namespace BrivoMex
             jelly = PlayGlobal.level.jellies.jelly;
             computer = PlayGlobal.level.blocks.Find("Computer");
             PlayGlobal.game.Input_Key_Move_StopAll();
-            PlayGlobal.camera.Set(computer.transform, 10f);
+            PlayGlobal.camera.Set(computer.transform, PlayCamera.ZOOM);
             hand.SetActive(false);
         }
         public override void Opened()
