@@ -60,7 +60,7 @@ namespace BrivoMex
             base.Close();
 
             speech.Close();
-            PlayGlobal.camera.Set(cameraFocusOrigin, 10f);
+            PlayGlobal.camera.Set(cameraFocusOrigin, PlayCamera.ZOOM);
         }
 
         private void Conversation_Set(int pIndex)
@@ -88,7 +88,7 @@ namespace BrivoMex
                 TutorialDialogRefernce reference = source.references.Find((TutorialDialogRefernce oFind) => oFind.name == conversation[conversationIndex].focusReference);
                 if ((reference != null) && (reference.asset != null))
                 {
-                    PlayGlobal.camera.Set(reference.asset.transform, 10f - conversation[conversationIndex].zoom);
+                    PlayGlobal.camera.Set(reference.asset.transform, PlayCamera.ZOOM - conversation[conversationIndex].zoom);
                     focus = reference.asset;
                 }
             }
@@ -103,8 +103,8 @@ namespace BrivoMex
             if (text.Length > 0)
             {
                 conversationPitch = PITCH[(int) conversation[conversationIndex].type];
-                int num = Mathf.CeilToInt((text.Length / SPEECH_CHARS_PER_WORD) * conversationPitch.Lerp(0.5f));
-                PlayGlobal.audio.Speech(num, SPEECH_VOLUME, conversationPitch, 0f);
+                int words = Mathf.CeilToInt((text.Length / SPEECH_CHARS_PER_WORD) * conversationPitch.Lerp(0.5f));
+                PlayGlobal.audio.Speech(words, SPEECH_VOLUME, conversationPitch, 0f);
             }
             waitHandle = CymeLio.Global.instance.Wait(0.3f, () => conversationWaitForTap = true, true);
         }
