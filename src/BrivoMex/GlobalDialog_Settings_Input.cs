@@ -113,18 +113,18 @@ namespace BrivoMex
 		/// </summary>
 		public bool IsNotDuplicateKey(InputType pType, KeyCode pKey)
 		{
-			var rvo = true;
+			var rValid = true;
 
 			for (int i = 0; i < keyboardData.Length; i++)
 			{
 				if (pType == keyboardData[i].inputType && pKey == keyboardData[i].key)
 				{
-					rvo = false;
+					rValid = false;
 					break;
 				}
 			}
 
-			return rvo;
+			return rValid;
 		}
 
 		/// <summary>
