@@ -134,11 +134,11 @@ namespace BrivoMex
 				width = Screen.width,
 				height = Screen.height
 			};
-			bool xPreviousFullscreen = Screen.fullScreen;
+			bool oPreviousFullscreen = Screen.fullScreen;
 
 			// When size and full-screen state already match, nothing happens, not even the confirm
 			// dialog.
-			if (pResolution.width != oPreviousResolution.width || pResolution.height != oPreviousResolution.height || pFullscreen != xPreviousFullscreen)
+			if (pResolution.width != oPreviousResolution.width || pResolution.height != oPreviousResolution.height || pFullscreen != oPreviousFullscreen)
 			{
 				Screen.SetResolution(pResolution.width, pResolution.height, pFullscreen);
 
@@ -156,7 +156,7 @@ namespace BrivoMex
 				// after the same short delay and closes the confirm dialog itself.
 				var oResolutionConfirm = Global.instance.Wait(10f, () =>
 				{
-					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, xPreviousFullscreen);
+					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, oPreviousFullscreen);
 					Global.instance.Wait(0.1f, () =>
 					{
 						Resolutions_Refresh();
@@ -176,7 +176,7 @@ namespace BrivoMex
 				}, () =>
 				{
 					Global.instance.Wait_Remove(oResolutionConfirm);
-					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, xPreviousFullscreen);
+					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, oPreviousFullscreen);
 					Global.instance.Wait(0.1f, () =>
 					{
 						Resolutions_Refresh();
