@@ -195,17 +195,17 @@ namespace BrivoMex
 			string[] names = QualitySettings.names;
 			for (i = 0; i < names.Length; i++)
 			{
-				GlobalDialog_Settings_Video_QualityItem newRes = Instantiate(sourceQuality, containerQuality).GetComponent<GlobalDialog_Settings_Video_QualityItem>();
+				GlobalDialog_Settings_Video_QualityItem newQuality = Instantiate(sourceQuality, containerQuality).GetComponent<GlobalDialog_Settings_Video_QualityItem>();
 				// Quality rows sit 10 lower than resolution rows: row i is at i*-100-60.
-				newRes.transform.localPosition = new Vector3(0, (i * SPACING) + -50 + -10, 0);
-				newRes.Set(names[i], i);
-				newRes.button.__released += Event_Button_Quality;
-				this.qualities.Add(newRes);
+				newQuality.transform.localPosition = new Vector3(0, (i * SPACING) + -50 + -10, 0);
+				newQuality.Set(names[i], i);
+				newQuality.button.__released += Event_Button_Quality;
+				this.qualities.Add(newQuality);
 
 				// Compares the row index with the active level, since rows are created in
 				// QualitySettings.names order.
-				bool isThisCurrentResolution = currentLevel == i;
-				newRes.Select(isThisCurrentResolution);
+				bool isThisCurrentQuality = currentLevel == i;
+				newQuality.Select(isThisCurrentQuality);
 			}
 		}
 
