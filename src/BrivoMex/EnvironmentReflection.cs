@@ -9,7 +9,7 @@ namespace BrivoMex
 
 		public void Start()
 		{
-			if (PlayGlobal.environment.environmentMap != (Texture)material.GetTexture (textureName)) {
+			if (PlayGlobal.environment.environmentMap != material.GetTexture (textureName)) {
 				material.SetTexture (textureName, PlayGlobal.environment.environmentMap);
 			}
 		}
