@@ -77,7 +77,7 @@ namespace BrivoMex
 
 			float distance = Mathf.Abs(positionTo[pOrientation.downIndex] - positionFrom[pOrientation.downIndex]);
 			time = 0f;
-			timeTotal = distance / (death ? DEATH_SPEED : 1f + (distance * 0.1f));
+			timeTotal = distance / (death ? DEATH_SPEED : SPEED + (distance * 0.1f));
 			timeTotal = Mathf.Max(timeTotal, 0.0001f);
 			timeTotalInverse = 1f / timeTotal;
 		}
