@@ -134,11 +134,11 @@ namespace BrivoMex
 				width = Screen.width,
 				height = Screen.height
 			};
-			bool xPreviousFullscreen = Screen.fullScreen;
+			bool oPreviousFullscreen = Screen.fullScreen;
 
 			// When size and full-screen state already match, nothing happens, not even the confirm
 			// dialog.
-			if (pResolution.width != oPreviousResolution.width || pResolution.height != oPreviousResolution.height || pFullscreen != xPreviousFullscreen)
+			if (pResolution.width != oPreviousResolution.width || pResolution.height != oPreviousResolution.height || pFullscreen != oPreviousFullscreen)
 			{
 				Screen.SetResolution(pResolution.width, pResolution.height, pFullscreen);
 
@@ -156,7 +156,7 @@ namespace BrivoMex
 				// after the same short delay and closes the confirm dialog itself.
 				var oResolutionConfirm = Global.instance.Wait(10f, () =>
 				{
-					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, xPreviousFullscreen);
+					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, oPreviousFullscreen);
 					Global.instance.Wait(0.1f, () =>
 					{
 						Resolutions_Refresh();
@@ -176,7 +176,7 @@ namespace BrivoMex
 				}, () =>
 				{
 					Global.instance.Wait_Remove(oResolutionConfirm);
-					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, xPreviousFullscreen);
+					Screen.SetResolution(oPreviousResolution.width, oPreviousResolution.height, oPreviousFullscreen);
 					Global.instance.Wait(0.1f, () =>
 					{
 						Resolutions_Refresh();
@@ -195,17 +195,17 @@ namespace BrivoMex
 			string[] names = QualitySettings.names;
 			for (i = 0; i < names.Length; i++)
 			{
-				GlobalDialog_Settings_Video_QualityItem newRes = Instantiate(sourceQuality, containerQuality).GetComponent<GlobalDialog_Settings_Video_QualityItem>();
+				GlobalDialog_Settings_Video_QualityItem newQuality = Instantiate(sourceQuality, containerQuality).GetComponent<GlobalDialog_Settings_Video_QualityItem>();
 				// Quality rows sit 10 lower than resolution rows: row i is at i*-100-60.
-				newRes.transform.localPosition = new Vector3(0, (i * SPACING) + -50 + -10, 0);
-				newRes.Set(names[i], i);
-				newRes.button.__released += Event_Button_Quality;
-				this.qualities.Add(newRes);
+				newQuality.transform.localPosition = new Vector3(0, (i * SPACING) + -50 + -10, 0);
+				newQuality.Set(names[i], i);
+				newQuality.button.__released += Event_Button_Quality;
+				this.qualities.Add(newQuality);
 
 				// Compares the row index with the active level, since rows are created in
 				// QualitySettings.names order.
-				bool isThisCurrentResolution = currentLevel == i;
-				newRes.Select(isThisCurrentResolution);
+				bool isThisCurrentQuality = currentLevel == i;
+				newQuality.Select(isThisCurrentQuality);
 			}
 		}
 
