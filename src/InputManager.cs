@@ -292,9 +292,7 @@ public class InputManager
 
     public static int Collider_IndexFromID(int pID)
     {
-        int i = pID;
-
-        return i;
+        return pID;
     }
 
     private static bool Collider_Tap_Pressed(int pIndex)
