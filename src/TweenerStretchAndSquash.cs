@@ -30,14 +30,14 @@ public class TweenerStretchAndSquash : Tweener
 
         float easeRatio = TweenHelper.Ease_Elastic_Out(0f, 1f, pRatio);
 
-        float sinX = Mathf.Cos( 2 * Mathf.PI * oscillations.x * pRatio ) * (1-pRatio);
-        float cosX = Mathf.Sin( 2 * Mathf.PI * oscillations.y * pRatio ) * (1-pRatio);
+        float waveX = Mathf.Cos( 2 * Mathf.PI * oscillations.x * pRatio ) * (1-pRatio);
+        float waveY = Mathf.Sin( 2 * Mathf.PI * oscillations.y * pRatio ) * (1-pRatio);
 
         _scale.x = from.x + (to.x - from.x) * easeRatio;
         _scale.y = from.y + (to.y - from.y) * easeRatio;
 
-        _scale.x = _scale.x * easeRatio + _scale.x * (1f-pRatio) * sinX * oscillationOffset;
-        _scale.y = _scale.y * easeRatio + _scale.y * (1f-pRatio) * cosX * oscillationOffset;
+        _scale.x = _scale.x * easeRatio + _scale.x * (1f-pRatio) * waveX * oscillationOffset;
+        _scale.y = _scale.y * easeRatio + _scale.y * (1f-pRatio) * waveY * oscillationOffset;
 
         _scale.z = 1f;
         _transform.localScale = _scale;
