@@ -32,8 +32,6 @@ public class tk2dTweenerGroup : Tweener
     {
         base.Lerp(pRatio);
 
-        float _tempRatio = easeMethod(0, 1, ratio);
-
-        group.Tint(from + (to - from) * _tempRatio);
+        group.Tint(from + (to - from) * easeMethod(0, 1, ratio));
     }
 }
