@@ -21,7 +21,7 @@ namespace TFHC_ForceShield_Shader_Sample
 						// target point.
 						Vector3 mouse = new Vector3 ( Input.mousePosition.x, Input.mousePosition.y, distance );
 						mouse = Camera.main.ScreenToWorldPoint ( mouse );
-						var projectile = Instantiate ( bullet, transform.position, Quaternion.identity ) as Rigidbody;
+						var projectile = Instantiate ( bullet, transform.position, Quaternion.identity );
 						projectile.transform.LookAt ( mouse );
 						projectile.AddForce ( projectile.transform.forward * speed );
 				}
