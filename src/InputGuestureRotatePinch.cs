@@ -30,7 +30,7 @@ public class InputGuestureRotatePinch : InputGuesture
     private float parseStartDistance;
     // dimession
     private float unitConversion = 1;
-    private float dpi = 160;
+    private float dpi = DPI_DEFAULT;
     //-------------------------------------------------------------------------
 
     //-------------------------------------------------------------------------
