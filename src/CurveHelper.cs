@@ -6,12 +6,12 @@ public static class CurveHelper
 	// Bezier curve of any order through its control points (3: quadratic, 4: cubic).
 	public static Vector3 Bezier_At(Vector3[] pPoints, float pRatio)
 	{
-		Vector3[] o = (Vector3[])pPoints.Clone();
-		for (int n = o.Length - 1; n > 0; n--)
+		Vector3[] oPoints = (Vector3[])pPoints.Clone();
+		for (int n = oPoints.Length - 1; n > 0; n--)
 		{
-			for (int i = 0; i < n; i++) o[i] = o[i] + (o[i + 1] - o[i]) * pRatio;
+			for (int i = 0; i < n; i++) oPoints[i] = oPoints[i] + (oPoints[i + 1] - oPoints[i]) * pRatio;
 		}
-		return o[0];
+		return oPoints[0];
 	}
 
 	public static float Path_GetDistance(Vector3[] pPath)
