@@ -173,7 +173,7 @@ public class AudioChannel
             players[i].RefreshVolume();
         }
     }
-    public void ResetRefresh()
+    public void ResetResume()
     {
         for (int i = 0; i < players.Length; i++)
         {
