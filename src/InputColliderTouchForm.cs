@@ -31,7 +31,7 @@ public class InputColliderTouchForm : MonoBehaviour {
 	private const string BUTTON_CANCEL = "Cancel";
 
 	[Header("Settings")]
-	public float zoneActive = 0.2f;
+	public float zoneActive = ZONE_ACTIVE;
 	public float zoneReset = 0.2f;
 	public float selectMaxDistance = 1000f;
 	public Range selectDepth = new Range(-100, 100);
