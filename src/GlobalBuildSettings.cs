@@ -49,17 +49,17 @@ public class GlobalBuildSettings
 	public string Variables_Get (string pName)
 	{
 		int i;
-		string name = null;
+		string rValue = null;
 		
 		for (i = 0; i < variables.Count; i++)
 		{
 			if (variables[i].name == pName)
 			{
-				name = variables[i].value;
+				rValue = variables[i].value;
 			}
 		}
 		
-		return name;
+		return rValue;
 	}
 	#endregion
 	
