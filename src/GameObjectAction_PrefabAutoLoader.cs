@@ -16,7 +16,7 @@ public class GameObjectAction_PrefabAutoLoader : MonoBehaviour {
 	public void Load() {
 		Unload();
 		
-		prefab = Instantiate(source) as GameObject;
+		prefab = Instantiate(source);
 		prefab.transform.parent = transform;
 		prefab.transform.localPosition = Vector3.zero;
 	}
