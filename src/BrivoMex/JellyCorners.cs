@@ -181,16 +181,16 @@ namespace BrivoMex
 		public JellyCorner[] GetTop()
         {
 			int i;
-			List<JellyCorner> corners2 = new List<JellyCorner>();
+			List<JellyCorner> rCorners = new List<JellyCorner>();
 			for (i = 0; i < corners.Length; i++)
 			{
 				if ((corners[i].transform.position[PlayGlobal.level.orientation.downIndex] * PlayGlobal.level.orientation.downValue - jelly.transform.position[PlayGlobal.level.orientation.downIndex] * PlayGlobal.level.orientation.downValue) * -1 > 0)
 				{
-					corners2.Add(corners[i]);
+					rCorners.Add(corners[i]);
 				}
 			}
 
-			return corners2.ToArray();
+			return rCorners.ToArray();
 		}
 
 		public void Stop()
