@@ -311,8 +311,8 @@ public class Jelly : Base3D {
 
 	// on selected
 	public void Select() {
-		Jelly_Bloat p_bloat                     = this as Jelly_Bloat;
-		if(p_bloat == null || (p_bloat != null && p_bloat.bloated == false)) {
+		Jelly_Bloat bloat                       = this as Jelly_Bloat;
+		if(bloat == null || (bloat != null && bloat.bloated == false)) {
 			corners.WobbleTop(PlayGlobal.level.orientation.down, new Range(1f, 3f));
 		}
 
