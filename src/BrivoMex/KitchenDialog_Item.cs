@@ -51,8 +51,7 @@ namespace BrivoMex
             textTitle.text = data.name;
             textDescription.text = data.description.ToUpper();
             textClaimed.text = Localizer.instance.Get("KITCHEN EARNED") + " <size=+10>+" + data.reward.value + " " + Localizer.instance.Get("REWARD " + data.reward.type.ToString().ToUpper()) + "!</size>";
-            Sprite spriteL = Resources.Load<Sprite>("FoodItem_" + data.type.ToString());
-            sprite.sprite = spriteL;
+            sprite.sprite = Resources.Load<Sprite>("FoodItem_" + data.type.ToString());
             mips.Set();
 
             Refresh();
