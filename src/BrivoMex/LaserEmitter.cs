@@ -193,7 +193,7 @@ namespace BrivoMex
 			
 			for(var i = 0; i < parts.Count; i++)
 			{
-				Laser l = (Laser)Instantiate(laserSource, parts[i].ray.origin, Quaternion.LookRotation(parts[i].ray.direction));
+				Laser l = Instantiate(laserSource, parts[i].ray.origin, Quaternion.LookRotation(parts[i].ray.direction));
 				l.transform.parent = transform;
 				l.Init(this, parts[i]);
 				lasers.Add(l);
